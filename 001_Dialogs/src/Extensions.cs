@@ -1,0 +1,8 @@
+namespace ZKada
+{
+    public struct RibosAtstumas
+    {
+        public string Gretimybe;
+        public string Atstumas;
+    }
+}
