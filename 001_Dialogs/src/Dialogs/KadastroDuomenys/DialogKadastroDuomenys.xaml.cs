@@ -22,6 +22,7 @@ namespace ZKada.Dialogs.KadastroDuomenys
         Transaction m_acTrans;
         PolylinesPolygon m_riba;
         string curDrawingFileName;
+        ZKadaDataSet.AdresaiLTData AdresaiLT { get { return MyCommands.DataSet.AdresaiLT; } } // adresų sąrašai
 
         public DialogKadastroDuomenys(PolylinesPolygon riba, Transaction acTrans, Database acCurDb)
         {

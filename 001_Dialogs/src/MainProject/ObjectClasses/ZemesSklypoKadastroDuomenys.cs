@@ -493,7 +493,7 @@ namespace ZKada
         {
             if (pask_kodas > 0)
             {
-                GalimiBudai = PaskirtysBudai.GetBudai(pask_kodas);
+                GalimiBudai = MyCommands.DataSet.PaskirtysBudai.GetBudai(pask_kodas);
 
                 if (GalimiBudai != null && GalimiBudai.Count > 0)
                 {
