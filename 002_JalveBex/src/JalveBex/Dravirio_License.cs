@@ -27,7 +27,6 @@ namespace JalveBex
         private int mvar_SubscriptionDaysLeft;
         private string mvar_FirstRunDate;
         private int mvar_SubscriptionAllDays;
-        private Dlg_License SubscriptionDialog;
 
         static readonly HttpClient SyroZoHttpClient = new HttpClient();
         readonly string mvar_UpdateLicenseInfoOnServerPHPaddress;
@@ -490,10 +489,15 @@ namespace JalveBex
             {
                 if (SubscriptionDaysLeftint <= 5)
                 {
-                    var SubscriptionInfoDialog = new Dlg_SubscriptionInfo(SubscriptionDaysLeftint, AppName, SubscriptionCommandName);
-                    SubscriptionInfoDialog.Show();
+                    ShowSubscriptionInfo(SubscriptionDaysLeftint);
                 }
             }
+        }
+
+        private void ShowSubscriptionInfo(int SubscriptionDaysLeftint)
+        {
+            var SubscriptionInfoDialog = new Dlg_SubscriptionInfo(SubscriptionDaysLeftint, AppName, SubscriptionCommandName);
+            SubscriptionInfoDialog.Show();
         }
 
         #endregion
@@ -516,7 +520,7 @@ namespace JalveBex
         {
             if (!mvar_SecurityProblem)
             {
-                SubscriptionDialog = new Dlg_License(this)
+                var SubscriptionDialog = new Dlg_License(this)
                 {
                     Title = "\"" + AppName + "\" prenumerata (liko " + mvar_SubscriptionDaysLeft.ToString() + " d.)"
                 };

@@ -21,6 +21,42 @@ namespace ZKada
 
         public static double gsLTS;
 
+        public void Initialize()
+        {
+            var asm = System.Reflection.Assembly.GetExecutingAssembly();
+            MyAssemblyPath = System.IO.Path.GetDirectoryName(asm.Location);
+            MyAssemblyName = asm.GetName().Name;
+            gsLTS = 1.0;
+            DataSet = new ZKadaDataSet();
+            MyActivityDetails = new ActivityDetails();
+
+            var buyer = new JalveBex.BuyerData();
+            MyActivityDetails.SetBuyerData(ref buyer);
+            // Licencijos serverio adresas – šios mašinos nustatymas
+            var licData = new JalveBex.LicenseData("Dravirio", "ZKada", "ZKada – AutoCAD papildinys žemės sklypų kadastrinių matavimų bylų rengimui",
+                "ZKada-Dravirio-M", "ZKada-Dravirio-U", "ZK3_PRENUMERATA", "ZK3_VEIKLOS_DUOMENYS",
+                "http://localhost/", "zkada/licencija.php", "zkada:zkada", true);
+            AppLicense = new JalveBex.Dravirio_License(licData, buyer);
+            AppLicense.InitializeLicense();
+        }
+
+        public void Terminate()
+        {
+        }
+
+        [CommandMethod("ZKADA3", "ZK3_PRENUMERATA", CommandFlags.Modal)]
+        public void ZK3_PRENUMERATA()
+        {
+            AppLicense.ShowSubscriptionDialog();
+        }
+
+        [CommandMethod("ZKADA3", "ZK3_VEIKLOS_DUOMENYS", CommandFlags.Modal)]
+        public void ZK3_VEIKLOS_DUOMENYS()
+        {
+            var dlg = new ZKada.Dialogs.VeiklosDuomenys.Dlg_ActivityDetails();
+            Application.ShowModalWindow(Application.MainWindow.Handle, dlg, true);
+        }
+
         #region MyCommands
 
         private void InsertMyBlocksJig(string BlockName, string message)
