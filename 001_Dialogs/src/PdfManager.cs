@@ -5,7 +5,6 @@ using PdfSharp.Pdf.Advanced;
 using PdfSharp.Pdf.Content;
 using PdfSharp.Pdf.Content.Objects;
 using PdfSharp.Pdf.IO;
-using SeekTrace;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -13,7 +12,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Resources;
-using static SeekTrace.SetText;
 
 
 internal static partial class PdfManager

@@ -1,4 +1,27 @@
 using System;
+using System.Text.RegularExpressions;
+
+public static class MyConstants
+{
+    // Numeriai
+    public static readonly Regex yraKadastroNr = new Regex(@"^\d{4}/\d{4}:\d{4}$");                 // 4400/0012:0345
+    public static readonly Regex yraUnikalusNr = new Regex(@"^\d{4}-\d{4}-\d{4}(:\d{1,4})?$");      // 4400-1234-5678 arba 4400-1234-5678:0001
+    public static readonly Regex yraGretimybesEilesNr = new Regex(@"^\d{1,3}(-\d{1,3})*$");          // gretimybės žymė plane: 1 arba 1-2
+    // NTR išrašo skyrių įrašų numeriai: 2.1. daiktai, 4.1. savininkai, 5.1. patikėtiniai, 6.1. kitos daiktinės teisės
+    public static readonly Regex yraDaiktoNrNTR = new Regex(@"^2\.\d+\.$");
+    public static readonly Regex yraSavininkoNrNTR = new Regex(@"^4\.\d+\.$");
+    public static readonly Regex yraPatiketinioNrNTR = new Regex(@"^5\.\d+\.$");
+    public static readonly Regex yraKitosDaiktinesTeisesNrNTR = new Regex(@"^6\.\d+\.$");
+    // Įvedami simboliai (PreviewTextInput)
+    public static readonly Regex inputPositiveIntegerNumber = new Regex(@"^[0-9]+$");
+    public static readonly Regex inputKadastroNr = new Regex(@"^[0-9/:]+$");
+    public static readonly Regex inputUnikalusNr = new Regex(@"^[0-9:-]+$");
+    // Sluoksniai
+    public const string DirvozemioVertinimoSluoksnis = "ZK3_Dirvozemio_vertinimas";
+    public const string MiskoSklypuSluoksnis = "ZK3_Misko_sklypai";
+    // Gatvių tipų santrumpos (su tarpu priekyje, kad nesutaptų su žodžio dalimi)
+    public static readonly string[] GatviuSantrumpos = { " g.", " al.", " pr.", " pl.", " skg.", " tak.", " a.", " kel.", " krant.", " aklg.", " skv.", " aplinkl.", " tilt." };
+}
 
 namespace ZKada
 {

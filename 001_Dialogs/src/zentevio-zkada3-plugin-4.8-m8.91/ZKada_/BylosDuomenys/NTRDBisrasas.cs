@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static MyConstants;
-using static MyCommands;
+using static ZKada.MyCommands;
 
 namespace ZKada
 {
