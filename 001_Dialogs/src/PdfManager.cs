@@ -19,6 +19,21 @@ internal static partial class PdfManager
     private static List<CMapGlyph> AGL;
 
     /// <summary>
+    /// Adobe Glyph List (Duomenys/glyphlist.txt, eilutes "pavadinimas;XXXX") i AGL
+    /// </summary>
+    private static void Initialize_AGL()
+    {
+        AGL = new List<CMapGlyph>();
+        string failas = Path.Combine(Path.GetDirectoryName(typeof(PdfManager).Assembly.Location), "Duomenys", "glyphlist.txt");
+        foreach (string eilute in File.ReadAllLines(failas))
+        {
+            string[] dalys = eilute.Split(';');
+            if (!eilute.StartsWith("#") && dalys.Length == 2)
+                AGL.Add(new CMapGlyph { GlyphName = dalys[0], UnicodeValue = dalys[1] });
+        }
+    }
+
+    /// <summary>
     /// Create List of PdfFonts (Text Encoded) as Key - Value Pairs for Key = "/Fx" and Value = FontTextObject (Glyph_IDs in Hexadecimal Format)
     /// </summary>
     /// <param name="PDFTextObject"></param>

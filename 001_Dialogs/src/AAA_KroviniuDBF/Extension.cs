@@ -420,7 +420,7 @@ namespace ZKada
                 if (Hectares > 0)
                 {
                     Hectares = Hectares * 10000.0;                    
-                    plotasKvm = (int)Hectares;
+                    plotasKvm = (int)Math.Round(Hectares);
                 }
             }
             return plotasKvm;

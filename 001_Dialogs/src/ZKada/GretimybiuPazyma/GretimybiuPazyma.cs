@@ -13,7 +13,7 @@ namespace ZKada
         public GretimybiuPazyma(string pdfFile)
         {
             Gretimybes = new Dictionary<string, Gretimybe>();
-            List<string> pdftexts = PdfManager.ExtractPDFTexts(PdfReader.Open(pdfFile, PdfDocumentOpenMode.ReadOnly));
+            List<string> pdftexts = PdfManager.ExtractPDFTexts(PdfReader.Open(pdfFile, PdfDocumentOpenMode.Import));
             bool isValid = false;
             if (pdftexts.Count > 0 && pdftexts[0].StartsWith("PAŽYMA APIE GRETIMŲ") && pdftexts.Count > 9 && pdftexts[9].StartsWith("Kadastr"))
             {isValid= true;}

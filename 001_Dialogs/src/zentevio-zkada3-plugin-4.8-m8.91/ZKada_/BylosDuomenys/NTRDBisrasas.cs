@@ -27,7 +27,7 @@ namespace ZKada
 
         public NTRDBisrasas(string pdfFile)
         {
-            List<string> pdftexts = PdfManager.ExtractPDFTexts(PdfReader.Open(pdfFile, PdfDocumentOpenMode.ReadOnly));
+            List<string> pdftexts = PdfManager.ExtractPDFTexts(PdfReader.Open(pdfFile, PdfDocumentOpenMode.Import));
             bool yraRegistroNr = false, yraRegTipo = false, yraAdreso = false, yraAdresoEilutes = false, yraZemesSklypoDuomenys = false, yraStatiniuDuomenys = false, yraSavininkuDuomenys = false, yraPatiketiniuDuomenys = false, yraServitutuDuomenys = false;
             int i;
 
@@ -442,7 +442,7 @@ namespace ZKada
                                 if (dtext.IsNumeric())
                                     NTRstatinys.CentroKoordinateY = dtext.ToMyDouble(out _);
 
-                                yraCentroX = true;
+                                yraCentroY = true;
                             }
 
                             i++;
