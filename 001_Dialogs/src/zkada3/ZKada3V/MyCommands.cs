@@ -21,24 +21,9 @@ using System.IO.Compression;
 
 using System.Xml.Schema;
 
-using ZKada.Dialogs.ZemesSklypai;
-using ZKada.Dialogs.ZeKadastras;
 using ZKada.Dialogs.PlotoPaklaida;
-using ZKada.Dialogs.ProjektiniaiPlotai;
-using ZKada.Dialogs.ZemesNaudotojai;
 using ZKada.Dialogs.SluoksniaiOnOff;
-using ZKada.Dialogs.Kv_ZenkliukuZymejimas;
-using ZKada.Dialogs.Kv_ZenkliukuAtributuNuskaitymas;
-using ZKada.Dialogs.Kv_ZenkliukuAtributuAtnaujinimas;
-using ZKada.Dialogs.Kv_ZenkliuRySarasas;
-using ZKada.Dialogs.Kv_AtributuValidumoZymejimas;
-using ZKada.Dialogs.PERZIURA_Stulpeliai;
-using ZKada.Dialogs.DBPointerai;
-using ZKada.Dialogs.SklypuAliguSkaiciavimas;
-using ZKada.Dialogs.SklypuTekstines;
 using ZKada.Dialogs.BlokoAtributuRedaktorius;
-using ZKada.Dialogs.SklypuLaukai;
-using ZKada.Dialogs.ProjektoApimtis;
 using ZKada.Dialogs.SklypaiIsvadai;
 using System.Diagnostics;
 using System.Runtime;
@@ -55,8 +40,6 @@ using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Windows.Data;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices.Core;
-using ZKada.Dialogs.Sklypai.NereikiaisIkirminis;
-using ZKada.Dialogs.Sklypai.SkaiciuojuIkirminis;
 
 namespace ZKada
 {
@@ -436,8 +419,8 @@ namespace ZKada
 
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                List<PolylinesPolygon> Sklypuribos = Extensions.GetPolylinesPolygon(ribaLauztys, tr);
-                List<PolylinesPolygon> Projauribos = Extensions.GetPolylinesPolygon(sklypai, tr);
+                List<PolylinesPolygon> Sklypuribos = Extensions.GetPolylinesPolygon(sklypai, tr);
+                List<PolylinesPolygon> Projauribos = Extensions.GetPolylinesPolygon(ribaLauztys, tr);
 
                 if (Sklypuribos.Count > 0 && Projauribos.Count > 0)
                 {

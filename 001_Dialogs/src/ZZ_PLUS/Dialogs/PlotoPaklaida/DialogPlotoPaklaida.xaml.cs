@@ -3,7 +3,7 @@ using Autodesk.AutoCAD.EditorInput;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static MyCommands;
+using static ZKada.MyCommands;
 
 namespace ZKada.Dialogs.PlotoPaklaida
 {
@@ -15,6 +15,7 @@ namespace ZKada.Dialogs.PlotoPaklaida
         public DialogPlotoPaklaida(Transaction acTrans)
         {
             InitializeComponent();
+            cbKartografineMedziaga.ItemsSource = DataSet.KartografineMedziaga.Pavadinimai;
             m_acTrans = acTrans;
         }
 
