@@ -296,7 +296,7 @@ namespace ZKada
                                     
                                 acTable.Cells[20, 0].TextString = butusAdr;
                                 acTable.Rows[21].Height = 6.05;
-                                acTable.Cells[21, 0].TextString = "  " + kv.TekstasKvieciameJus + sklid + sklid2 + ", ribas.";
+                                acTable.Cells[21, 0].TextString = "  " + kv.TekstasKvieciameJus + sklid + " " + sklid2 + ", ribas.";
                                 acTable.Cells[22, 0].TextString = kontaktas;
                                 acTable.Cells[23, 0].TextString = firm3;
                                 acTable.Cells[26, 7].TextString = vardas;

@@ -45,7 +45,7 @@ namespace ZKada.Dialogs.GretimybesDuomenys
             object curr = dgSavininkai.SelectedItem;
             if (curr != null)
             {
-                int idx = ((ZemesSklypoKadastroDuomenys.Savininkas)curr).EilesNr - 1;
+                int idx = ((ZemesSklypoKadastroDuomenys.RPgretimybe.RPgretimybesSavininkas)curr).EilesNr - 1;
                 m_rpGretimybe.GretimybesSavininkai.Insert(idx, new ZemesSklypoKadastroDuomenys.RPgretimybe.RPgretimybesSavininkas());
             }
         }
@@ -54,7 +54,7 @@ namespace ZKada.Dialogs.GretimybesDuomenys
             object curr = dgSavininkai.SelectedItem;
             if (curr != null)
             {
-                int idx = ((ZemesSklypoKadastroDuomenys.Savininkas)curr).EilesNr;
+                int idx = ((ZemesSklypoKadastroDuomenys.RPgretimybe.RPgretimybesSavininkas)curr).EilesNr;
                 m_rpGretimybe.GretimybesSavininkai.Insert(idx, new ZemesSklypoKadastroDuomenys.RPgretimybe.RPgretimybesSavininkas());
             }
         }
