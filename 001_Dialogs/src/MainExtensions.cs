@@ -397,6 +397,8 @@ namespace ZKada
         /// <param name="FieldNames"></param>
         /// <param name="FieldNamePrefix"></param>
         /// <returns></returns>
+        public static Dictionary<string, string> GetXDataValues(this Entity ent, List<string> FieldNames) => GetXDataValues(ent, FieldNames, "");
+
         public static Dictionary<string, string> GetXDataValues(this Entity ent, List<string> FieldNames, string FieldNamePrefix)
         {
 
@@ -766,6 +768,8 @@ namespace ZKada
         /// <param name="Tag">Tag der Attributreferenz.</param>
         /// <param name="mode">Öffnungsmodus.</param>
         /// <returns></returns>
+        public static AttributeReference GetAttributeReference(this BlockReference BlockRef, Transaction acTrans, string Tag) => GetAttributeReference(BlockRef, acTrans, Tag, OpenMode.ForRead);
+
         public static AttributeReference GetAttributeReference(this BlockReference BlockRef, Transaction acTrans, string Tag, OpenMode mode)
         {
 

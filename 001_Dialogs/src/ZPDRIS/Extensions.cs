@@ -238,6 +238,9 @@ namespace ZKada
             return ent;
         }
 
+        public static void WriteZpdrisEntityData(this Database db, Entity ent, Transaction t, Editor ed, Dictionary<string, string> data, HashSet<ZKadaDataSet.ZpdrisAtributiniaiLaukai_Row> ZPDRIS_EO_AtributiniaiLaukai, string ZPDRIS_EO_AnotacijosLaukas)
+            => ent.WriteZpdrisEntityData(db, t, ed, data, ZPDRIS_EO_AtributiniaiLaukai, ZPDRIS_EO_AnotacijosLaukas);
+
         public static void WriteZpdrisEntityData(this Entity ent, Database db, Transaction t, Editor ed, Dictionary<string, string> data, HashSet<ZKadaDataSet.ZpdrisAtributiniaiLaukai_Row> ZPDRIS_EO_AtributiniaiLaukai, string ZPDRIS_EO_AnotacijosLaukas)
         {
             DBDictionary attData = ent.OpenEntityAttributeDictionary(t, OpenMode.ForWrite);
@@ -352,6 +355,10 @@ namespace ZKada
             }
         }
 
+        public static void FillPublicPropreties(this object self, Type myType, object myObject, Dictionary<int, string> dataMapping, List<string> dataList) => myType.FillPublicPropreties(myObject, dataMapping, dataList);
+
+        public static void FillPublicPropreties(this object self, Dictionary<int, string> dataMapping, List<string> dataList) => self.GetType().FillPublicPropreties(self, dataMapping, dataList);
+
         public static void FillPublicPropreties(this Type myType, object myObject, Dictionary<int, string> dataMapping, List<string> dataList)
         {
             for (int i = 0; i < dataList.Count; i++)
@@ -408,6 +415,10 @@ namespace ZKada
             }
         }
 
+        public static void InitializePublicPropreties(this object self, Type myType, object myObject, Dictionary<int, string> dataMapping) => myType.InitializePublicPropreties(myObject, dataMapping);
+
+        public static void InitializePublicPropreties(this object self, Dictionary<int, string> dataMapping) => self.GetType().InitializePublicPropreties(self, dataMapping);
+
         public static void InitializePublicPropreties(this Type myType, object myObject, Dictionary<int, string> dataMapping)
         {
             foreach (string key in dataMapping.Values)
@@ -430,6 +441,10 @@ namespace ZKada
                 }
             }
         }
+
+        public static List<string> GetPublicPropertiesValuesList(this object self, Type myType, object myObject, Dictionary<int, string> dataMapping) => myType.GetPublicPropertiesValuesList(myObject, dataMapping);
+
+        public static List<string> GetPublicPropertiesValuesList(this object self, Dictionary<int, string> dataMapping) => self.GetType().GetPublicPropertiesValuesList(self, dataMapping);
 
         public static List<string> GetPublicPropertiesValuesList(this Type myType, object myObject, Dictionary<int, string> dataMapping)
         {

@@ -414,6 +414,9 @@ namespace ZKada
         }
 
 
+        public static void SetLayer(this Database db, Transaction acTrans, string Name, short ColorIndex, string Linetype, LineWeight LineWeight, string Description, bool SetCurrent, bool IsPlottable = true, bool ChangePropsOnExisting = false)
+            => SetLayer(db, acTrans, Name, ColorIndex, Linetype, (int)LineWeight, Description, SetCurrent, IsPlottable, ChangePropsOnExisting);
+
         public static void SetLayer(this Database db, Transaction acTrans, string Name, short ColorIndex, string Linetype, int LineWeight, string Description, bool SetCurrent, bool IsPlottable = true, bool ChangePropsOnExisting = false)
         {
             LayerTable layerTable = (LayerTable)acTrans.GetObject(db.LayerTableId, OpenMode.ForRead);
@@ -549,6 +552,8 @@ namespace ZKada
 
             return recordToWrite;
         }
+
+        public static BlockTableRecord GetModelSpace(this Database db, Transaction acTrans) => GetModelSpace(db, acTrans, OpenMode.ForRead);
 
         public static BlockTableRecord GetModelSpace(this Database db, Transaction acTrans, OpenMode mode)
         {

@@ -341,6 +341,74 @@ namespace ZKada
             return true;
         }
 
+        /// <summary>
+        /// Ar taškas yra uždaroje polilinijoje (ar ant jos ribos). Teigiama tolerancija ribą praplečia, neigiama – susiaurina.
+        /// </summary>
+        public static bool IsInClosedPolyline(this Point2d pt, Polyline OuterPolyline, double tolerance)
+        {
+            const long m = 100000;
+            List<List<IntPoint>> konturai = new List<List<IntPoint>> { OuterPolyline.ToClippPath(m) };
+            if (tolerance != 0)
+            {
+                ClipperOffset co = new ClipperOffset();
+                co.AddPaths(konturai, JoinType.jtMiter, EndType.etClosedPolygon);
+                co.Execute(ref konturai, tolerance * m);
+            }
+            return konturai.Exists(k => Clipper.PointInPolygon(ToIntPoint(pt, m), k) != 0);
+        }
+
+        public static bool IsOnPolylinesPolygon(this Point2d p, PolylinesPolygon pp, Transaction acTrans, double tolerance)
+        {
+            if (!p.IsInClosedPolyline((Polyline)acTrans.GetObject(pp.OuterPolyline, OpenMode.ForRead), tolerance)) return false;
+            foreach (ObjectId id in pp.InnerPolylines)
+            {
+                if (p.IsInClosedPolyline((Polyline)acTrans.GetObject(id, OpenMode.ForRead), -tolerance)) return false;
+            }
+            return true;
+        }
+
+        public static IntPoint ToIntPoint(Point2d p, long DoubleToLongMultiplier)
+        {
+            return new IntPoint((long)Math.Round(p.X * DoubleToLongMultiplier), (long)Math.Round(p.Y * DoubleToLongMultiplier));
+        }
+
+        public static Point2d ToPoint2d(this Point3d p) => new Point2d(p.X, p.Y);
+
+        public static Point3d ToPoint3d(this Point2d p) => new Point3d(p.X, p.Y, 0);
+
+        /// <summary>
+        /// Lanko taškai nuo pradžios iki pabaigos, kad stygos aukštis neviršytų tolerancijos.
+        /// </summary>
+        public static List<Point2d> GetSamplePointsbyTolerance(this CircularArc2d arc, double chordHeightTolerance)
+        {
+            double r = arc.Radius;
+            double kampas = arc.IncludedAngle;
+            int n = 1;
+            if (chordHeightTolerance > 0 && chordHeightTolerance < r)
+            {
+                n = Math.Max(1, (int)Math.Ceiling(kampas / (2 * Math.Acos(1 - chordHeightTolerance / r))));
+            }
+            double a0 = Math.Atan2(arc.StartPoint.Y - arc.Center.Y, arc.StartPoint.X - arc.Center.X);
+            double kryptis = arc.IsClockWise ? -1 : 1;
+            List<Point2d> taskai = new List<Point2d> { arc.StartPoint };
+            for (int k = 1; k < n; k++)
+            {
+                double a = a0 + kryptis * kampas * k / n;
+                taskai.Add(new Point2d(arc.Center.X + r * Math.Cos(a), arc.Center.Y + r * Math.Sin(a)));
+            }
+            taskai.Add(arc.EndPoint);
+            return taskai;
+        }
+
+        public static void Zoom(Autodesk.AutoCAD.EditorInput.Editor ed, Extents3d ext)
+        {
+            ViewTableRecord view = ed.GetCurrentView();
+            view.CenterPoint = new Point2d((ext.MinPoint.X + ext.MaxPoint.X) / 2, (ext.MinPoint.Y + ext.MaxPoint.Y) / 2);
+            view.Height = ext.MaxPoint.Y - ext.MinPoint.Y;
+            view.Width = ext.MaxPoint.X - ext.MinPoint.X;
+            ed.SetCurrentView(view);
+        }
+
         public static bool IsInClosedPolyline(this Polyline InnerPolyline, Polyline OuterPolyline, double tolerance)
         {
             bool toReturn = true;
