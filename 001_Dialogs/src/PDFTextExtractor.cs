@@ -267,7 +267,7 @@ internal static partial class PdfManager
     #region [ HEX to char Conversion ]
     private static char[] HexEncodedStringToCharArray(string s)
     {
-        s = s.Replace((char)32, (char)0);
+        s = s.Replace(((char)32).ToString(), "").Replace("\n", "").Replace("\r", "");
         if ((s.Length & 1) == 1)
         {
             throw new FormatException("Odd string length when even string length is required.");

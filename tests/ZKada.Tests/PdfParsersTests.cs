@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.Advanced;
+using Xunit;
+using ZKada;
+
+// PDF skaitymas (PdfManager), gretimybių pažyma, NTR išrašas: PDF sukuriami teste su PDFsharp.
+public class PdfParsersTests : IDisposable
+{
+    // Lietuviškos raidės ir kabutės /Differences lentelėje nuo kodo 128 (AGL pavadinimai)
+    const string Raides = "ąčęėįšųūžĄČĘĖĮŠŲŪŽ„“";
+    static readonly string[] Glifai = { "aogonek", "ccaron", "eogonek", "edotaccent", "iogonek", "scaron", "uogonek", "umacron", "zcaron",
+        "Aogonek", "Ccaron", "Eogonek", "Edotaccent", "Iogonek", "Scaron", "Uogonek", "Umacron", "Zcaron", "quotedblbase", "quotedblleft" };
+    readonly List<string> failai = new List<string>();
+
+    public PdfParsersTests()
+    {
+        if (MyCommands.DataSet == null) MyCommands.DataSet = new ZKadaDataSet();
+    }
+    public void Dispose() { foreach (var f in failai) File.Delete(f); }
+
+    // Kiekviena eilutė - atskiras BT..ET blokas su /F1 (Type1, /Encoding /Differences); extra - papildomas turinys.
+    string Pdf(IEnumerable<string> eilutes, string extra = "", Action<PdfDocument, PdfDictionary> papildyti = null)
+    {
+        var doc = new PdfDocument();
+        var page = doc.AddPage();
+        var diffs = new PdfArray(doc, new PdfInteger(128));
+        foreach (var g in Glifai) diffs.Elements.Add(new PdfName("/" + g));
+        var enc = new PdfDictionary(doc);
+        enc.Elements["/Type"] = new PdfName("/Encoding");
+        enc.Elements["/Differences"] = diffs;
+        var fonts = new PdfDictionary(doc);
+        fonts.Elements["/F1"] = Sriftas(doc, "/Encoding", enc);
+        papildyti?.Invoke(doc, fonts);
+        page.Resources.Elements["/Font"] = fonts;
+        var turinys = new List<byte>();
+        int y = 820;
+        foreach (var e in eilutes)
+        {
+            turinys.AddRange(Encoding.ASCII.GetBytes($"BT\n/F1 8 Tf\n30 {y -= 9} Td\n("));
+            foreach (char c in e)
+                turinys.AddRange(Raides.IndexOf(c) >= 0 ? new[] { (byte)(128 + Raides.IndexOf(c)) }
+                    : Encoding.ASCII.GetBytes(c == '(' || c == ')' || c == '\\' ? "\\" + c : c.ToString()));
+            turinys.AddRange(Encoding.ASCII.GetBytes(") Tj\nET\n"));
+        }
+        turinys.AddRange(Encoding.ASCII.GetBytes(extra));
+        page.Contents.CreateSingleContent().Stream.Value = turinys.ToArray();
+        string failas = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+        doc.Save(failas);
+        failai.Add(failas);
+        return failas;
+    }
+
+    static PdfReference Sriftas(PdfDocument doc, string raktas, PdfItem reiksme)
+    {
+        var f = new PdfDictionary(doc);
+        f.Elements["/Type"] = new PdfName("/Font");
+        f.Elements["/Subtype"] = new PdfName("/Type1");
+        f.Elements["/BaseFont"] = new PdfName("/Helvetica");
+        f.Elements[raktas] = reiksme;
+        doc.Internals.AddObject(f);
+        return f.Reference;
+    }
+
+    static List<string> Tekstai(string failas) =>
+        (List<string>)typeof(NTRDBisrasas).Assembly.GetType("PdfManager").GetMethod("ExtractPDFTexts")
+            .Invoke(null, new object[] { PdfSharp.Pdf.IO.PdfReader.Open(failas, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import) });
+
+    [Fact]
+    public void ExtractPDFTexts_DecodesDifferencesGlyphNamesAndToUnicodeHexWithSpaces()
+    {
+        // /F2: ToUnicode CMap (bfchar ir bfrange), šešioliktainė eilutė su tarpu ir nauja eilute
+        string failas = Pdf(new[] { "Žemės ūkio naudmenų našumo balas: (ĄČĘĖĮŠŲŪŽ) „UAB“" },
+            "BT\n/F2 8 Tf\n30 100 Td\n<0001 0002\n0003> Tj\nET\n",
+            (doc, fonts) =>
+            {
+                var cmap = new PdfDictionary(doc);
+                doc.Internals.AddObject(cmap);
+                cmap.CreateStream(Encoding.ASCII.GetBytes(
+                    "begincmap\n1 beginbfchar\n<0001> <0160>\nendbfchar\n1 beginbfrange\n<0002> <0003> <0061>\nendbfrange\nendcmap\n"));
+                fonts.Elements["/F2"] = Sriftas(doc, "/ToUnicode", cmap.Reference);
+            });
+
+        Assert.Equal(new[] { "Žemės ūkio naudmenų našumo balas: (ĄČĘĖĮŠŲŪŽ) „UAB“", "Šab" }, Tekstai(failas));
+    }
+
+    static readonly string[] PazymosPradzia = { "PAŽYMA APIE GRETIMŲ ŽEMĖS SKLYPŲ SAVININKUS", "Nekilnojamojo turto registras", "Užsakovas:",
+        "Jonas Matininkas", "Sklypas:", "7940/0003:123", "Data:", "2024-03-15", "Eil. Nr.", "Kadastro Nr." };
+
+    [Fact]
+    public void GretimybiuPazyma_ParsesNeighboursOwnersAndAddresses()
+    {
+        var g = new GretimybiuPazyma(Pdf(PazymosPradzia.Concat(new[] {
+            "* 794000030124", "1", "JONAS JONAITIS, 1960-01-01, Sodų g. 5 Bražuolės k. LT-21100 Trakų r. sav.", "440012345678",
+            "794000030125", "2", "UAB „MEDIS“, 123456789, Kauno g. 1 LT-44100 Kaunas", "440099990002",
+            // tas pats gretimas sklypas kitoje eilutėje: savininkai sujungiami
+            "794000030125", "2", "PETRAS PETRAITIS, 1970-03-03, Liepų al. 3-4 LT-01100 Vilnius", "440099990002", "Pažymą parengė" })));
+
+        Assert.Equal("2024-03-15", g.Data);
+        Assert.Equal(new[] { "4400-1234-5678", "4400-9999-0002" }, g.Gretimybes.Keys);
+        var pirma = g.Gretimybes["4400-1234-5678"];
+        Assert.Equal("7940/0003:0124", pirma.KadastroNumeris);
+        Assert.Equal("JONAS JONAITIS, 1960-01-01|Sodų g. 5 Bražuolės k. LT-21100 Trakų r. sav.", pirma.ToListSavininkaiAdresai());
+        var antra = g.Gretimybes["4400-9999-0002"];
+        Assert.Equal("7940/0003:0125", antra.KadastroNumeris);
+        Assert.Equal("UAB „MEDIS“, 123456789|Kauno g. 1 LT-44100 Kaunas; PETRAS PETRAITIS, 1970-03-03|Liepų al. 3-4 LT-01100 Vilnius",
+            antra.ToListSavininkaiAdresai());
+
+        // ne pažyma: nėra gretimybių
+        Assert.Empty(new GretimybiuPazyma(Pdf(new[] { "Kitas dokumentas", "1", "440012345678" })).Gretimybes);
+    }
+
+    [Fact]
+    public void AdresasSiuntai_SplitsStreetHouseFlatSettlementAndPostcode()
+    {
+        var miestas = new AdresasSiuntai("Liepų al. 3-4 LT-01100 Vilnius");
+        Assert.Equal(("Liepų al.", "3", "4", "Vilnius", "01100"), (miestas.Gatve, miestas.Namas, miestas.Butas, miestas.Gyvenviete, miestas.PastoKodas));
+
+        var kaimas = new AdresasSiuntai("Gamtininkų skg. 19-1 Granarių k. LT-21100 Trakų r. sav.");
+        Assert.Equal(("Gamtininkų skg.", "19", "1", "Granarių k.", "21100"), (kaimas.Gatve, kaimas.Namas, kaimas.Butas, kaimas.Gyvenviete, kaimas.PastoKodas));
+
+        var beGatves = new AdresasSiuntai("6-2 Rodūnios k. LT-17400 Lietuva");
+        Assert.Equal(("", "6", "2", "Rodūnios k.", "17400"), (beGatves.Gatve, beGatves.Namas, beGatves.Butas, beGatves.Gyvenviete, beGatves.PastoKodas));
+        Assert.Equal("P2P_3_XS;;Jonas;;;6;2;Rodūnios k.;17400;;;LT;;;20;;1;;;;;kvietimas;;;;;;;;", beGatves.GetSiuntosDuomenuEilute("Jonas", "kvietimas"));
+    }
+}
