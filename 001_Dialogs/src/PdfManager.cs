@@ -19,12 +19,12 @@ internal static partial class PdfManager
     private static List<CMapGlyph> AGL;
 
     /// <summary>
-    /// Adobe Glyph List (Duomenys/glyphlist.txt, eilutes "pavadinimas;XXXX") i AGL
+    /// Adobe Glyph List (glyphlist.txt šalia ZKada.dll, eilutes "pavadinimas;XXXX") i AGL
     /// </summary>
     private static void Initialize_AGL()
     {
         AGL = new List<CMapGlyph>();
-        string failas = Path.Combine(Path.GetDirectoryName(typeof(PdfManager).Assembly.Location), "Duomenys", "glyphlist.txt");
+        string failas = Path.Combine(Path.GetDirectoryName(typeof(PdfManager).Assembly.Location), "glyphlist.txt");
         foreach (string eilute in File.ReadAllLines(failas))
         {
             string[] dalys = eilute.Split(';');
