@@ -53,7 +53,7 @@ namespace ZKada.Tests
             return output.ToString().Substring(start);
         }
 
-        public static Database Db => Application.DocumentManager.MdiActiveDocument.Database;
+        public static Database Db => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
 
         // The model space entities of type T (opened for read in a transaction that is then closed).
         public static List<T> Entities<T>() where T : Entity
@@ -90,7 +90,7 @@ namespace ZKada.Tests
             {
                 Thread.Sleep(50);
                 Form[] forms;
-                try { forms = Application.OpenForms.Cast<Form>().ToArray(); }
+                try { forms = System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray(); }
                 catch (InvalidOperationException) { continue; }
                 foreach (var form in forms.Where(f => f.GetType().FullName == "System.Windows.Forms.MessageBox+MessageBoxForm" && !answered.Contains(f)))
                 {

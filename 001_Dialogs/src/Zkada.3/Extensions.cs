@@ -5,7 +5,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Colors;
-using static ZKadaDataSet;
+using static ZKada.ZKadaDataSet;
 using Autodesk.AutoCAD.EditorInput;
 
 namespace ZKada
