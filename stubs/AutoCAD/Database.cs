@@ -55,13 +55,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         readonly List<ObjectId> list = new List<ObjectId>();
         public ObjectIdCollection() { }
-        public ObjectIdCollection(ObjectId[] ids) { list.AddRange(ids); }
         public int Count => list.Count;
         public ObjectId this[int i] { get => list[i]; set => list[i] = value; }
         public int Add(ObjectId id) { list.Add(id); return list.Count - 1; }
         public bool Contains(ObjectId id) => list.Contains(id);
         public void Remove(ObjectId id) => list.Remove(id);
-        public void Clear() => list.Clear();
         public IEnumerator<ObjectId> GetEnumerator() => list.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => list.GetEnumerator();
     }
@@ -103,12 +101,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal List<KeyValuePair<string, List<TypedValue>>> XDataList = new List<KeyValuePair<string, List<TypedValue>>>();
         public Database Database { get; internal set; }
         public ObjectId ObjectId => Database == null ? ObjectId.Null : new ObjectId(this);
-        public ObjectId Id => ObjectId;
-        public ObjectId OwnerIdValue => OwnerId;
         public bool IsErased { get; internal set; }
         public bool IsWriteEnabled { get; internal set; } = true;
         public bool IsReadEnabled => true;
-        public bool IsNewObject => Database == null;
         public AnnotativeStates Annotative { get; set; } = AnnotativeStates.NotApplicable;
         public ObjectId ExtensionDictionary { get; internal set; }
         internal string HandleText => Handle.ToString("X");
@@ -282,7 +277,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         readonly List<DBObject> opened = new List<DBObject>();
         bool ended;
         internal Transaction(Database d) { db = d; }
-        public TransactionManager TransactionManager => db.TransactionManager;
 
         internal static DBObject Open(ObjectId id, OpenMode mode, bool openErased, Transaction tr)
         {
@@ -295,7 +289,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         public DBObject GetObject(ObjectId id, OpenMode mode) => Open(id, mode, false, this);
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => Open(id, mode, openErased, this);
-        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased, bool forceOpenOnLockedLayer) => Open(id, mode, openErased, this);
 
         /// <summary>The object was added to the database (AppendEntity/Add/SetAt); nothing more to do in memory.</summary>
         public void AddNewlyCreatedDBObject(DBObject obj, bool add) { if (!opened.Contains(obj)) opened.Add(obj); }
@@ -325,9 +318,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         readonly List<Transaction> stack = new List<Transaction>();
         internal TransactionManager(Database d) { db = d; }
         public Transaction StartTransaction() { var t = new Transaction(db); stack.Add(t); return t; }
-        public Transaction StartOpenCloseTransaction() => StartTransaction();
         public Transaction TopTransaction => stack.Count == 0 ? null : stack[stack.Count - 1];
-        public int NumberOfActiveTransactions => stack.Count;
         internal void Pop(Transaction t) => stack.Remove(t);
     }
 
@@ -339,7 +330,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal readonly Dictionary<long, DBObject> Objects = new Dictionary<long, DBObject>();
         internal string CurrentLayoutName = "Model";
 
-        public Database() : this(true, false) { }
         public Database(bool buildDefaultDrawing, bool noDocument)
         {
             TransactionManager = new TransactionManager(this);
@@ -375,7 +365,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (o.Database != null) throw new AcException("eAlreadyInDb");
             o.Database = this; o.Handle = nextHandle++; Objects[o.Handle] = o;
             o.IsErased = false;
-            OnUndo(() => { o.IsErased = true; Objects.Remove(o.Handle); });
+            OnUndo(() => { o.IsErased = true; Objects.Remove(o.Handle); o.Database = null; });
             foreach (var c in o.Owned().ToList()) Register(c);
         }
         internal void OnUndo(Action a) => TransactionManager.TopTransaction?.Undo.Add(a);

@@ -15,24 +15,22 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public enum PromptStatus { OK = 5100, Cancel = -5002, None = 5000, Error = -5001, Keyword = -5005, Other = 5028, Modeless = 5027 }
 
-    public partial class Keyword { public string GlobalName { get; internal set; } public string LocalName { get; internal set; } }
-    public partial class KeywordCollection : IEnumerable<Keyword>
+    public partial class KeywordCollection : IEnumerable<string>
     {
-        readonly List<Keyword> list = new List<Keyword>();
-        public void Add(string globalAndLocalName) => list.Add(new Keyword { GlobalName = globalAndLocalName, LocalName = globalAndLocalName });
-        public void Add(string globalName, string localName) => list.Add(new Keyword { GlobalName = globalName, LocalName = localName });
+        readonly List<string> list = new List<string>();
+        public void Add(string globalAndLocalName) => list.Add(globalAndLocalName);
         public string Default { get; set; }
         public int Count => list.Count;
         /// <summary>The keyword typed: its whole name or a beginning that only it has (case-insensitive).</summary>
         internal string Match(string typed)
         {
             typed = typed.Trim(); if (typed.Length == 0) return null;
-            var exact = list.FirstOrDefault(k => string.Equals(k.LocalName, typed, StringComparison.CurrentCultureIgnoreCase) || string.Equals(k.GlobalName, typed.TrimStart('_'), StringComparison.CurrentCultureIgnoreCase));
-            if (exact != null) return exact.GlobalName;
-            var pre = list.Where(k => k.LocalName.StartsWith(typed, StringComparison.CurrentCultureIgnoreCase)).ToList();
-            return pre.Count == 1 ? pre[0].GlobalName : null;
+            var exact = list.FirstOrDefault(k => string.Equals(k, typed.TrimStart('_'), StringComparison.CurrentCultureIgnoreCase));
+            if (exact != null) return exact;
+            var pre = list.Where(k => k.StartsWith(typed, StringComparison.CurrentCultureIgnoreCase)).ToList();
+            return pre.Count == 1 ? pre[0] : null;
         }
-        public IEnumerator<Keyword> GetEnumerator() => list.GetEnumerator();
+        public IEnumerator<string> GetEnumerator() => list.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => list.GetEnumerator();
     }
 
@@ -42,7 +40,15 @@ namespace Autodesk.AutoCAD.EditorInput
         public string Message { get; set; }
         public KeywordCollection Keywords { get; } = new KeywordCollection();
         public bool AppendKeywordsToMessage { get; set; } = true;
-        internal string Text => (Message ?? "") + (AppendKeywordsToMessage && Keywords.Count > 0 ? " [" + string.Join("/", Keywords.Select(k => k.LocalName)) + "]" : "");
+        /// <summary>The prompt as AutoCAD writes it: keywords and default before the closing colon.</summary>
+        internal string Text(string def = null)
+        {
+            var m = (Message ?? "").TrimEnd(); bool colon = m.EndsWith(":");
+            if (colon) m = m.Substring(0, m.Length - 1).TrimEnd();
+            if (AppendKeywordsToMessage && Keywords.Count > 0) m += " [" + string.Join("/", Keywords) + "]";
+            if (def != null) m += " <" + def + ">";
+            return m + (colon ? ": " : " ");
+        }
     }
     public partial class PromptPointOptions : PromptOptions
     {
@@ -59,8 +65,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public int DefaultValue { get => def; set { def = value; UseDefaultValue = true; } }
         public bool UseDefaultValue { get; set; }
         public bool AllowNone { get; set; }
-        public bool AllowNegative { get; set; } = true;
-        public bool AllowZero { get; set; } = true;
     }
     public partial class PromptStringOptions : PromptOptions
     {
@@ -84,10 +88,7 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         public PromptSelectionOptions() { }
         public string MessageForAdding { get; set; }
-        public string MessageForRemoval { get; set; }
         public bool SingleOnly { get; set; }
-        public bool SinglePickInSpace { get; set; }
-        public bool RejectObjectsOnLockedLayers { get; set; }
     }
 
     public partial class PromptResult
@@ -140,7 +141,6 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         readonly TypedValue[] values;
         public SelectionFilter(TypedValue[] value) { values = value ?? new TypedValue[0]; }
-        public TypedValue[] GetFilter() => values;
 
         internal bool Matches(Entity e)
         {
@@ -244,8 +244,7 @@ namespace Autodesk.AutoCAD.EditorInput
     }
 
     public enum SamplerStatus { OK = 0, NoChange = 1, Cancel = 2 }
-    public enum DragStatus { Normal = 0, Cancel = -5002, None = 5000, Keyword = -5005 }
-    [Flags] public enum UserInputControls { Accept3dCoordinates = 128, NullResponseAccepted = 8, NoZeroResponseAccepted = 2, NoNegativeResponseAccepted = 4, GovernedByOrthoMode = 0x800, NoDwgLimitsChecking = 1 }
+    [Flags] public enum UserInputControls { NoDwgLimitsChecking = 1, NullResponseAccepted = 8, Accept3dCoordinates = 128, GovernedByOrthoMode = 0x800 }
 
     public partial class JigPromptPointOptions : PromptOptions
     {
@@ -265,7 +264,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptPointResult AcquirePoint(JigPromptPointOptions options)
         {
             var o = new PromptPointOptions(options.Message) { AllowNone = (options.UserInputControls & UserInputControls.NullResponseAccepted) != 0, BasePoint = options.BasePoint, UseBasePoint = options.UseBasePoint };
-            foreach (var k in options.Keywords) o.Keywords.Add(k.GlobalName, k.LocalName);
+            foreach (var k in options.Keywords) o.Keywords.Add(k);
             var r = ed.GetPoint(o);
             Last = r;
             return r;
@@ -295,7 +294,6 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         readonly Document doc;
         internal Editor(Document d) { doc = d; }
-        public Document Document => doc;
         public ObjectId CurrentViewportObjectId => ObjectId.Null;
         internal ViewTableRecord View = new ViewTableRecord();
         internal ObjectId[] Implied = new ObjectId[0];
@@ -308,7 +306,7 @@ namespace Autodesk.AutoCAD.EditorInput
         {
             Host.Host.Out.Write(prompt);
             var line = Host.Host.Current?.NextLine();
-            Host.Host.Out.WriteLine(line == null ? "*Cancel*" : line.Length == 0 ? "" : " " + line);
+            Host.Host.Out.WriteLine(line ?? "*Cancel*");
             return line == null || line.Trim().Equals("*CANCEL*", StringComparison.OrdinalIgnoreCase) ? null : line.Trim();
         }
 
@@ -324,12 +322,11 @@ namespace Autodesk.AutoCAD.EditorInput
             return true;
         }
 
-        public PromptPointResult GetPoint(string message) => GetPoint(new PromptPointOptions(message));
         public PromptPointResult GetPoint(PromptPointOptions options)
         {
             while (true)
             {
-                var s = Ask(options.Text);
+                var s = Ask(options.Text());
                 if (s == null) return new PromptPointResult(PromptStatus.Cancel, default(Point3d));
                 if (s.Length == 0) return new PromptPointResult(PromptStatus.None, default(Point3d));
                 if (TryPoint(s, out var p)) return new PromptPointResult(PromptStatus.OK, p);
@@ -339,41 +336,33 @@ namespace Autodesk.AutoCAD.EditorInput
             }
         }
 
-        public PromptIntegerResult GetInteger(string message) => GetInteger(new PromptIntegerOptions(message));
         public PromptIntegerResult GetInteger(PromptIntegerOptions options)
         {
-            var text = options.Text + (options.UseDefaultValue ? " <" + options.DefaultValue + ">" : "");
+            var text = options.Text(options.UseDefaultValue ? options.DefaultValue.ToString() : null);
             while (true)
             {
                 var s = Ask(text);
                 if (s == null) return new PromptIntegerResult(PromptStatus.Cancel, 0);
                 if (s.Length == 0) return options.UseDefaultValue ? new PromptIntegerResult(PromptStatus.OK, options.DefaultValue) : new PromptIntegerResult(PromptStatus.None, 0);
-                if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var v)
-                    && (options.AllowNegative || v >= 0) && (options.AllowZero || v != 0)) return new PromptIntegerResult(PromptStatus.OK, v);
+                if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var v)) return new PromptIntegerResult(PromptStatus.OK, v);
                 var k = options.Keywords.Match(s);
                 if (k != null) return new PromptIntegerResult(PromptStatus.Keyword, 0, k);
                 WriteMessage("\nRequires an integer value or option keyword.");
             }
         }
 
-        public PromptResult GetString(string message) => GetString(new PromptStringOptions(message));
         public PromptResult GetString(PromptStringOptions options)
         {
-            var s = Ask(options.Text + (options.UseDefaultValue ? " <" + options.DefaultValue + ">" : ""));
+            var s = Ask(options.Text(options.UseDefaultValue ? options.DefaultValue : null));
             if (s == null) return new PromptResult(PromptStatus.Cancel, null);
             if (s.Length == 0 && options.UseDefaultValue) return new PromptResult(PromptStatus.OK, options.DefaultValue);
             if (!options.AllowSpaces && s.IndexOf(' ') >= 0) s = s.Substring(0, s.IndexOf(' '));
             return new PromptResult(PromptStatus.OK, s);
         }
 
-        public PromptResult GetKeywords(string message, params string[] globalKeywords)
-        {
-            var o = new PromptKeywordOptions(message); foreach (var k in globalKeywords) o.Keywords.Add(k);
-            return GetKeywords(o);
-        }
         public PromptResult GetKeywords(PromptKeywordOptions options)
         {
-            var text = options.Text + (options.Keywords.Default != null ? " <" + options.Keywords.Default + ">" : "");
+            var text = options.Text(options.Keywords.Default);
             while (true)
             {
                 var s = Ask(text);
@@ -392,12 +381,11 @@ namespace Autodesk.AutoCAD.EditorInput
             }
         }
 
-        public PromptEntityResult GetEntity(string message) => GetEntity(new PromptEntityOptions(message));
         public PromptEntityResult GetEntity(PromptEntityOptions options)
         {
             while (true)
             {
-                var s = Ask(options.Text);
+                var s = Ask(options.Text());
                 if (s == null) return new PromptEntityResult(PromptStatus.Cancel, ObjectId.Null, default(Point3d));
                 if (s.Length == 0) return new PromptEntityResult(options.AllowNone ? PromptStatus.None : PromptStatus.Error, ObjectId.Null, default(Point3d));
                 var k = options.Keywords.Match(s);
@@ -425,14 +413,10 @@ namespace Autodesk.AutoCAD.EditorInput
             return l.Count == 0 ? new PromptSelectionResult(PromptStatus.Error, null) : new PromptSelectionResult(PromptStatus.OK, new SelectionSet(l));
         }
 
-        public PromptSelectionResult SelectAll() => SelectAll(null);
         public PromptSelectionResult SelectAll(SelectionFilter filter) => Result(All(filter, false));
         public PromptSelectionResult SelectImplied() => Result(Implied.Where(i => !i.IsErased));
         public void SetImpliedSelection(ObjectId[] selectedObjects) => Implied = selectedObjects ?? new ObjectId[0];
 
-        public PromptSelectionResult GetSelection() => GetSelection(new PromptSelectionOptions(), null);
-        public PromptSelectionResult GetSelection(SelectionFilter filter) => GetSelection(new PromptSelectionOptions(), filter);
-        public PromptSelectionResult GetSelection(PromptSelectionOptions options) => GetSelection(options, null);
         /// <summary>One typed line: handles separated by spaces, or ALL; the filter drops what does not match.
         /// A command flagged UsePickSet takes the implied (pick-first) selection instead, when there is one.</summary>
         public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
@@ -442,7 +426,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 var imp = Implied; Implied = new ObjectId[0];
                 return Result(imp.Where(i => !i.IsErased && (filter == null || filter.Matches((Entity)i.Obj))));
             }
-            var s = Ask((options.MessageForAdding ?? "\nSelect objects:") + " ");
+            var s = Ask((options.MessageForAdding ?? "\nSelect objects:").TrimEnd() + " ");
             if (s == null) return new PromptSelectionResult(PromptStatus.Cancel, null);
             IEnumerable<ObjectId> ids;
             if (s.Equals("ALL", StringComparison.OrdinalIgnoreCase)) ids = All(filter, true);
@@ -478,8 +462,5 @@ namespace Autodesk.AutoCAD.EditorInput
             => new ViewTableRecord { CenterPoint = View.CenterPoint, Height = View.Height, Width = View.Width, Target = View.Target, ViewDirection = View.ViewDirection, ViewTwist = View.ViewTwist };
         public void SetCurrentView(ViewTableRecord value) => View = value;
         public EditorUserInteraction StartUserInteraction(System.Windows.Window window) => new EditorUserInteraction();
-        public EditorUserInteraction StartUserInteraction(IntPtr hwnd) => new EditorUserInteraction();
-        public void Regen() { }
-        public void UpdateScreen() { }
     }
 }

@@ -30,15 +30,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         string layer = "0", linetype = "ByLayer";
         public string Layer { get => layer; set => layer = Resolve(db => db.LayerTable, value); }
         public string Linetype { get => linetype; set => linetype = Resolve(db => db.LinetypeTable, value); }
-        public ObjectId LayerId => Db?.LayerTable[layer] ?? ObjectId.Null;
-        public ObjectId LinetypeId => Db?.LinetypeTable[linetype] ?? ObjectId.Null;
         public double LinetypeScale { get; set; } = 1;
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByLayer, 256);
         public int ColorIndex { get => Color.ColorIndex; set => Color = Color.FromColorIndex(ColorMethod.ByAci, (short)value); }
         public LineWeight LineWeight { get; set; } = LineWeight.ByLayer;
         public Transparency Transparency { get; set; } = new Transparency(TransparencyMethod.ByLayer);
         public bool Visible { get; set; } = true;
-        public ObjectId BlockId => OwnerId;
         Database Db => Database ?? Database.Working;
 
         // A layer or linetype must exist in the drawing, as in AutoCAD (eKeyNotFound); the record's own spelling is kept.
@@ -109,7 +106,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal List<V> Vs = new List<V>();
         bool closed;
         public Polyline() { }
-        public Polyline(int vertices) { }
         public int NumberOfVertices => Vs.Count;
         public override bool Closed { get => closed; set => closed = value; }
         public bool Plinegen { get; set; }
@@ -131,8 +127,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void SetBulgeAt(int index, double bulge) { var v = Vs[index]; v.B = bulge; Vs[index] = v; }
         public double GetStartWidthAt(int index) => Vs[index].Sw;
         public double GetEndWidthAt(int index) => Vs[index].Ew;
-        public void SetStartWidthAt(int index, double w) { var v = Vs[index]; v.Sw = w; Vs[index] = v; }
-        public void SetEndWidthAt(int index, double w) { var v = Vs[index]; v.Ew = w; Vs[index] = v; }
         int Segments => Vs.Count < 2 ? 0 : closed ? Vs.Count : Vs.Count - 1;
         Point2d Next(int i) => Vs[(i + 1) % Vs.Count].P;
 
@@ -367,7 +361,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public MText() { }
         public string Contents { get; set; } = "";
-        public string Text => Contents;
         public Point3d Location { get; set; }
         public double TextHeight { get; set; } = 0.2;
         public double Width { get; set; }
@@ -527,7 +520,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public HatchLoop GetLoopAt(int loopIndex) => Loops[loopIndex];
         public void RemoveLoopAt(int loopIndex) => Loops.RemoveAt(loopIndex);
         public int NumberOfLoops => Loops.Count;
-        public HatchLoopTypes LoopTypeAt(int i) => Loops[i].LoopType;
         public void SetHatchPattern(HatchPatternType patType, string patName) { PatternType = patType; PatternName = patName; }
         public string PatternName { get; private set; } = "";
         public HatchPatternType PatternType { get; private set; } = HatchPatternType.PreDefined;

@@ -60,7 +60,6 @@ namespace Autodesk.AutoCAD.Host
             var appType = types.FirstOrDefault(t => !t.IsAbstract && typeof(IExtensionApplication).IsAssignableFrom(t));
             if (appType == null) return;
             app = (IExtensionApplication)Activator.CreateInstance(appType);
-            if (Document != null) Document.CommandObjects[appType] = app;
             app.Initialize();
         }
 
@@ -71,7 +70,6 @@ namespace Autodesk.AutoCAD.Host
             db.Filename = fileName ?? Path.Combine(Path.GetTempPath(), "Drawing" + (++drawings) + ".dwg");
             Database.Working = db;
             var doc = new Document(db, db.Filename);
-            if (app != null) doc.CommandObjects[app.GetType()] = app;
             CoreApp.DocumentManager.List.Clear();
             CoreApp.DocumentManager.List.Add(doc);
             CoreApp.DocumentManager.MdiActiveDocument = doc;
@@ -160,7 +158,7 @@ namespace Autodesk.AutoCAD.Host
             Out.WriteLine("Current line-width is " + Entity.F(Db.Plinewid));
             while (true)
             {
-                var o = new PromptPointOptions("\nSpecify next point or [Close/Undo]:") { AllowNone = true, AppendKeywordsToMessage = false };
+                var o = new PromptPointOptions("\nSpecify next point or:") { AllowNone = true };
                 o.Keywords.Add("Close"); o.Keywords.Add("Undo");
                 r = Ed.GetPoint(o);
                 if (r.Status == PromptStatus.OK) pts.Add(r.Value);

@@ -53,10 +53,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public const string PaperSpace = "*Paper_Space";
         internal readonly List<Entity> Entities = new List<Entity>();
         public BlockTableRecord() { }
-        public Point3d Origin { get; set; }
         public ObjectId LayoutId { get; internal set; }
         public bool IsLayout => Name.StartsWith("*Model_Space", StringComparison.OrdinalIgnoreCase) || Name.StartsWith("*Paper_Space", StringComparison.OrdinalIgnoreCase);
-        public bool HasAttributeDefinitions => Entities.Any(e => e is AttributeDefinition && !e.IsErased);
         public ObjectId AppendEntity(Entity entity)
         {
             if (entity.Database != null) throw new AcException("eAlreadyInDb");
@@ -78,12 +76,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByAci, 7);
         public string Description { get; set; } = "";
         public bool IsPlottable { get; set; } = true;
-        public bool IsOff { get; set; }
-        public bool IsFrozen { get; set; }
-        public bool IsLocked { get; set; }
         public LineWeight LineWeight { get; set; } = LineWeight.ByLineWeightDefault;
         public ObjectId LinetypeObjectId { get; set; }
-        public Transparency Transparency { get; set; }
         internal override RXClass GetRXClass() => new RXClass("AcDbLayerTableRecord", "LAYER");
     }
 
@@ -101,7 +95,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string FileName { get; set; } = "";
         public double TextSize { get; set; }
         public double XScale { get; set; } = 1;
-        public double ObliquingAngle { get; set; }
         internal override RXClass GetRXClass() => new RXClass("AcDbTextStyleTableRecord", "STYLE");
     }
 
@@ -161,10 +154,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void SetTextStyle(ObjectId id, int rowTypes) { foreach (var t in Types(rowTypes)) TextStyles[t] = id; }
         public void SetAlignment(CellAlignment alignment, int rowTypes) { foreach (var t in Types(rowTypes)) Alignments[t] = alignment; }
         public void SetDataType(DataType nDataType, UnitType nUnitType, RowType rowType) { foreach (var t in Types((int)rowType)) DataTypes[t] = nDataType; }
-        public void SetDataType(DataType nDataType, UnitType nUnitType, int rowTypes) => SetDataType(nDataType, nUnitType, (RowType)rowTypes);
         public void SetMargin(CellMargins nMargins, double fMargin, string cellStyle)
         { foreach (CellMargins m in Enum.GetValues(typeof(CellMargins))) if ((nMargins & m) != 0) Margins[cellStyle + ":" + m] = fMargin; }
-        public double TextHeight(RowType rowType) => TextHeights.TryGetValue((int)rowType, out var h) ? h : 0.18;
         internal override RXClass GetRXClass() => new RXClass("AcDbTableStyle", "TABLESTYLE");
     }
 
