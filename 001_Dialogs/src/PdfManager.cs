@@ -5,7 +5,6 @@ using PdfSharp.Pdf.Advanced;
 using PdfSharp.Pdf.Content;
 using PdfSharp.Pdf.Content.Objects;
 using PdfSharp.Pdf.IO;
-using SeekTrace;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -13,12 +12,26 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Resources;
-using static SeekTrace.SetText;
 
 
 internal static partial class PdfManager
 {
     private static List<CMapGlyph> AGL;
+
+    /// <summary>
+    /// Adobe Glyph List (glyphlist.txt šalia ZKada.dll, eilutes "pavadinimas;XXXX") i AGL
+    /// </summary>
+    private static void Initialize_AGL()
+    {
+        AGL = new List<CMapGlyph>();
+        string failas = Path.Combine(Path.GetDirectoryName(typeof(PdfManager).Assembly.Location), "glyphlist.txt");
+        foreach (string eilute in File.ReadAllLines(failas))
+        {
+            string[] dalys = eilute.Split(';');
+            if (!eilute.StartsWith("#") && dalys.Length == 2)
+                AGL.Add(new CMapGlyph { GlyphName = dalys[0], UnicodeValue = dalys[1] });
+        }
+    }
 
     /// <summary>
     /// Create List of PdfFonts (Text Encoded) as Key - Value Pairs for Key = "/Fx" and Value = FontTextObject (Glyph_IDs in Hexadecimal Format)
