@@ -76,6 +76,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByAci, 7);
         public string Description { get; set; } = "";
         public bool IsPlottable { get; set; } = true;
+        public bool IsOff { get; set; }
         public LineWeight LineWeight { get; set; } = LineWeight.ByLineWeightDefault;
         public ObjectId LinetypeObjectId { get; set; }
         internal override RXClass GetRXClass() => new RXClass("AcDbLayerTableRecord", "LAYER");
