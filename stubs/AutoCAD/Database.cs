@@ -366,7 +366,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             o.Database = this; o.Handle = nextHandle++; Objects[o.Handle] = o;
             o.IsErased = false;
             OnUndo(() => { o.IsErased = true; Objects.Remove(o.Handle); o.Database = null; });
-            foreach (var c in o.Owned().ToList()) Register(c);
+            foreach (var c in o.Owned().ToList()) { c.OwnerId = new ObjectId(o); Register(c); }
         }
         internal void OnUndo(Action a) => TransactionManager.TopTransaction?.Undo.Add(a);
         /// <summary>Object by hex handle (as LIST shows it), or null id.</summary>

@@ -163,7 +163,7 @@ namespace Autodesk.AutoCAD.Host
                 r = Ed.GetPoint(o);
                 if (r.Status == PromptStatus.OK) pts.Add(r.Value);
                 else if (r.Status == PromptStatus.Keyword && r.StringResult == "Undo") { if (pts.Count > 1) pts.RemoveAt(pts.Count - 1); }
-                else if (r.Status == PromptStatus.Keyword && pts.Count > 2) { closed = true; break; }
+                else if (r.Status == PromptStatus.Keyword && pts.Count >= 2) { closed = true; break; }
                 else if (r.Status == PromptStatus.Keyword) continue;
                 else if (r.Status == PromptStatus.Cancel && pts.Count < 2) return;
                 else break;

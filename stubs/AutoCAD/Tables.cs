@@ -24,6 +24,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             if (string.IsNullOrEmpty(value.Name)) throw new AcException("eInvalidInput");
             if (Has(value.Name)) throw new AcException("eDuplicateRecordName");
+            if (value is LayerTableRecord l && l.LinetypeObjectId.IsNull && Database != null) l.LinetypeObjectId = Database.LinetypeTable["Continuous"];
             All.Add(value);
             value.OwnerId = ObjectId;
             Database?.Register(value);
