@@ -23,14 +23,9 @@ internal static partial class PdfManager
     /// </summary>
     private static void Initialize_AGL()
     {
-        AGL = new List<CMapGlyph>();
         string failas = Path.Combine(Path.GetDirectoryName(typeof(PdfManager).Assembly.Location), "glyphlist.txt");
-        foreach (string eilute in File.ReadAllLines(failas))
-        {
-            string[] dalys = eilute.Split(';');
-            if (!eilute.StartsWith("#") && dalys.Length == 2)
-                AGL.Add(new CMapGlyph { GlyphName = dalys[0], UnicodeValue = dalys[1] });
-        }
+        AGL = File.ReadAllLines(failas).Where(e => !e.StartsWith("#")).Select(e => e.Split(';')).Where(d => d.Length == 2)
+            .Select(d => new CMapGlyph { GlyphName = d[0], UnicodeValue = d[1] }).ToList();
     }
 
     /// <summary>

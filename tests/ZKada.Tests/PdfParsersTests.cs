@@ -11,60 +11,13 @@ using ZKada;
 // PDF skaitymas (PdfManager), gretimybių pažyma, NTR išrašas: PDF sukuriami teste su PDFsharp.
 public class PdfParsersTests : IDisposable
 {
-    // Lietuviškos raidės ir kabutės /Differences lentelėje nuo kodo 128 (AGL pavadinimai)
-    const string Raides = "ąčęėįšųūžĄČĘĖĮŠŲŪŽ„“";
-    static readonly string[] Glifai = { "aogonek", "ccaron", "eogonek", "edotaccent", "iogonek", "scaron", "uogonek", "umacron", "zcaron",
-        "Aogonek", "Ccaron", "Eogonek", "Edotaccent", "Iogonek", "Scaron", "Uogonek", "Umacron", "Zcaron", "quotedblbase", "quotedblleft" };
-    readonly List<string> failai = new List<string>();
-
     public PdfParsersTests()
     {
         if (MyCommands.DataSet == null) MyCommands.DataSet = new ZKadaDataSet();
     }
-    public void Dispose() { foreach (var f in failai) File.Delete(f); }
-
-    // Kiekviena eilutė - atskiras BT..ET blokas su /F1 (Type1, /Encoding /Differences); extra - papildomas turinys.
-    string Pdf(IEnumerable<string> eilutes, string extra = "", Action<PdfDocument, PdfDictionary> papildyti = null)
-    {
-        var doc = new PdfDocument();
-        var page = doc.AddPage();
-        var diffs = new PdfArray(doc, new PdfInteger(128));
-        foreach (var g in Glifai) diffs.Elements.Add(new PdfName("/" + g));
-        var enc = new PdfDictionary(doc);
-        enc.Elements["/Type"] = new PdfName("/Encoding");
-        enc.Elements["/Differences"] = diffs;
-        var fonts = new PdfDictionary(doc);
-        fonts.Elements["/F1"] = Sriftas(doc, "/Encoding", enc);
-        papildyti?.Invoke(doc, fonts);
-        page.Resources.Elements["/Font"] = fonts;
-        var turinys = new List<byte>();
-        int y = 820;
-        foreach (var e in eilutes)
-        {
-            turinys.AddRange(Encoding.ASCII.GetBytes($"BT\n/F1 8 Tf\n30 {y -= 9} Td\n("));
-            foreach (char c in e)
-                turinys.AddRange(Raides.IndexOf(c) >= 0 ? new[] { (byte)(128 + Raides.IndexOf(c)) }
-                    : Encoding.ASCII.GetBytes(c == '(' || c == ')' || c == '\\' ? "\\" + c : c.ToString()));
-            turinys.AddRange(Encoding.ASCII.GetBytes(") Tj\nET\n"));
-        }
-        turinys.AddRange(Encoding.ASCII.GetBytes(extra));
-        page.Contents.CreateSingleContent().Stream.Value = turinys.ToArray();
-        string failas = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
-        doc.Save(failas);
-        failai.Add(failas);
-        return failas;
-    }
-
-    static PdfReference Sriftas(PdfDocument doc, string raktas, PdfItem reiksme)
-    {
-        var f = new PdfDictionary(doc);
-        f.Elements["/Type"] = new PdfName("/Font");
-        f.Elements["/Subtype"] = new PdfName("/Type1");
-        f.Elements["/BaseFont"] = new PdfName("/Helvetica");
-        f.Elements[raktas] = reiksme;
-        doc.Internals.AddObject(f);
-        return f.Reference;
-    }
+    public void Dispose() => TestPdf.Trinti();
+    static string Pdf(IEnumerable<string> eilutes, string extra = "", Action<PdfDocument, PdfDictionary> papildyti = null) => TestPdf.Sukurti(eilutes, extra, papildyti);
+    static PdfReference Sriftas(PdfDocument doc, string raktas, PdfItem reiksme) => TestPdf.Sriftas(doc, raktas, reiksme);
 
     static List<string> Tekstai(string failas) =>
         (List<string>)typeof(NTRDBisrasas).Assembly.GetType("PdfManager").GetMethod("ExtractPDFTexts")
@@ -127,4 +80,59 @@ public class PdfParsersTests : IDisposable
         Assert.Equal(("", "6", "2", "Rodūnios k.", "17400"), (beGatves.Gatve, beGatves.Namas, beGatves.Butas, beGatves.Gyvenviete, beGatves.PastoKodas));
         Assert.Equal("P2P_3_XS;;Jonas;;;6;2;Rodūnios k.;17400;;;LT;;;20;;1;;;;;kvietimas;;;;;;;;", beGatves.GetSiuntosDuomenuEilute("Jonas", "kvietimas"));
     }
+}
+
+// Teste sukuriami PDF: kiekviena eilutė - atskiras BT..ET blokas su /F1 (Type1, /Encoding /Differences)
+static class TestPdf
+{
+    // Lietuviškos raidės ir kabutės /Differences lentelėje nuo kodo 128 (AGL pavadinimai)
+    const string Raides = "ąčęėįšųūžĄČĘĖĮŠŲŪŽ„“";
+    static readonly string[] Glifai = { "aogonek", "ccaron", "eogonek", "edotaccent", "iogonek", "scaron", "uogonek", "umacron", "zcaron",
+        "Aogonek", "Ccaron", "Eogonek", "Edotaccent", "Iogonek", "Scaron", "Uogonek", "Umacron", "Zcaron", "quotedblbase", "quotedblleft" };
+    static readonly List<string> failai = new List<string>();
+    public static void Trinti() { foreach (var f in failai) File.Delete(f); failai.Clear(); }
+
+    // extra - papildomas turinys, papildyti - papildomi šriftai
+    public static string Sukurti(IEnumerable<string> eilutes, string extra = "", Action<PdfDocument, PdfDictionary> papildyti = null)
+    {
+        var doc = new PdfDocument();
+        var page = doc.AddPage();
+        var diffs = new PdfArray(doc, new PdfInteger(128));
+        foreach (var g in Glifai) diffs.Elements.Add(new PdfName("/" + g));
+        var enc = new PdfDictionary(doc);
+        enc.Elements["/Type"] = new PdfName("/Encoding");
+        enc.Elements["/Differences"] = diffs;
+        var fonts = new PdfDictionary(doc);
+        fonts.Elements["/F1"] = Sriftas(doc, "/Encoding", enc);
+        papildyti?.Invoke(doc, fonts);
+        page.Resources.Elements["/Font"] = fonts;
+        var turinys = new List<byte>();
+        int y = 820;
+        foreach (var e in eilutes)
+        {
+            turinys.AddRange(Encoding.ASCII.GetBytes($"BT\n/F1 8 Tf\n30 {y -= 9} Td\n("));
+            foreach (char c in e)
+                turinys.AddRange(Raides.IndexOf(c) >= 0 ? new[] { (byte)(128 + Raides.IndexOf(c)) }
+                    : Encoding.ASCII.GetBytes(c == '(' || c == ')' || c == '\\' ? "\\" + c : c.ToString()));
+            turinys.AddRange(Encoding.ASCII.GetBytes(") Tj\nET\n"));
+        }
+        turinys.AddRange(Encoding.ASCII.GetBytes(extra));
+        page.Contents.AppendContent().CreateStream(turinys.ToArray());
+        string failas = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+        doc.Save(failas);
+        failai.Add(failas);
+        return failas;
+    }
+
+    public static PdfReference Sriftas(PdfDocument doc, string raktas, PdfItem reiksme)
+    {
+        var f = new PdfDictionary(doc);
+        f.Elements["/Type"] = new PdfName("/Font");
+        f.Elements["/Subtype"] = new PdfName("/Type1");
+        f.Elements["/BaseFont"] = new PdfName("/Helvetica");
+        f.Elements[raktas] = reiksme;
+        doc.Internals.AddObject(f);
+        return f.Reference;
+    }
+
 }
