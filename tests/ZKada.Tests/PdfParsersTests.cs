@@ -73,8 +73,9 @@ public class PdfParsersTests : IDisposable
         var miestas = new AdresasSiuntai("Liepų al. 3-4 LT-01100 Vilnius");
         Assert.Equal(("Liepų al.", "3", "4", "Vilnius", "01100"), (miestas.Gatve, miestas.Namas, miestas.Butas, miestas.Gyvenviete, miestas.PastoKodas));
 
-        var kaimas = new AdresasSiuntai("Gamtininkų skg. 19-1 Granarių k. LT-21100 Trakų r. sav.");
-        Assert.Equal(("Gamtininkų skg.", "19", "1", "Granarių k.", "21100"), (kaimas.Gatve, kaimas.Namas, kaimas.Butas, kaimas.Gyvenviete, kaimas.PastoKodas));
+        // miestelis: vardininkas iš adresų sąrašo
+        var miestelis = new AdresasSiuntai("Gamtininkų skg. 19-1 Aukštadvario mstl. LT-21371 Trakų r. sav.");
+        Assert.Equal(("Gamtininkų skg.", "19", "1", "Aukštadvaris", "21371"), (miestelis.Gatve, miestelis.Namas, miestelis.Butas, miestelis.Gyvenviete, miestelis.PastoKodas));
 
         var beGatves = new AdresasSiuntai("6-2 Rodūnios k. LT-17400 Lietuva");
         Assert.Equal(("", "6", "2", "Rodūnios k.", "17400"), (beGatves.Gatve, beGatves.Namas, beGatves.Butas, beGatves.Gyvenviete, beGatves.PastoKodas));
