@@ -81,6 +81,15 @@ public class PdfParsersTests : IDisposable
         Assert.Equal(("", "6", "2", "Rodūnios k.", "17400"), (beGatves.Gatve, beGatves.Namas, beGatves.Butas, beGatves.Gyvenviete, beGatves.PastoKodas));
         Assert.Equal("P2P_3_XS;;Jonas;;;6;2;Rodūnios k.;17400;;;LT;;;20;;1;;;;;kvietimas;;;;;;;;", beGatves.GetSiuntosDuomenuEilute("Jonas", "kvietimas"));
     }
+
+    [Fact]
+    public void LithuanianTextAndNumberHelpers()
+    {
+        Assert.Equal(new[] { "Trakų", "Vievio", "Kauno", "Marijampolės", "Naujosios Akmenės" },
+            new[] { "Trakai", "Vievis", "Kaunas", "Marijampolė", "Naujoji Akmenė" }.Select(v => v.ToKilmininkas()));
+        Assert.Equal(("7940/0003:0012", "7940/0003:0000", "4400-1234-5678"), ("7940/0003:12".ToKadastroNr(), "79400003".ToKadastroNr(), "440012345678".ToUnikalusNr()));
+        Assert.Equal(("1.2057", "", 3, "1.50", "J. P. J."), (12057.KvmToHA(), "0".KvmToHA(), "0,0003".HaToKvm(), "apie 1,5 ha".NumberAsStringFormString(), "Jonas Petras Jonaitis".ToInicialai()));
+    }
 }
 
 // Teste sukuriami PDF: kiekviena eilutė - atskiras BT..ET blokas su /F1 (Type1, /Encoding /Differences)
