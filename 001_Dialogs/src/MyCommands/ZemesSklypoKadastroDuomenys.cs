@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using MyCommands;
+using static ZKada.MyCommands;
 
 namespace ZKada
 {

@@ -1,5 +1,5 @@
 using Autodesk.AutoCAD.DatabaseServices;
-using MyCommands;
+using static ZKada.MyCommands;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

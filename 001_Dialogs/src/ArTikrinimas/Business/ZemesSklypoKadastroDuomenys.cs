@@ -1,5 +1,4 @@
-using MyCommands;
-using NTRDBisrasas;
+using static ZKada.MyCommands;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,15 +1,9 @@
 using Autodesk.AutoCAD.DatabaseServices;
-using MyCommands.DataSet;
-using MyCommands.XData;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using ZKada.Tool;
 using System.IO;
-using MyCommands.Geometry;
-using MyCommands.KvietimoXML;
 using System.IO.Compression;
-using MyCommands;
 
 namespace ZKada.Dialogs.KadastroDuomenys
 {

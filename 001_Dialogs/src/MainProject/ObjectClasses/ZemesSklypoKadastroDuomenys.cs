@@ -1,4 +1,3 @@
-using NTRDBisrasas;
 using System;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -11,8 +10,7 @@ using Window = System.Windows.Window;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Colors;
 using System.Collections.Generic;
-using ZKadaDataSet;
-using MyCommands.DataSet;
+using static ZKada.ZKadaDataSet;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 
@@ -493,7 +491,7 @@ namespace ZKada
         {
             if (pask_kodas > 0)
             {
-                GalimiBudai = PaskirtysBudai.GetBudai(pask_kodas);
+                GalimiBudai = MyCommands.DataSet.PaskirtysBudai.GetBudai(pask_kodas);
 
                 if (GalimiBudai != null && GalimiBudai.Count > 0)
                 {

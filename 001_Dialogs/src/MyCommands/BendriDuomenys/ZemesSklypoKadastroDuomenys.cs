@@ -1,5 +1,4 @@
 using System;
-using Kompetencijos;
 using System.Collections.Generic;
 using PdfSharp.Pdf;
 using PdfSharp.Drawing;
@@ -8,7 +7,6 @@ using Autodesk.AutoCAD.Geometry;
 using PdfSharp.Drawing.Layout;
 using Autodesk.AutoCAD.EditorInput;
 using ArcShapeFile;
-using MyJetBrains.Annotations;
 using Autodesk.AutoCAD.Colors;
 using System.Windows.Controls;
 using System.Collections.Specialized;
@@ -22,7 +20,6 @@ using System.Security.Policy;
 using System.Linq;
 using System.Xaml;
 using ClipperLib;
-using ZKada.Subscription;
 
 namespace ZKada
 {

@@ -424,9 +424,7 @@ namespace ZKada
 
                 if (Sklypuribos.Count > 0 && Projauribos.Count > 0)
                 {
-                    DialogSklypaiIsvadai T = new DialogSklypaiIsvadai(db, tr, Sklypuribos, Projauribos);
-                    T.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
-                    AcApp.ShowModalWindow(AcApp.MainWindow.Handle, T, true);
+                    ShowSklypaiIsvadai(db, tr, Sklypuribos, Projauribos);
                     tr.Commit();
                 }
                 else
@@ -435,6 +433,14 @@ namespace ZKada
                 }
                 
             }
+        }
+
+        // WPF langas atskirame metode: komanda veikia ir ten, kur WPF nėra (klaidos pranešimas)
+        private void ShowSklypaiIsvadai(Database db, Transaction tr, List<PolylinesPolygon> Sklypuribos, List<PolylinesPolygon> Projauribos)
+        {
+            DialogSklypaiIsvadai T = new DialogSklypaiIsvadai(db, tr, Sklypuribos, Projauribos);
+            T.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
+            AcApp.ShowModalWindow(AcApp.MainWindow.Handle, T, true);
         }
         #endregion
     }
