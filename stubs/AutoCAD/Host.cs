@@ -57,7 +57,7 @@ namespace Autodesk.AutoCAD.Host
                     foreach (CommandMethodAttribute a in attrs) { commands[a.GlobalName] = m; flags[a.GlobalName] = a.Flags; }
                 }
             }
-            var appType = types.FirstOrDefault(t => !t.IsAbstract && typeof(IExtensionApplication).IsAssignableFrom(t));
+            var appType = types.FirstOrDefault(t => { try { return !t.IsAbstract && typeof(IExtensionApplication).IsAssignableFrom(t); } catch (TypeLoadException) { return false; } });  // a type with a WPF field does not load under mono
             if (appType == null) return;
             app = (IExtensionApplication)Activator.CreateInstance(appType);
             app.Initialize();
