@@ -11,60 +11,13 @@ using ZKada;
 // PDF skaitymas (PdfManager), gretimybių pažyma, NTR išrašas: PDF sukuriami teste su PDFsharp.
 public class PdfParsersTests : IDisposable
 {
-    // Lietuviškos raidės ir kabutės /Differences lentelėje nuo kodo 128 (AGL pavadinimai)
-    const string Raides = "ąčęėįšųūžĄČĘĖĮŠŲŪŽ„“";
-    static readonly string[] Glifai = { "aogonek", "ccaron", "eogonek", "edotaccent", "iogonek", "scaron", "uogonek", "umacron", "zcaron",
-        "Aogonek", "Ccaron", "Eogonek", "Edotaccent", "Iogonek", "Scaron", "Uogonek", "Umacron", "Zcaron", "quotedblbase", "quotedblleft" };
-    readonly List<string> failai = new List<string>();
-
     public PdfParsersTests()
     {
         if (MyCommands.DataSet == null) MyCommands.DataSet = new ZKadaDataSet();
     }
-    public void Dispose() { foreach (var f in failai) File.Delete(f); }
-
-    // Kiekviena eilutė - atskiras BT..ET blokas su /F1 (Type1, /Encoding /Differences); extra - papildomas turinys.
-    string Pdf(IEnumerable<string> eilutes, string extra = "", Action<PdfDocument, PdfDictionary> papildyti = null)
-    {
-        var doc = new PdfDocument();
-        var page = doc.AddPage();
-        var diffs = new PdfArray(doc, new PdfInteger(128));
-        foreach (var g in Glifai) diffs.Elements.Add(new PdfName("/" + g));
-        var enc = new PdfDictionary(doc);
-        enc.Elements["/Type"] = new PdfName("/Encoding");
-        enc.Elements["/Differences"] = diffs;
-        var fonts = new PdfDictionary(doc);
-        fonts.Elements["/F1"] = Sriftas(doc, "/Encoding", enc);
-        papildyti?.Invoke(doc, fonts);
-        page.Resources.Elements["/Font"] = fonts;
-        var turinys = new List<byte>();
-        int y = 820;
-        foreach (var e in eilutes)
-        {
-            turinys.AddRange(Encoding.ASCII.GetBytes($"BT\n/F1 8 Tf\n30 {y -= 9} Td\n("));
-            foreach (char c in e)
-                turinys.AddRange(Raides.IndexOf(c) >= 0 ? new[] { (byte)(128 + Raides.IndexOf(c)) }
-                    : Encoding.ASCII.GetBytes(c == '(' || c == ')' || c == '\\' ? "\\" + c : c.ToString()));
-            turinys.AddRange(Encoding.ASCII.GetBytes(") Tj\nET\n"));
-        }
-        turinys.AddRange(Encoding.ASCII.GetBytes(extra));
-        page.Contents.CreateSingleContent().Stream.Value = turinys.ToArray();
-        string failas = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
-        doc.Save(failas);
-        failai.Add(failas);
-        return failas;
-    }
-
-    static PdfReference Sriftas(PdfDocument doc, string raktas, PdfItem reiksme)
-    {
-        var f = new PdfDictionary(doc);
-        f.Elements["/Type"] = new PdfName("/Font");
-        f.Elements["/Subtype"] = new PdfName("/Type1");
-        f.Elements["/BaseFont"] = new PdfName("/Helvetica");
-        f.Elements[raktas] = reiksme;
-        doc.Internals.AddObject(f);
-        return f.Reference;
-    }
+    public void Dispose() => TestPdf.Trinti();
+    static string Pdf(IEnumerable<string> eilutes, string extra = "", Action<PdfDocument, PdfDictionary> papildyti = null) => TestPdf.Sukurti(eilutes, extra, papildyti);
+    static PdfReference Sriftas(PdfDocument doc, string raktas, PdfItem reiksme) => TestPdf.Sriftas(doc, raktas, reiksme);
 
     static List<string> Tekstai(string failas) =>
         (List<string>)typeof(NTRDBisrasas).Assembly.GetType("PdfManager").GetMethod("ExtractPDFTexts")
@@ -120,11 +73,76 @@ public class PdfParsersTests : IDisposable
         var miestas = new AdresasSiuntai("Liepų al. 3-4 LT-01100 Vilnius");
         Assert.Equal(("Liepų al.", "3", "4", "Vilnius", "01100"), (miestas.Gatve, miestas.Namas, miestas.Butas, miestas.Gyvenviete, miestas.PastoKodas));
 
-        var kaimas = new AdresasSiuntai("Gamtininkų skg. 19-1 Granarių k. LT-21100 Trakų r. sav.");
-        Assert.Equal(("Gamtininkų skg.", "19", "1", "Granarių k.", "21100"), (kaimas.Gatve, kaimas.Namas, kaimas.Butas, kaimas.Gyvenviete, kaimas.PastoKodas));
+        // miestelis: vardininkas iš adresų sąrašo
+        var miestelis = new AdresasSiuntai("Gamtininkų skg. 19-1 Aukštadvario mstl. LT-21371 Trakų r. sav.");
+        Assert.Equal(("Gamtininkų skg.", "19", "1", "Aukštadvaris", "21371"), (miestelis.Gatve, miestelis.Namas, miestelis.Butas, miestelis.Gyvenviete, miestelis.PastoKodas));
 
         var beGatves = new AdresasSiuntai("6-2 Rodūnios k. LT-17400 Lietuva");
         Assert.Equal(("", "6", "2", "Rodūnios k.", "17400"), (beGatves.Gatve, beGatves.Namas, beGatves.Butas, beGatves.Gyvenviete, beGatves.PastoKodas));
         Assert.Equal("P2P_3_XS;;Jonas;;;6;2;Rodūnios k.;17400;;;LT;;;20;;1;;;;;kvietimas;;;;;;;;", beGatves.GetSiuntosDuomenuEilute("Jonas", "kvietimas"));
     }
+
+    [Fact]
+    public void LithuanianTextAndNumberHelpers()
+    {
+        Assert.Equal(new[] { "Trakų", "Vievio", "Kauno", "Marijampolės", "Naujosios Akmenės" },
+            new[] { "Trakai", "Vievis", "Kaunas", "Marijampolė", "Naujoji Akmenė" }.Select(v => v.ToKilmininkas()));
+        Assert.Equal(("7940/0003:0012", "7940/0003:0000", "4400-1234-5678"), ("7940/0003:12".ToKadastroNr(), "79400003".ToKadastroNr(), "440012345678".ToUnikalusNr()));
+        Assert.Equal(("1.2057", "", 3, "1.50", "J. P. J."), (12057.KvmToHA(), "0".KvmToHA(), "0,0003".HaToKvm(), "apie 1,5 ha".NumberAsStringFormString(), "Jonas Petras Jonaitis".ToInicialai()));
+    }
+}
+
+// Teste sukuriami PDF: kiekviena eilutė - atskiras BT..ET blokas su /F1 (Type1, /Encoding /Differences)
+static class TestPdf
+{
+    // Lietuviškos raidės ir kabutės /Differences lentelėje nuo kodo 128 (AGL pavadinimai)
+    const string Raides = "ąčęėįšųūžĄČĘĖĮŠŲŪŽ„“";
+    static readonly string[] Glifai = { "aogonek", "ccaron", "eogonek", "edotaccent", "iogonek", "scaron", "uogonek", "umacron", "zcaron",
+        "Aogonek", "Ccaron", "Eogonek", "Edotaccent", "Iogonek", "Scaron", "Uogonek", "Umacron", "Zcaron", "quotedblbase", "quotedblleft" };
+    static readonly List<string> failai = new List<string>();
+    public static void Trinti() { foreach (var f in failai) File.Delete(f); failai.Clear(); }
+
+    // extra - papildomas turinys, papildyti - papildomi šriftai
+    public static string Sukurti(IEnumerable<string> eilutes, string extra = "", Action<PdfDocument, PdfDictionary> papildyti = null)
+    {
+        var doc = new PdfDocument();
+        var page = doc.AddPage();
+        var diffs = new PdfArray(doc, new PdfInteger(128));
+        foreach (var g in Glifai) diffs.Elements.Add(new PdfName("/" + g));
+        var enc = new PdfDictionary(doc);
+        enc.Elements["/Type"] = new PdfName("/Encoding");
+        enc.Elements["/Differences"] = diffs;
+        var fonts = new PdfDictionary(doc);
+        fonts.Elements["/F1"] = Sriftas(doc, "/Encoding", enc);
+        papildyti?.Invoke(doc, fonts);
+        page.Resources.Elements["/Font"] = fonts;
+        var turinys = new List<byte>();
+        int y = 820;
+        foreach (var e in eilutes)
+        {
+            turinys.AddRange(Encoding.ASCII.GetBytes($"BT\n/F1 8 Tf\n30 {y -= 9} Td\n("));
+            foreach (char c in e)
+                turinys.AddRange(Raides.IndexOf(c) >= 0 ? new[] { (byte)(128 + Raides.IndexOf(c)) }
+                    : Encoding.ASCII.GetBytes(c == '(' || c == ')' || c == '\\' ? "\\" + c : c.ToString()));
+            turinys.AddRange(Encoding.ASCII.GetBytes(") Tj\nET\n"));
+        }
+        turinys.AddRange(Encoding.ASCII.GetBytes(extra));
+        page.Contents.AppendContent().CreateStream(turinys.ToArray());
+        string failas = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+        doc.Save(failas);
+        failai.Add(failas);
+        return failas;
+    }
+
+    public static PdfReference Sriftas(PdfDocument doc, string raktas, PdfItem reiksme)
+    {
+        var f = new PdfDictionary(doc);
+        f.Elements["/Type"] = new PdfName("/Font");
+        f.Elements["/Subtype"] = new PdfName("/Type1");
+        f.Elements["/BaseFont"] = new PdfName("/Helvetica");
+        f.Elements[raktas] = reiksme;
+        doc.Internals.AddObject(f);
+        return f.Reference;
+    }
+
 }
