@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ArcShapeFile;
@@ -18,7 +17,7 @@ public class ShpTests : IDisposable
     readonly string dir = Path.Combine(Path.GetTempPath(), "shp" + Guid.NewGuid().ToString("N"));
 
     public ShpTests() { Directory.CreateDirectory(dir); TestHost.Start(); }
-    public void Dispose() { Directory.Delete(dir, true); }
+    public void Dispose() { Directory.Delete(dir, true); TestPdf.Trinti(); }
 
     // Shapefile per ArcShapeFile stand-in; lauko vardas su '#' - skaitinis. Įrašas: koordinatės x,y,... ir lauko reikšmės.
     internal static void Shp(string path, eShapeType type, string[] fields, params (double[] xy, object[] values)[] records)
@@ -132,9 +131,8 @@ public class ShpTests : IDisposable
         Assert.Contains("rasta žemės sklypų: 1 vnt.\nBrėžinyje užpildyta žemės sklypų duomenų taškų: 0 vnt.", Modals.Texts.Last());
     }
 
-    // PDF sukuriamas PdfParsersTests pagalbine funkcija (šriftas su /Differences lietuviškoms raidėms)
-    static string Pdf(IEnumerable<string> eilutes) =>
-        (string)typeof(PdfParsersTests).GetMethod("Pdf", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new PdfParsersTests(), new object[] { eilutes, "", null });
+    // PDF sukuriamas TestPdf (PdfParsersTests.cs; šriftas su /Differences lietuviškoms raidėms)
+    static string Pdf(IEnumerable<string> eilutes) => TestPdf.Sukurti(eilutes);
 }
 
 // Atsako Windows Forms langams iš foninės gijos (kaip Modals - MessageBox'ams)
