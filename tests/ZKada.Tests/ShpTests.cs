@@ -143,7 +143,7 @@ static class Langai
     {
         new Thread(() =>
         {
-            for (int i = 0; i < 400; i++)
+            for (int i = 0; i < 2400; i++)
             {
                 Thread.Sleep(50);
                 Form f = null;
@@ -155,10 +155,17 @@ static class Langai
 
     public static IEnumerable<Control> Visi(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Visi(x)));
 
-    // Mono OpenFileDialog: antrasis ComboBox - rinkmenos vardas, tada "Open"
-    public static void Rinkmena(string path) => Kai(f => f.GetType().FullName.EndsWith("DialogForm"), f =>
+    // Mono OpenFileDialog: antrasis ComboBox - rinkmenos vardas, tada "Open". Mono dialogas pradeda paskutiniame aplanke
+    // (~/.mono/mwf_config) ir užstringa, jei to aplanko nebėra: nustatomas esamas aplankas.
+    public static void Rinkmena(string path)
+    {
+        typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetDirectoryName(path) });
+        Kai(f => f.GetType().FullName.EndsWith("DialogForm"), f => Atsakyk(f, path));
+    }
+
+    static void Atsakyk(Form f, string path)
     {
         Visi(f).Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1).Text = path;
         Visi(f).OfType<Button>().First(b => b.Text == "Open").PerformClick();
-    });
+    }
 }
