@@ -1,4 +1,3 @@
-using NTRDBisrasas;
 using System;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -11,8 +10,7 @@ using Window = System.Windows.Window;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Colors;
 using System.Collections.Generic;
-using ZKadaDataSet;
-using MyCommands.DataSet;
+using static ZKada.ZKadaDataSet;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 
