@@ -80,13 +80,15 @@ namespace ZKada.Tests
         }
 
         [Fact]
-        public void BoundaryGetsOneNumberedMarkPerVertex()
+        public void BoundaryGetsOneNumberedMarkPerVertexAndTurnPointsAfterIt()
         {
             TestHost.Start();
             var pl = Boundary("0,0", "50,0", "50,40", "25,60", "0,40");
             // Two marks on vertex 3 (a duplicate pair) and one off the boundary, numbered 7, 8, 9.
             TestHost.Run("ZK3_RIBOZENKLIAI\n7\n50.001,39.998\n50,40\n100,100\n\n");
             Assert.Equal(3, Blocks("ZK3_Ribozenklis").Count);
+            // An NK turn point off the boundary keeps its place and is numbered after the last vertex.
+            TestHost.Run("ZK3_POSUKIAI\nNK\n3\n1,1\n\n");
 
             string output = TestHost.Run("ZK3_RIBOZENKLIAI_POSUKIAI_ZEMES_SKLYPO_RIBOS_LAUZTEJE\n" + Handle(pl) + "\nRiboženklis\n");
 
@@ -94,6 +96,7 @@ namespace ZKada.Tests
             Assert.Equal(new[] { "1", "2", "3", "4", "5" }, marks.Select(m => m.Att["NR"]));
             for (int i = 0; i < 5; i++) Assert.Equal(pl.GetPoint3dAt(i), marks[i].Pos);
             Assert.DoesNotContain(marks, m => m.Pos.X == 100);
+            Assert.Equal("6", Blocks("ZK3_Posukis").Single().Att["NR"]);
             Assert.DoesNotContain("[Alert]", output);
         }
 
