@@ -87,6 +87,13 @@ namespace ZKada.Tests
             // Two marks on vertex 3 (a duplicate pair) and one off the boundary, numbered 7, 8, 9.
             TestHost.Run("ZK3_RIBOZENKLIAI\n7\n50.001,39.998\n50,40\n100,100\n\n");
             Assert.Equal(3, Blocks("ZK3_Ribozenklis").Count);
+            // Their neighbour data (Xrecord row 1) starts with the old number.
+            using (var tr = TestHost.Db.TransactionManager.StartTransaction())
+            {
+                foreach (var br in TestHost.Entities<BlockReference>())
+                    br.ObjectId.WriteXrecordDataRow("zk3RPgretimybesDuomenys", 1, new List<string> { "3", "Jonas" }, tr);
+                tr.Commit();
+            }
             // An NK turn point off the boundary keeps its place and is numbered after the last vertex.
             TestHost.Run("ZK3_POSUKIAI\nNK\n3\n1,1\n\n");
 
@@ -97,6 +104,12 @@ namespace ZKada.Tests
             for (int i = 0; i < 5; i++) Assert.Equal(pl.GetPoint3dAt(i), marks[i].Pos);
             Assert.DoesNotContain(marks, m => m.Pos.X == 100);
             Assert.Equal("6", Blocks("ZK3_Posukis").Single().Att["NR"]);
+            using (var tr = TestHost.Db.TransactionManager.StartTransaction())
+            {
+                var kept = TestHost.Entities<BlockReference>().Single(b => b.Position == pl.GetPoint3dAt(2));
+                Assert.Equal(new List<string> { "3", "Jonas" }, kept.ObjectId.ReadXrecordDataRows("zk3RPgretimybesDuomenys", tr)[1]);
+                tr.Commit();
+            }
             Assert.DoesNotContain("[Alert]", output);
         }
 
