@@ -37,7 +37,7 @@ namespace ZKada
         ObservableCollection<Kvietimas> galimiKvietimai;
         SkaiciavimuDuomenys skaiciavimai;
         Point2d sklypoCentras;
-        ObservableCollection<SavininkasRekvizitai> galimiUzsakovai;
+        ObservableCollection<SavininkasRekvizitai> galimiUzsakovai = new ObservableCollection<SavininkasRekvizitai>();
         List<string> galimiFormavimoDokumentoSubjektaiSprendimoTipai;
         List<ZKadaDataSet.Seniunijos_Row> galimosSeniunijos;
         List<ZKadaDataSet.Gyvenvietes_Row> galimosGyvenvietes;
@@ -61,6 +61,7 @@ namespace ZKada
         public ObservableCollection<Servitutas> Servitutai { get { return servitutai; } }
         public ObservableCollection<Kvietimas> Kvietimai { get { return kvietimai; } }
         public ObservableCollection<Kvietimas> GalimiKvietimai { get { return galimiKvietimai; } }
+        public ObservableCollection<SavininkasRekvizitai> GalimiUzsakovai { get { return galimiUzsakovai; } }
         public List<ZKadaDataSet.Seniunijos_Row> GalimosSeniunijos
         { get { return galimosSeniunijos; } set { galimosSeniunijos = value; NotifyPropertyChanged("GalimosSeniunijos"); } }
         public List<ZKadaDataSet.Gyvenvietes_Row> GalimosGyvenvietes

@@ -27,6 +27,8 @@ namespace ZKada.Dialogs.KadastroDuomenys
             m_zskd = new ZemesSklypoKadastroDuomenys(acTrans, riba, this, acCurDb);
             this.DataContext = m_zskd;
             cbGalimiKvietimuZenklinimoLaikai.SelectedIndex = 5;
+            cbSavivaldybe.ItemsSource = AdresaiLT.Savivaldybes;
+            cbPaskirtis.ItemsSource = MyCommands.DataSet.PaskirtysBudai.Paskirtys;
             curDrawingFileName = acCurDb.Filename;
         }
         #region -------------- EVENT HANDLERS --------------
