@@ -21,7 +21,7 @@ namespace ZKada
 
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
-            var opts = new JigPromptPointOptions("\n" + m_zinute)
+            var opts = new JigPromptPointOptions(m_zinute)
             {
                 UserInputControls = UserInputControls.Accept3dCoordinates | UserInputControls.NullResponseAccepted
             };
