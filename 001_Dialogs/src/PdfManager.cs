@@ -23,7 +23,7 @@ internal static partial class PdfManager
     /// </summary>
     private static void Initialize_AGL()
     {
-        string failas = Path.Combine(Path.GetDirectoryName(typeof(PdfManager).Assembly.Location), "glyphlist.txt");
+        string failas = ZKada.ZKadaDataSet.DuomenuFailas("glyphlist.txt");
         AGL = File.ReadAllLines(failas).Where(e => !e.StartsWith("#")).Select(e => e.Split(';')).Where(d => d.Length == 2)
             .Select(d => new CMapGlyph { GlyphName = d[0], UnicodeValue = d[1] }).ToList();
     }

@@ -1,15 +1,12 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
 
 namespace ZKada
 {
     public partial class ZKadaDataSet
     {
         /// <summary>ŽPDRIS projektų struktūra: projektų tipai, sluoksniai, atributiniai laukai, EO savybės (ZpdrisStruktura.json šalia ZKada.dll).</summary>
-        public ZpdrisStrukturaData ZPDRIS_Struktura = JsonConvert.DeserializeObject<ZpdrisStrukturaData>(File.ReadAllText(
-            Path.Combine(Path.GetDirectoryName(typeof(ZKadaDataSet).Assembly.Location), "ZpdrisStruktura.json")));
+        public ZpdrisStrukturaData ZPDRIS_Struktura = Skaityk<ZpdrisStrukturaData>("ZpdrisStruktura.json");
 
         public class ZpdrisStrukturaData
         {
