@@ -22,8 +22,6 @@ namespace Autodesk.AutoCAD.Colors
         }
         public static Color FromRgb(byte red, byte green, byte blue)
             => new Color { ColorMethod = ColorMethod.ByColor, ColorIndex = 256, Red = red, Green = green, Blue = blue };
-        public bool IsByLayer => ColorMethod == ColorMethod.ByLayer;
-        public bool IsByAci => ColorMethod == ColorMethod.ByAci;
 
         public override bool Equals(object o) => o is Color c && c.ColorMethod == ColorMethod && c.ColorIndex == ColorIndex && c.Red == Red && c.Green == Green && c.Blue == Blue;
         public override int GetHashCode() => (int)ColorMethod ^ ColorIndex << 8 ^ Red << 16 ^ Green << 4 ^ Blue;
@@ -40,8 +38,6 @@ namespace Autodesk.AutoCAD.Colors
         public Transparency(TransparencyMethod transparencyMethod) { method = transparencyMethod; alpha = 255; }
         public Transparency(byte alpha) { method = TransparencyMethod.ByAlpha; this.alpha = alpha; }
         public byte Alpha => alpha;
-        public bool IsByLayer => method == TransparencyMethod.ByLayer;
-        public bool IsByAlpha => method == TransparencyMethod.ByAlpha;
         public static bool operator ==(Transparency a, Transparency b) => a.method == b.method && (a.method != TransparencyMethod.ByAlpha || a.alpha == b.alpha);
         public static bool operator !=(Transparency a, Transparency b) => !(a == b);
         public override bool Equals(object o) => o is Transparency t && t == this;

@@ -142,11 +142,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (GetSegmentType(index) != SegmentType.Arc) throw new AcException("eInvalidInput");
             return new CircularArc2d(Vs[index].P, Next(index), Vs[index].B, false);
         }
-        public LineSegment2d GetLineSegment2dAt(int index)
-        {
-            if (GetSegmentType(index) != SegmentType.Line) throw new AcException("eInvalidInput");
-            return new LineSegment2d(Vs[index].P, Next(index));
-        }
         double SegLength(int i) => Vs[i].B == 0 ? Vs[i].P.GetDistanceTo(Next(i)) : new CircularArc2d(Vs[i].P, Next(i), Vs[i].B, false).Length;
         public double Length { get { double s = 0; for (int i = 0; i < Segments; i++) s += SegLength(i); return s; } }
 
@@ -365,7 +360,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double TextHeight { get; set; } = 0.2;
         public double Width { get; set; }
         public double Rotation { get; set; }
-        public AttachmentPoint Attachment { get; set; } = AttachmentPoint.TopLeft;
         public ObjectId TextStyleId { get; set; }
         public override void TransformBy(Matrix3d m) { Location = m.Apply(Location); TextHeight *= m.Scale; Width *= m.Scale; }
         internal override IEnumerable<Point3d> ExtentPoints() => new[] { Location, Location + new Vector3d(Math.Max(Width, TextHeight * Contents.Length * 0.8), -TextHeight, 0) };
@@ -561,7 +555,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsClosed { get; set; }
         public int NumberOfVertices => Vertices.Count;
         public Point3d VertexAt(int index) => Vertices[index];
-        public void AppendSegment(Point3d p) => Vertices.Add(p);
         public override DBObject Clone() { var c = (Mline)base.Clone(); c.Vertices = new List<Point3d>(Vertices); return c; }
         internal override IEnumerable<Point3d> ExtentPoints() => Vertices;
         internal override IEnumerable<string> ListData() { yield return (IsClosed ? "closed" : "open") + " vertices " + string.Join(" ", Vertices); }

@@ -139,8 +139,6 @@ namespace Autodesk.AutoCAD.Geometry
         /// <summary>Included angle of the arc (radians).</summary>
         public double IncludedAngle => 4 * Math.Atan(Math.Abs(b));
         public double Length => Radius * IncludedAngle;
-        public double StartAngle => Center.GetVectorTo(IsClockWise ? e : s).Angle;
-        public double EndAngle => Center.GetVectorTo(IsClockWise ? s : e).Angle;
     }
 
     public partial class Curve2dCollection : IEnumerable<Curve2d>

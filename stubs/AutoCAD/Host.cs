@@ -37,7 +37,6 @@ namespace Autodesk.AutoCAD.Host
         public Document Document => CoreApp.DocumentManager.MdiActiveDocument;
         /// <summary>Flags of the command that runs now.</summary>
         public CommandFlags CommandFlags { get; private set; }
-        public IEnumerable<string> CommandNames => commands.Keys;
 
         /// <summary>Creates the plug-in's IExtensionApplication, calls Initialize and registers its [CommandMethod]s.</summary>
         public void Load(Assembly plugin)
@@ -70,8 +69,6 @@ namespace Autodesk.AutoCAD.Host
             db.Filename = fileName ?? Path.Combine(Path.GetTempPath(), "Drawing" + (++drawings) + ".dwg");
             Database.Working = db;
             var doc = new Document(db, db.Filename);
-            CoreApp.DocumentManager.List.Clear();
-            CoreApp.DocumentManager.List.Add(doc);
             CoreApp.DocumentManager.MdiActiveDocument = doc;
             return doc;
         }

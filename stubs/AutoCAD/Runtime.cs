@@ -10,8 +10,7 @@ namespace Autodesk.AutoCAD.Runtime
     public sealed partial class CommandMethodAttribute : Attribute
     {
         public CommandMethodAttribute(string globalName) { GlobalName = globalName; }
-        public CommandMethodAttribute(string groupName, string globalName, CommandFlags flags) { GroupName = groupName; GlobalName = globalName; Flags = flags; }
-        public string GroupName { get; }
+        public CommandMethodAttribute(string groupName, string globalName, CommandFlags flags) { GlobalName = globalName; Flags = flags; }
         public string GlobalName { get; }
         public CommandFlags Flags { get; }
     }
@@ -46,8 +45,7 @@ namespace Autodesk.AutoCAD.Runtime
     /// <summary>AutoCAD's runtime exception (ErrorStatus text in the message).</summary>
     public partial class Exception : System.Exception
     {
-        public Exception(string errorStatus) : base(errorStatus) { ErrorStatus = errorStatus; }
-        public string ErrorStatus { get; }
+        public Exception(string errorStatus) : base(errorStatus) { }
     }
 }
 

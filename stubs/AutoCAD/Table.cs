@@ -99,13 +99,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public CellRange Cells => new CellRange(this, 0, 0, Data.Count - 1, Widths.Count - 1);
         public RowsCollection Rows => new RowsCollection(this);
         public ColumnsCollection Columns => new ColumnsCollection(this);
-        public void SetSize(int rows, int columns)
-        {
-            while (Data.Count > rows) DeleteRows(Data.Count - 1, 1);
-            if (Data.Count < rows) InsertRows(Data.Count, Heights.Last(), rows - Data.Count);
-            while (Widths.Count > columns) { Widths.RemoveAt(Widths.Count - 1); foreach (var r in Data) r.RemoveAt(r.Count - 1); }
-            if (Widths.Count < columns) InsertColumns(Widths.Count, Widths.Last(), columns - Widths.Count);
-        }
         public void InsertRows(int row, double height, int rows)
         {
             for (int i = 0; i < rows; i++) { Data.Insert(row, Widths.Select(_ => new CellData()).ToList()); Heights.Insert(row, height); }

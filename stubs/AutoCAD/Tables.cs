@@ -116,8 +116,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Dimexo { get; set; } = 0.0625;
         public double Dimgap { get; set; } = 0.09;
         public double Dimscale { get; set; } = 1;
-        public double Dimlfac { get; set; } = 1;
-        public double Dimrnd { get; set; }
         public int Dimdec { get; set; } = 4;
         public int Dimtad { get; set; }
         public bool Dimtih { get; set; } = true;
@@ -130,8 +128,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Color Dimclre { get; set; } = Color.FromColorIndex(ColorMethod.ByBlock, 0);
         public Color Dimclrt { get; set; } = Color.FromColorIndex(ColorMethod.ByBlock, 0);
         public ObjectId Dimtxsty { get; set; }
-        public ObjectId Dimblk { get; set; }
-        public string Dimpost { get; set; } = "";
         internal override RXClass GetRXClass() => new RXClass("AcDbDimStyleTableRecord", "DIMSTYLE");
     }
 
