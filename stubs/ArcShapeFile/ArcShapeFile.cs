@@ -162,13 +162,10 @@ namespace ArcShapeFile
             ShapeType = shapeType;
         }
 
-        public void WriteCodePageFile() => File.WriteAllText(Path.ChangeExtension(path, ".cpg"), "UTF-8");
+        // .cpg (UTF-8) ir .prj rašo Flush kartu su .shp/.shx/.dbf
+        public void WriteCodePageFile() { }
 
-        public void WriteProjection(eGeocentricDatums datum)
-        {
-            projection = Lks94Prj;
-            File.WriteAllText(Path.ChangeExtension(path, ".prj"), projection);
-        }
+        public void WriteProjection(eGeocentricDatums datum) => projection = Lks94Prj;
 
         public void WriteFieldDefs() => Flush();
 

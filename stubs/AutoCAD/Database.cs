@@ -55,6 +55,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         readonly List<ObjectId> list = new List<ObjectId>();
         public ObjectIdCollection() { }
+        public ObjectIdCollection(ObjectId[] ids) { list.AddRange(ids); }
         public int Count => list.Count;
         public ObjectId this[int i] { get => list[i]; set => list[i] = value; }
         public int Add(ObjectId id) { list.Add(id); return list.Count - 1; }

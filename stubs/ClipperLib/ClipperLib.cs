@@ -33,17 +33,15 @@ namespace ClipperLib
     {
         public Path Contour = new Path();
         public List<PolyNode> Childs = new List<PolyNode>();
-        public PolyNode Parent;
         public bool IsHole;
         public bool IsOpen;
-        public int ChildCount => Childs.Count;
 
         // Clipper2's tree (outer/hole nesting) copied into Clipper 6 nodes.
         internal void Fill(C2.PolyPathBase from)
         {
             foreach (C2.PolyPath64 c in from)
             {
-                var n = new PolyNode { Parent = this, IsHole = c.IsHole, Contour = Conv.ToPath(c.Polygon) };
+                var n = new PolyNode { IsHole = c.IsHole, Contour = Conv.ToPath(c.Polygon) };
                 Childs.Add(n);
                 n.Fill(c);
             }
@@ -70,8 +68,6 @@ namespace ClipperLib
     {
         internal C2.Clipper64 c = new C2.Clipper64();
 
-        public bool AddPath(Path pg, PolyType polyType, bool closed) => AddPaths(new Paths { pg }, polyType, closed);
-
         public bool AddPaths(Paths ppg, PolyType polyType, bool closed)
         {
             var p = Conv.To2(ppg);
@@ -86,14 +82,6 @@ namespace ClipperLib
 
     public class Clipper : ClipperBase
     {
-        public const int ioReverseSolution = 1, ioStrictlySimple = 2, ioPreserveCollinear = 4;
-
-        public Clipper(int InitOptions = 0)
-        {
-            c.ReverseSolution = (InitOptions & ioReverseSolution) != 0;
-            c.PreserveCollinear = (InitOptions & ioPreserveCollinear) != 0;
-        }
-
         static C2.ClipType Type(ClipType t) =>
             t == ClipType.ctIntersection ? C2.ClipType.Intersection : t == ClipType.ctUnion ? C2.ClipType.Union
             : t == ClipType.ctDifference ? C2.ClipType.Difference : C2.ClipType.Xor;
@@ -113,7 +101,7 @@ namespace ClipperLib
             bool ok = c.Execute(Type(clipType), Conv.Fill(FillType), t, open);
             polytree.Clear();
             polytree.Fill(t);
-            foreach (var o in open) polytree.Childs.Add(new PolyNode { Parent = polytree, IsOpen = true, Contour = Conv.ToPath(o) });
+            foreach (var o in open) polytree.Childs.Add(new PolyNode { IsOpen = true, Contour = Conv.ToPath(o) });
             return ok;
         }
 
@@ -150,7 +138,6 @@ namespace ClipperLib
         public ClipperOffset(double miterLimit = 2.0, double arcTolerance = 0.25) { o = new C2.ClipperOffset(miterLimit, arcTolerance); }
 
         public double MiterLimit { get => o.MiterLimit; set => o.MiterLimit = value; }
-        public double ArcTolerance { get => o.ArcTolerance; set => o.ArcTolerance = value; }
 
         static C2.JoinType Join(JoinType j) => j == JoinType.jtSquare ? C2.JoinType.Square : j == JoinType.jtRound ? C2.JoinType.Round : C2.JoinType.Miter;
         static C2.EndType End(EndType e) =>

@@ -11,8 +11,7 @@ namespace System.Management
 {
     public class ManagementScope
     {
-        public ManagementScope(string path) { Path = path; }
-        public string Path { get; }
+        public ManagementScope(string path) { }
     }
 
     public class SelectQuery
@@ -32,7 +31,6 @@ namespace System.Management
     {
         private readonly List<PropertyData> properties = new List<PropertyData>();
         internal void Add(string name, object value) => properties.Add(new PropertyData(name, value));
-        public int Count => properties.Count;
         public IEnumerator GetEnumerator() => properties.GetEnumerator();
     }
 
@@ -47,7 +45,6 @@ namespace System.Management
     {
         private readonly List<ManagementBaseObject> objects;
         internal ManagementObjectCollection(List<ManagementBaseObject> objects) { this.objects = objects; }
-        public int Count => objects.Count;
         public IEnumerator GetEnumerator() => objects.GetEnumerator();
         public void Dispose() { }
     }
