@@ -351,6 +351,7 @@ namespace ZKada
                                 {
                                     attRef.UpgradeOpen();
                                     attRef.TextString = "R";
+                                    Rows[0].kodas = "R";
                                 }
 
                                 attRef = Extensions.GetAttributeReference(br, tr, "YRA_MAX_NR", OpenMode.ForWrite);

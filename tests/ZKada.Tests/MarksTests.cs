@@ -94,16 +94,16 @@ namespace ZKada.Tests
                     br.ObjectId.WriteXrecordDataRow("zk3RPgretimybesDuomenys", 1, new List<string> { "3", "Jonas" }, tr);
                 tr.Commit();
             }
-            // An NK turn point off the boundary keeps its place and is numbered after the last vertex.
-            TestHost.Run("ZK3_POSUKIAI\nNK\n3\n1,1\n\n");
+            // An NK turn point on vertex 2 becomes R with the vertex number; one off the boundary keeps its place and is numbered after the last vertex.
+            TestHost.Run("ZK3_POSUKIAI\nNK\n3\n50,0\n1,1\n\n");
 
             string output = TestHost.Run("ZK3_RIBOZENKLIAI_POSUKIAI_ZEMES_SKLYPO_RIBOS_LAUZTEJE\n" + Handle(pl) + "\nRiboženklis\n");
 
-            var marks = Blocks("ZK3_Ribozenklis").OrderBy(m => int.Parse(m.Att["NR"])).ToList();
-            Assert.Equal(new[] { "1", "2", "3", "4", "5" }, marks.Select(m => m.Att["NR"]));
+            var marks = Blocks("ZK3_Ribozenklis").Concat(Blocks("ZK3_Posukis")).OrderBy(m => int.Parse(m.Att["NR"])).ToList();
+            Assert.Equal(new[] { "1", "2", "3", "4", "5", "6" }, marks.Select(m => m.Att["NR"]));
             for (int i = 0; i < 5; i++) Assert.Equal(pl.GetPoint3dAt(i), marks[i].Pos);
             Assert.DoesNotContain(marks, m => m.Pos.X == 100);
-            Assert.Equal("6", Blocks("ZK3_Posukis").Single().Att["NR"]);
+            Assert.Equal(("R", new Point3d(1, 1, 0)), (marks[1].Att["KODAS"], marks[5].Pos));
             using (var tr = TestHost.Db.TransactionManager.StartTransaction())
             {
                 var kept = TestHost.Entities<BlockReference>().Single(b => b.Position == pl.GetPoint3dAt(2));
