@@ -118,5 +118,8 @@ public class NtrIsrasasTests : IDisposable
         var g = new NTRDBisrasas.Adresas("Trakų r. sav., Lentvario m., J. Basanavičiaus g. 9");
         Assert.Equal(("Trakų r.", "Lentvario", "Lentvario m.", "J. Basanavičiaus g.", "9"),
             (g.SavivaldybeBeSantrumpos, g.SeniunijaBeSantrumpos, g.GyvenvieteSuSantrumpa, g.GatveSuSantrumpa, g.NamoNumeris));
+        // seniūnijos miestas su gatve: miestas be namo numerio
+        var m = new NTRDBisrasas.Adresas("Trakų r. sav., Lentvario sen., Lentvario m., Bažnyčios g. 3");
+        Assert.Equal(("Lentvario m.", "Bažnyčios g.", "3"), (m.GyvenvieteSuSantrumpa, m.GatveSuSantrumpa, m.NamoNumeris));
     }
 }

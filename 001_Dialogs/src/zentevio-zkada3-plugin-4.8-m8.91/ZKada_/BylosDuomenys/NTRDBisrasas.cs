@@ -802,7 +802,7 @@ namespace ZKada
                                     SeniunijaBeSantrumpos = subStrings[1].Substring(0, subStrings[1].Length - 5);
                                     if (subStrings.Length > 2)
                                     {
-                                        if (subStrings[2].EndsWith("k.") || subStrings[2].EndsWith("vs."))
+                                        if (subStrings[2].EndsWith("k.") || subStrings[2].EndsWith("vs.") || subStrings[2].EndsWith("m.") || subStrings[2].EndsWith("mstl."))
                                         {
                                             //Gyvenviete
                                             GyvenvieteSuSantrumpa = subStrings[2];
