@@ -419,8 +419,8 @@ namespace ZKada
 
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                List<PolylinesPolygon> Sklypuribos = Extensions.GetPolylinesPolygon(sklypai, tr);
-                List<PolylinesPolygon> Projauribos = Extensions.GetPolylinesPolygon(ribaLauztys, tr);
+                List<PolylinesPolygon> Sklypuribos = Extensions.GetPolylinesPolygon(ribaLauztys, tr);
+                List<PolylinesPolygon> Projauribos = Extensions.GetPolylinesPolygon(sklypai, tr);
 
                 if (Sklypuribos.Count > 0 && Projauribos.Count > 0)
                 {
