@@ -25,6 +25,10 @@ namespace ZKada
             {
                 tS = 0; 
             }
+            if(tE > 1)
+            {
+                tE = 1;
+            }
 
             LineSegment2d l2d;
             if (tS > 0 && tE < 1)
@@ -125,7 +129,7 @@ namespace ZKada
                     {
                         toReturn.Add(c2d.StartPoint);
                     }
-                    if (i == l)
+                    if (i == l && !(l == 1 && c2d is CircularArc2d))
                     {
                         toReturn.Add(c2d.EndPoint);
                     }
@@ -152,7 +156,7 @@ namespace ZKada
                 int lwd = (int)hloop.LoopType;
                 int r = lwd % 2;
                 if (r != 0 || 
-                    (lwd < 16 && r == 0)                  
+                    ((lwd & 16) == 0 && r == 0)                  
                     )
                 {
                     return true;
@@ -646,7 +650,7 @@ namespace ZKada
                 }
                 else
                 {
-                    if (inn)
+                    if (inn && toReturn.Count > 0)
                     {
                         Outter1 = true;
                         HatchLoop hatchLoop = cPath.ToHatchLoop(HatchLoopTypes.Outermost | HatchLoopTypes.Polyline, DoubleToLongMultiplier);
@@ -697,6 +701,7 @@ namespace ZKada
 
             coff_Background.Clear();
             List<IntPoint> polyPath = tpol.ToClippPath(DoubleToLongMultiplier);
+            tpol.Dispose();
             if(polyPath[0] == polyPath[polyPath.Count -1])
             {
                 coff_Background.AddPath(polyPath, JoinType.jtMiter, EndType.etClosedLine);
