@@ -95,13 +95,14 @@ namespace ZKada
                             {
                                 int i;
                                 int polVerSk = polPing.NumberOfVertices - 1;
-                                double[,] cordsPolV = new double[polVerSk + 1, 2];
+                                double[,] cordsPolV = new double[polVerSk + 1, 3];
                                 int pirm = -1;
                                 for (i = 0; i <= polVerSk; i++)
                                 {
                                     ptt = polPing.GetPoint2dAt(i);
                                     cordsPolV[i, 0] = ptt.X;
                                     cordsPolV[i, 1] = ptt.Y;
+                                    cordsPolV[i, 2] = polPing.GetBulgeAt(i);
                                     if (pprPirmCoordsEi.Value.X == ptt.X & pprPirmCoordsEi.Value.Y == ptt.Y)
                                     {
                                         pirm = i;
@@ -114,10 +115,12 @@ namespace ZKada
                                         if (pirm + i <= polVerSk)
                                         {
                                             polPing.SetPointAt(i, new Point2d(cordsPolV[pirm + i, 0], cordsPolV[pirm + i, 1]));
+                                            polPing.SetBulgeAt(i, cordsPolV[pirm + i, 2]);
                                         }
                                         else
                                         {
                                             polPing.SetPointAt(i, new Point2d(cordsPolV[pirm + i - polVerSk - 1, 0], cordsPolV[pirm + i - polVerSk - 1, 1]));
+                                            polPing.SetBulgeAt(i, cordsPolV[pirm + i - polVerSk - 1, 2]);
                                         }
                                     }
                                 }
@@ -191,9 +194,11 @@ namespace ZKada
             var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Editor ed = doc.Editor;
             Database acCurDb = doc.Database;
+            List<string> dirsToAdd = new List<string>();
+            ProgressMeter pm = null;
             try
             {
-                OpenFileDialog openFileDialog1 = new OpenFileDialog();
+                System.Windows.Forms.OpenFileDialog openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
                 openFileDialog1.CheckFileExists = true;
                 openFileDialog1.Filter = "ESRI Shapefile|*.zip;*.shp";
                 openFileDialog1.Title = "Nurodyk SHAPE rinkmenas ir/arba jų Zip archyvą (importas gali užtrukti keletą minučių)";
@@ -202,7 +207,6 @@ namespace ZKada
                 {
                     string[] files = openFileDialog1.FileNames;
                     List<string> filesToAdd = new List<string>();
-                    List<string> dirsToAdd = new List<string>();
 
                     foreach (string file_i in files)
                     {
@@ -215,11 +219,11 @@ namespace ZKada
                                     if (entry.Name.EndsWith(".shp", StringComparison.OrdinalIgnoreCase))
                                     {
                                         string newFolder = Path.GetDirectoryName(file_i) + "\\" + Path.GetFileNameWithoutExtension(file_i);
-                                        dirsToAdd.Add(newFolder);
-                                        if (Directory.Exists(newFolder))
+                                        while (Directory.Exists(newFolder)) // esamas naudotojo aplankas neliečiamas
                                         {
-                                            Directory.Delete(newFolder, true);
+                                            newFolder += "_";
                                         }
+                                        dirsToAdd.Add(newFolder);
                                         Directory.CreateDirectory(newFolder);
                                         ZipFile.ExtractToDirectory(file_i, newFolder);
                                         List<string> filesInZip = Directory.GetFiles(newFolder).ToList();
@@ -260,7 +264,7 @@ namespace ZKada
 
                     if (filesToAdd.Count > 0)
                     {
-                        ProgressMeter pm = new ProgressMeter();
+                        pm = new ProgressMeter();
                         using (Transaction tr = acCurDb.TransactionManager.StartTransaction())
                         {
                             BlockTable acBlkTbl;
@@ -383,7 +387,7 @@ namespace ZKada
                                                         }
                                                         hatch.AppendLoop(hl);
                                                     }
-                                                    if (ForDirVert)
+                                                    if (ForDirVert && fvs.ContainsKey("BALAS"))
                                                     {
                                                         bool parsed1;
                                                         double dc1;
@@ -473,14 +477,6 @@ namespace ZKada
                             }
                             tr.Commit();
                         }
-                        pm.Dispose();
-                        foreach (string fl in dirsToAdd)
-                        {
-                            if (Directory.Exists(fl))
-                            {
-                                Directory.Delete(fl, true);
-                            }
-                        }
                     }
                     else
                     {
@@ -491,6 +487,21 @@ namespace ZKada
             catch (System.SystemException ex)
             {
                 System.Windows.Forms.MessageBox.Show("SHP importo klaida:" + Environment.NewLine + ex.Message, "Klaida", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                if (pm != null)
+                {
+                    pm.Stop();
+                    pm.Dispose();
+                }
+                foreach (string fl in dirsToAdd)
+                {
+                    if (Directory.Exists(fl))
+                    {
+                        Directory.Delete(fl, true);
+                    }
+                }
             }
         }
     }

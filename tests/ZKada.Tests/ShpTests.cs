@@ -45,7 +45,7 @@ public class ShpTests : IDisposable
         return zip;
     }
 
-    // Sklypai (du), taškas, linija ir dirvožemio vertinimas (BALAS 45.5 ir 30) viename ZIP, importuojami ZK3_SHP_IMPORTAS
+    // Sklypai (du), taškas, linija ir dirvožemio vertinimas (BALAS 45.5, 30 ir tuščias) viename ZIP, importuojami ZK3_SHP_IMPORTAS
     string Importuok()
     {
         Shp(Path.Combine(dir, "sklypai.shp"), eShapeType.Polygon, new[] { "ID", "NTR_ID", "SAVININKAS" },
@@ -54,7 +54,7 @@ public class ShpTests : IDisposable
         Shp(Path.Combine(dir, "taskai.shp"), eShapeType.Point, new[] { "NR" }, (new double[] { 5, 30 }, new object[] { "7" }));
         Shp(Path.Combine(dir, "linijos.shp"), eShapeType.PolyLine, new[] { "PAV" }, (new double[] { 0, 40, 10, 45, 20, 40 }, new object[] { "Griovys" }));
         Shp(Path.Combine(dir, "dirv.shp"), eShapeType.Polygon, new[] { "#BALAS", "#ID_U", "PAST" },
-            (Kvadratas(0, 60), new object[] { 45.5, 1, "x" }), (Kvadratas(20, 60), new object[] { 30, 2, "y" }));
+            (Kvadratas(0, 60), new object[] { 45.5, 1, "x" }), (Kvadratas(20, 60), new object[] { 30, 2, "y" }), (Kvadratas(40, 60), new object[] { null, 3, "z" }));
         string zip = Zip(dir, "importas");
         Langai.Rinkmena(zip);
         return TestHost.Run("ZK3_SHP_IMPORTAS");
@@ -83,7 +83,7 @@ public class ShpTests : IDisposable
         Assert.Equal("JONAS JONAITIS", XData(sklypai[0], "SAVININKAS"));
         Assert.Equal(100, sklypai[0].Area, 6);
         var dirv = hatches.Where(h => h.Layer == MyConstants.DirvozemioVertinimoSluoksnis).ToList();
-        Assert.Equal(new[] { 11, 41 }, dirv.Select(h => (int)h.ColorIndex));
+        Assert.Equal(new[] { 11, 41, 256 }, dirv.Select(h => (int)h.ColorIndex));   // be balo - pagal sluoksnį
         Assert.Null(XData(dirv[0], "PAST"));   // tik BALAS ir ID_U
         Assert.Equal(45.5, double.Parse(XData(dirv[0], "BALAS"), System.Globalization.CultureInfo.InvariantCulture));
 
@@ -91,6 +91,41 @@ public class ShpTests : IDisposable
         Assert.Equal(("taskai", 5d, 30d, "7"), (taskas.Layer, taskas.Position.X, taskas.Position.Y, XData(taskas, "NR")));
         var linija = Assert.Single(TestHost.Entities<Polyline>());
         Assert.Equal(("linijos", 3, "Griovys"), (linija.Layer, linija.NumberOfVertices, XData(linija, "PAV")));
+    }
+
+    // ZIP šalia to paties vardo naudotojo aplanko (kelias sudaromas kaip ZK3_SHP_IMPORTAS): aplankas lieka
+    [Fact]
+    public void ShpImportas_ZipBesideAFolderOfTheSameName_KeepsThatFolder()
+    {
+        Shp(Path.Combine(dir, "taskai.shp"), eShapeType.Point, new[] { "NR" }, (new double[] { 5, 30 }, new object[] { "7" }));
+        string zip = Zip(dir, "importas");
+        string aplankas = Path.GetDirectoryName(zip) + "\\" + Path.GetFileNameWithoutExtension(zip);
+        Directory.CreateDirectory(aplankas);
+        File.WriteAllText(Path.Combine(aplankas, "mano.txt"), "x");
+        Langai.Rinkmena(zip);
+        TestHost.Run("ZK3_SHP_IMPORTAS");
+
+        bool liko = File.Exists(Path.Combine(aplankas, "mano.txt"));
+        if (Directory.Exists(aplankas)) Directory.Delete(aplankas, true);
+        Assert.True(liko);
+        Assert.Single(TestHost.Entities<DBPoint>());
+    }
+
+    // Neperskaitoma SHP rinkmena ZIP'e: klaida parodoma, išskleistas aplankas pašalinamas
+    [Fact]
+    public void ShpImportas_UnreadableShp_ShowsTheErrorAndRemovesTheExtractedFolder()
+    {
+        Shp(Path.Combine(dir, "taskai.shp"), eShapeType.Point, new[] { "NR" }, (new double[] { 5, 30 }, new object[] { "7" }));
+        File.WriteAllText(Path.Combine(dir, "blogas.shp"), "");
+        string zip = Zip(dir, "importas");
+        string aplankas = Path.GetDirectoryName(zip) + "\\" + Path.GetFileNameWithoutExtension(zip);
+        Langai.Rinkmena(zip);
+        TestHost.Run("ZK3_SHP_IMPORTAS");
+
+        bool liko = Directory.Exists(aplankas);
+        if (liko) Directory.Delete(aplankas, true);
+        Assert.StartsWith("Klaida: SHP importo klaida:", Modals.Texts.Last());
+        Assert.False(liko);
     }
 
     [Fact]
