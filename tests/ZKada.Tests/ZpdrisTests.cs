@@ -32,6 +32,9 @@ public class ZpdrisTests : IDisposable
 
     static string H(Entity e) => e.ObjectId.ToString().Trim('(', ')');   // rankena, kaip ją rodo LIST
 
+    // Aplankas šalia archyvo jo vardu (kaip jį sudaro importas)
+    static string Aplankas(string zip) => Path.GetDirectoryName(zip) + @"\" + Path.GetFileNameWithoutExtension(zip);
+
     static string Anotacija(string layer) => TestHost.Entities<DBText>().Where(t => t.Layer == layer).Select(t => t.TextString).SingleOrDefault();
 
     [Fact]
@@ -71,18 +74,33 @@ public class ZpdrisTests : IDisposable
         TestHost.Run("ZK3_ZPDRIS_PROJEKTAS\nZK");
         ShpTests.Shp(Path.Combine(dir, "ZK_SKLYPAI.shp"), eShapeType.Polygon, new[] { "SKL_NR", "PASKIRTIS", "KITAS" },
             (ShpTests.Kvadratas(0, 0), new object[] { "S1", "Žemės ūkio", "x" }));
-        ShpTests.Shp(Path.Combine(dir, "ZK_RIBOS.shp"), eShapeType.PolyLine, new[] { "RIBOS_TIP" }, (new double[] { 0, 20, 10, 20 }, new object[] { "Nustatyta" }));
-        ShpTests.Shp(Path.Combine(dir, "ZK_TASKAI.shp"), eShapeType.Point, new[] { "TASKO_NR" }, (new double[] { 3, 4 }, new object[] { "12" }));
+        using (var sf = new ShapeFile())   // dviejų dalių linija
+        {
+            sf.Open(Path.Combine(dir, "ZK_RIBOS.shp"), eShapeType.PolyLine);
+            sf.Fields.Add("RIBOS_TIP", eFieldType.Character, 20);
+            sf.Vertices.Add(0, 20); sf.Vertices.Add(10, 20); sf.Vertices.NewPart(); sf.Vertices.Add(0, 30); sf.Vertices.Add(10, 30);
+            sf.Fields[0].Value = "Nustatyta";
+            sf.WriteShape();
+        }
+        Directory.CreateDirectory(Path.Combine(dir, "taskai"));   // archyvo poaplankyje
+        ShpTests.Shp(Path.Combine(dir, "taskai", "ZK_TASKAI.shp"), eShapeType.Point, new[] { "TASKO_NR" }, (new double[] { 3, 4 }, new object[] { "12" }));
         ShpTests.Shp(Path.Combine(dir, "ZSF_SKLYPAI.shp"), eShapeType.Polygon, new[] { "SKL_NR" }, (ShpTests.Kvadratas(50, 0), new object[] { "Z1" }));
-        Langai.Rinkmena(ShpTests.Zip(dir, "zpdris"));
+        string zip = ShpTests.Zip(dir, "zpdris"), savas = Aplankas(zip);   // naudotojo aplankas archyvo vardu šalia jo
+        Directory.CreateDirectory(savas);
+        File.WriteAllText(Path.Combine(savas, "mano.txt"), "x");
+        Langai.Rinkmena(zip);
         TestHost.Run("ZK3_ZPDRIS_SHP_IMPORTAS");
+        bool liko = File.Exists(Path.Combine(savas, "mano.txt"));
+        if (Directory.Exists(savas)) Directory.Delete(savas, true);
+        Assert.True(liko);
 
         var h = Assert.Single(TestHost.Entities<Hatch>());
         Assert.Equal(("ZK_SKLYPAI", 3, (byte)128), (h.Layer, (int)h.ColorIndex, h.Transparency.Alpha));
         Assert.Equal(("S1", "Žemės ūkio", null), (Atributas(h, "SKL_NR"), Atributas(h, "PASKIRTIS"), Atributas(h, "KITAS")));
         Assert.Equal("S1", Anotacija("ZK_SKLYPAI"));
-        var p = Assert.Single(TestHost.Entities<Polyline>());
-        Assert.Equal(("ZK_RIBOS", 1, LineWeight.LineWeight035, "Nustatyta"), (p.Layer, (int)p.ColorIndex, p.LineWeight, Atributas(p, "RIBOS_TIP")));
+        var p = TestHost.Entities<Polyline>();
+        Assert.Equal(2, p.Count);
+        Assert.All(p, x => Assert.Equal(("ZK_RIBOS", 1, LineWeight.LineWeight035, "Nustatyta"), (x.Layer, (int)x.ColorIndex, x.LineWeight, Atributas(x, "RIBOS_TIP"))));
         var t = Assert.Single(TestHost.Entities<DBPoint>());
         Assert.Equal(("ZK_TASKAI", 5, "12", "12"), (t.Layer, (int)t.ColorIndex, Atributas(t, "TASKO_NR"), Anotacija("ZK_TASKAI")));
         using (var tr = Db.TransactionManager.StartTransaction())
@@ -90,6 +108,18 @@ public class ZpdrisTests : IDisposable
             Assert.False(((LayerTable)tr.GetObject(Db.LayerTableId, OpenMode.ForRead)).Has("ZSF_SKLYPAI"));
             tr.Commit();
         }
+
+        // archyve tik kito projekto tipo sluoksniai: pranešama, išskleistas aplankas pašalinamas
+        string zsf = Path.Combine(dir, "zsf");
+        Directory.CreateDirectory(zsf);
+        ShpTests.Shp(Path.Combine(zsf, "ZSF_SKLYPAI.shp"), eShapeType.Polygon, new[] { "SKL_NR" }, (ShpTests.Kvadratas(50, 0), new object[] { "Z1" }));
+        zip = ShpTests.Zip(zsf, "zsf");
+        Langai.Rinkmena(zip);
+        TestHost.Run("ZK3_ZPDRIS_SHP_IMPORTAS");
+        bool isskleistas = Directory.Exists(Aplankas(zip));
+        if (isskleistas) Directory.Delete(Aplankas(zip), true);
+        Assert.Equal("Klaida: Nurodytame Zip archyve nerasta nei viena rinkmena atitinkanti nustatytą ŽPDRIS projekto tipą.", Modals.Texts.Last());
+        Assert.False(isskleistas);
     }
 
     [Fact]

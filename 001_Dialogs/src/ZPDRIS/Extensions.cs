@@ -466,6 +466,10 @@ namespace ZKada
                             list.Add("");
                         }
                     }
+                    else
+                    {
+                        list.Add("");
+                    }
                 }
                 else
                 {

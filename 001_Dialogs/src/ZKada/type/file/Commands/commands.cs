@@ -307,195 +307,205 @@ namespace ZKada
 						// Imama lentelės eilutė, kurios struktūra atitiktų shp rinkmeną
 						System.Collections.Generic.HashSet<ZKadaDataSet.ZpdrisSluoksniai_Row> SluoksRows = DataSet.ZPDRIS_Struktura.GetZpdrisSluoksniaiRows(Ztipas);
 
-						// Ištraukiamos visos rinkmenos
-						using (System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.OpenRead(filePath))
+						try
 						{
-							foreach (System.IO.Compression.ZipArchiveEntry item in archive.Entries)
+							// Ištraukiamos visos rinkmenos
+							using (System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.OpenRead(filePath))
 							{
-								if (item.Name.EndsWith(".shp", System.StringComparison.OrdinalIgnoreCase))
+								foreach (System.IO.Compression.ZipArchiveEntry item in archive.Entries)
 								{
-									// Sukuriamas aplankas
-									TmpDir = System.IO.Path.GetDirectoryName(filePath) + @"\" + System.IO.Path.GetFileNameWithoutExtension(filePath);
-									if (System.IO.Directory.Exists(TmpDir)) System.IO.Directory.Delete(TmpDir, true);
-									System.IO.Directory.CreateDirectory(TmpDir);
-									System.IO.Compression.ZipFile.ExtractToDirectory(filePath, TmpDir);
-									AllFiles = System.Linq.Enumerable.ToList(System.IO.Directory.GetFiles(TmpDir));
-									break;
-								}
-							}
-						}
-						// Sukuriam shp rinkmenų sąrašą, atitinkantį projekto tipą
-						foreach (ZKadaDataSet.ZpdrisSluoksniai_Row item in SluoksRows)
-						{
-							foreach (string item1 in AllFiles)
-							{
-								if (item1.EndsWith(".shp", System.StringComparison.OrdinalIgnoreCase) && (item.Pavadinimas == System.IO.Path.GetFileNameWithoutExtension(item1)))
-								{
-									ShpFiles.Add(item1); break;
-								}
-							}
-						}
-						if (ShpFiles.Count == 0)
-						{
-							System.Windows.Forms.MessageBox.Show("Nurodytame Zip archyve nerasta nei viena rinkmena atitinkanti nustatytą ŽPDRIS projekto tipą.",
-								"Klaida", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
-						}
-						else
-						{
-							Autodesk.AutoCAD.DatabaseServices.BlockTable BlkTab = (Autodesk.AutoCAD.DatabaseServices.BlockTable)tr.GetObject(db.BlockTableId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-							Autodesk.AutoCAD.DatabaseServices.BlockTableRecord BlkTabRec = tr.GetObject(BlkTab[Autodesk.AutoCAD.DatabaseServices.BlockTableRecord.ModelSpace], Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.BlockTableRecord;
-							foreach (string item in ShpFiles)
-							{
-								string ShapefileName = System.IO.Path.GetFileNameWithoutExtension(item);
-								string SluoksApra = "";
-								int SluoksId = 0;
-								string FcAnotacijos = "";
-								// Nustatoma kas bus importuojamų sluoksnių savybės
-								foreach (ZKadaDataSet.ZpdrisSluoksniai_Row item1 in SluoksRows)
-								{
-									if (item1.Pavadinimas == ShapefileName)
+									if (item.Name.EndsWith(".shp", System.StringComparison.OrdinalIgnoreCase))
 									{
-										SluoksApra = item1.Aprasymas;
-										SluoksId = item1.ID;
-										FcAnotacijos = item1.Anotacijos_laukas;
+										// Sukuriamas aplankas
+										TmpDir = System.IO.Path.GetDirectoryName(filePath) + @"\" + System.IO.Path.GetFileNameWithoutExtension(filePath);
+										while (System.IO.Directory.Exists(TmpDir)) TmpDir += "_"; // naudotojo aplankas tokiu pat vardu neliečiamas
+										System.IO.Directory.CreateDirectory(TmpDir);
+										System.IO.Compression.ZipFile.ExtractToDirectory(filePath, TmpDir);
+										AllFiles = System.Linq.Enumerable.ToList(System.IO.Directory.GetFiles(TmpDir, "*", System.IO.SearchOption.AllDirectories)); // ir archyvo poaplankiuose
 										break;
 									}
 								}
-								// Sukuriams sluoksnis ir jo default savybės
-								db.SetLayer(tr, ShapefileName, 7, "continuous", Autodesk.AutoCAD.DatabaseServices.LineWeight.ByLineWeightDefault, SluoksApra, true, true, false);
-								db.Cecolor = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, 256);
-								db.SetLinetype(tr, "ByLayer", true);
-								db.Celtscale = 1;
-								db.Celweight = Autodesk.AutoCAD.DatabaseServices.LineWeight.ByLayer;
-								db.Cetransparency = new Autodesk.AutoCAD.Colors.Transparency(Autodesk.AutoCAD.Colors.TransparencyMethod.ByLayer);
-								db.Thickness = 0;
-								db.Plinewid = 0;
-								db.Elevation = 0;
-								System.Collections.Generic.HashSet<ZKadaDataSet.ZpdrisAtributiniaiLaukai_Row> SluoksAtrLaukai = DataSet.ZPDRIS_Struktura.GetZpdrisAtributiniaiLaukaiRows(SluoksId);
-								// Skaitomos importuojamos shape rinkmenos
-								using (ArcShapeFile.ShapeFile EO = new ArcShapeFile.ShapeFile())
+							}
+							// Sukuriam shp rinkmenų sąrašą, atitinkantį projekto tipą
+							foreach (ZKadaDataSet.ZpdrisSluoksniai_Row item in SluoksRows)
+							{
+								foreach (string item1 in AllFiles)
 								{
-									EO.Open(item, true);
-									if (EO.RecordCount > 0)
+									if (item1.EndsWith(".shp", System.StringComparison.OrdinalIgnoreCase) && (item.Pavadinimas == System.IO.Path.GetFileNameWithoutExtension(item1)))
 									{
-										ProgBar.SetLimit(EO.RecordCount);
-										ProgBar.Start("Importuojama iš " + System.IO.Path.GetFileName(item) + ":");
-										for (int i = 0; i < EO.RecordCount; i++)
-										{
-											ProgBar.MeterProgress();
-											// Sukuriamas EO atributų sąrašas
-											System.Collections.Generic.Dictionary<string, string> SFS = new System.Collections.Generic.Dictionary<string, string>();
-											for (int j = 0; j < EO.Fields.Count; j++)
-											{
-												var o = EO.Fields[j].Value;
-												if (o != null)
-												{
-													string sFieldName = EO.Fields[j].Name;
-													string sFieldValue = "";
-													sFieldValue = o.ToString();
-													SFS.Add(sFieldName, sFieldValue);
-												}
-											}
-											Autodesk.AutoCAD.DatabaseServices.Entity hat = null;
-											switch (EO.ShapeType)
-											{
-												case ArcShapeFile.eShapeType.PolyGon:
-												case ArcShapeFile.eShapeType.PolyGonZ:
-													Autodesk.AutoCAD.DatabaseServices.Hatch acHatch = new Autodesk.AutoCAD.DatabaseServices.Hatch();
-													acHatch.SetDatabaseDefaults();
-													acHatch.SetHatchPattern(Autodesk.AutoCAD.DatabaseServices.HatchPatternType.PreDefined, "SOLID");
-													acHatch.Transparency = new Autodesk.AutoCAD.Colors.Transparency(System.Convert.ToByte(0.3 * 255));
-													acHatch.Associative = false;
-													BlkTabRec.AppendEntity(acHatch);
-													tr.AddNewlyCreatedDBObject(acHatch, true);
-													// Paimamos visos EO dalys
-													foreach (ArcShapeFile.Part EOpart in EO.Parts)
-													{
-														Autodesk.AutoCAD.DatabaseServices.HatchLoop newLoop;
-														if (EOpart.IsHole)
-														{
-															newLoop = new Autodesk.AutoCAD.DatabaseServices.HatchLoop(Autodesk.AutoCAD.DatabaseServices.HatchLoopTypes.Polyline | Autodesk.AutoCAD.DatabaseServices.HatchLoopTypes.Outermost);
-														}
-														else
-														{
-															newLoop = new Autodesk.AutoCAD.DatabaseServices.HatchLoop(Autodesk.AutoCAD.DatabaseServices.HatchLoopTypes.Polyline | Autodesk.AutoCAD.DatabaseServices.HatchLoopTypes.External);
-														}
-														for (int j = EOpart.Begins; j <= EOpart.Ends; j++)
-														{
-															Autodesk.AutoCAD.DatabaseServices.BulgeVertex bulgeVertex = new Autodesk.AutoCAD.DatabaseServices.BulgeVertex(new Autodesk.AutoCAD.Geometry.Point2d(EO.Vertices[j].X_Cord, EO.Vertices[j].Y_Cord), 0);
-															newLoop.Polyline.Add(bulgeVertex);
-														}
-														acHatch.AppendLoop(newLoop);
-													}
-													db.WriteZpdrisEntityData(acHatch, tr, ed, SFS, SluoksAtrLaukai, FcAnotacijos);
-													hat = acHatch;
-													break;
-												case ArcShapeFile.eShapeType.Point:
-												case ArcShapeFile.eShapeType.PointZ:
-													Autodesk.AutoCAD.DatabaseServices.DBPoint acPoi = new Autodesk.AutoCAD.DatabaseServices.DBPoint();
-													acPoi.SetDatabaseDefaults();
-													acPoi.Position = new Autodesk.AutoCAD.Geometry.Point3d(EO.Vertices[0].X_Cord, EO.Vertices[0].Y_Cord, 0);
-													BlkTabRec.AppendEntity(acPoi);
-													tr.AddNewlyCreatedDBObject(acPoi, true);
-													db.WriteZpdrisEntityData(acPoi, tr, ed, SFS, SluoksAtrLaukai, FcAnotacijos);
-													hat = acPoi;
-													break;
-												case ArcShapeFile.eShapeType.PolyLine:
-												case ArcShapeFile.eShapeType.PolyLineZ:
-													// SHP polilinija neša informaciją ir apie tame pačiame šape esančias kitas polilinijas, todėl jas reikia atskirti taip, kaip nurodyta žemiau 
-													foreach (ArcShapeFile.Part EOpart in EO.Parts)
-													{
-														Autodesk.AutoCAD.DatabaseServices.Polyline acPoly = new Autodesk.AutoCAD.DatabaseServices.Polyline();
-														acPoly.SetDatabaseDefaults();
-														Autodesk.AutoCAD.Geometry.Point2d vertico;
-														int index = -1;
-														for (int j = EOpart.Begins; j <= EOpart.Ends; j++)
-														{
-															vertico = new Autodesk.AutoCAD.Geometry.Point2d(EO.Vertices[j].X_Cord, EO.Vertices[j].Y_Cord);
-															index++;
-															acPoly.AddVertexAt(index, vertico, 0, 0, 0);
-														}
-														BlkTabRec.AppendEntity(acPoly);
-														tr.AddNewlyCreatedDBObject(acPoly, true);
-														db.WriteZpdrisEntityData(acPoly, tr, ed, SFS, SluoksAtrLaukai, FcAnotacijos);
-														hat = acPoly;
-													}
-													break;
-											}
-											// Gauname sąsajų duomenis iš dataseto
-											ZKadaDataSet.ZpdrisEOsavybes_Row savyb = DataSet.ZPDRIS_Struktura.GetEOsavybesRow(SluoksId, SFS);
-											if (savyb != null && hat != null)
-											{
-												hat.ColorIndex = savyb.Spalva;
-												db.SetLinetype(tr, savyb.Linijos_tipas, false);
-												hat.Linetype = savyb.Linijos_tipas;
-												hat.LineWeight = (Autodesk.AutoCAD.DatabaseServices.LineWeight)savyb.Storis;
-												hat.Transparency = new Autodesk.AutoCAD.Colors.Transparency(System.Convert.ToByte(255 * (100 - savyb.Permatomumas) / 100d));
-												if (EO.ShapeType == ArcShapeFile.eShapeType.PolyGon || EO.ShapeType == ArcShapeFile.eShapeType.PolyGonZ)
-												{
-													Autodesk.AutoCAD.DatabaseServices.Hatch acHatch = (Autodesk.AutoCAD.DatabaseServices.Hatch)hat; // Kadangi ShapeType yra Hatch, tai žemiau esančios funkcijos gali naudoti būtent šią klasę
-													if (savyb.Strichas.Length > 0)
-													{
-														if (savyb.Strichas != "SOLID")
-														{
-															acHatch.SetHatchPattern(Autodesk.AutoCAD.DatabaseServices.HatchPatternType.CustomDefined, savyb.Strichas);
-															acHatch.PatternAngle = (System.Math.PI / 180) * savyb.Stricho_kampas;
-															acHatch.PatternScale = savyb.Stricho_mastelis;
-															acHatch.BackgroundColor = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, (short)savyb.Stricho_uzpildo_spalva);
-														}
-														else
-														{
-															acHatch.SetHatchPattern(Autodesk.AutoCAD.DatabaseServices.HatchPatternType.PreDefined, savyb.Strichas);
-														}
-													}
-												}
-											}
-											EO.MoveNext();
-										}
-										ProgBar.Stop();
+										ShpFiles.Add(item1); break;
 									}
 								}
 							}
+							if (ShpFiles.Count == 0)
+							{
+								System.Windows.Forms.MessageBox.Show("Nurodytame Zip archyve nerasta nei viena rinkmena atitinkanti nustatytą ŽPDRIS projekto tipą.",
+									"Klaida", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+							}
+							else
+							{
+								Autodesk.AutoCAD.DatabaseServices.BlockTable BlkTab = (Autodesk.AutoCAD.DatabaseServices.BlockTable)tr.GetObject(db.BlockTableId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
+								Autodesk.AutoCAD.DatabaseServices.BlockTableRecord BlkTabRec = tr.GetObject(BlkTab[Autodesk.AutoCAD.DatabaseServices.BlockTableRecord.ModelSpace], Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.BlockTableRecord;
+								foreach (string item in ShpFiles)
+								{
+									string ShapefileName = System.IO.Path.GetFileNameWithoutExtension(item);
+									string SluoksApra = "";
+									int SluoksId = 0;
+									string FcAnotacijos = "";
+									// Nustatoma kas bus importuojamų sluoksnių savybės
+									foreach (ZKadaDataSet.ZpdrisSluoksniai_Row item1 in SluoksRows)
+									{
+										if (item1.Pavadinimas == ShapefileName)
+										{
+											SluoksApra = item1.Aprasymas;
+											SluoksId = item1.ID;
+											FcAnotacijos = item1.Anotacijos_laukas;
+											break;
+										}
+									}
+									// Sukuriams sluoksnis ir jo default savybės
+									db.SetLayer(tr, ShapefileName, 7, "continuous", Autodesk.AutoCAD.DatabaseServices.LineWeight.ByLineWeightDefault, SluoksApra, true, true, false);
+									db.Cecolor = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, 256);
+									db.SetLinetype(tr, "ByLayer", true);
+									db.Celtscale = 1;
+									db.Celweight = Autodesk.AutoCAD.DatabaseServices.LineWeight.ByLayer;
+									db.Cetransparency = new Autodesk.AutoCAD.Colors.Transparency(Autodesk.AutoCAD.Colors.TransparencyMethod.ByLayer);
+									db.Thickness = 0;
+									db.Plinewid = 0;
+									db.Elevation = 0;
+									System.Collections.Generic.HashSet<ZKadaDataSet.ZpdrisAtributiniaiLaukai_Row> SluoksAtrLaukai = DataSet.ZPDRIS_Struktura.GetZpdrisAtributiniaiLaukaiRows(SluoksId);
+									// Skaitomos importuojamos shape rinkmenos
+									using (ArcShapeFile.ShapeFile EO = new ArcShapeFile.ShapeFile())
+									{
+										EO.Open(item, true);
+										if (EO.RecordCount > 0)
+										{
+											ProgBar.SetLimit(EO.RecordCount);
+											ProgBar.Start("Importuojama iš " + System.IO.Path.GetFileName(item) + ":");
+											for (int i = 0; i < EO.RecordCount; i++)
+											{
+												ProgBar.MeterProgress();
+												// Sukuriamas EO atributų sąrašas
+												System.Collections.Generic.Dictionary<string, string> SFS = new System.Collections.Generic.Dictionary<string, string>();
+												for (int j = 0; j < EO.Fields.Count; j++)
+												{
+													var o = EO.Fields[j].Value;
+													if (o != null)
+													{
+														string sFieldName = EO.Fields[j].Name;
+														string sFieldValue = "";
+														sFieldValue = o.ToString();
+														SFS.Add(sFieldName, sFieldValue);
+													}
+												}
+												System.Collections.Generic.List<Autodesk.AutoCAD.DatabaseServices.Entity> hats = new System.Collections.Generic.List<Autodesk.AutoCAD.DatabaseServices.Entity>(); // visos EO dalys (polilinija gali turėti kelias)
+												switch (EO.ShapeType)
+												{
+													case ArcShapeFile.eShapeType.PolyGon:
+													case ArcShapeFile.eShapeType.PolyGonZ:
+														Autodesk.AutoCAD.DatabaseServices.Hatch acHatch = new Autodesk.AutoCAD.DatabaseServices.Hatch();
+														acHatch.SetDatabaseDefaults();
+														acHatch.SetHatchPattern(Autodesk.AutoCAD.DatabaseServices.HatchPatternType.PreDefined, "SOLID");
+														acHatch.Transparency = new Autodesk.AutoCAD.Colors.Transparency(System.Convert.ToByte(0.3 * 255));
+														acHatch.Associative = false;
+														BlkTabRec.AppendEntity(acHatch);
+														tr.AddNewlyCreatedDBObject(acHatch, true);
+														// Paimamos visos EO dalys
+														foreach (ArcShapeFile.Part EOpart in EO.Parts)
+														{
+															Autodesk.AutoCAD.DatabaseServices.HatchLoop newLoop;
+															if (EOpart.IsHole)
+															{
+																newLoop = new Autodesk.AutoCAD.DatabaseServices.HatchLoop(Autodesk.AutoCAD.DatabaseServices.HatchLoopTypes.Polyline | Autodesk.AutoCAD.DatabaseServices.HatchLoopTypes.Outermost);
+															}
+															else
+															{
+																newLoop = new Autodesk.AutoCAD.DatabaseServices.HatchLoop(Autodesk.AutoCAD.DatabaseServices.HatchLoopTypes.Polyline | Autodesk.AutoCAD.DatabaseServices.HatchLoopTypes.External);
+															}
+															for (int j = EOpart.Begins; j <= EOpart.Ends; j++)
+															{
+																Autodesk.AutoCAD.DatabaseServices.BulgeVertex bulgeVertex = new Autodesk.AutoCAD.DatabaseServices.BulgeVertex(new Autodesk.AutoCAD.Geometry.Point2d(EO.Vertices[j].X_Cord, EO.Vertices[j].Y_Cord), 0);
+																newLoop.Polyline.Add(bulgeVertex);
+															}
+															acHatch.AppendLoop(newLoop);
+														}
+														db.WriteZpdrisEntityData(acHatch, tr, ed, SFS, SluoksAtrLaukai, FcAnotacijos);
+														hats.Add(acHatch);
+														break;
+													case ArcShapeFile.eShapeType.Point:
+													case ArcShapeFile.eShapeType.PointZ:
+														Autodesk.AutoCAD.DatabaseServices.DBPoint acPoi = new Autodesk.AutoCAD.DatabaseServices.DBPoint();
+														acPoi.SetDatabaseDefaults();
+														acPoi.Position = new Autodesk.AutoCAD.Geometry.Point3d(EO.Vertices[0].X_Cord, EO.Vertices[0].Y_Cord, 0);
+														BlkTabRec.AppendEntity(acPoi);
+														tr.AddNewlyCreatedDBObject(acPoi, true);
+														db.WriteZpdrisEntityData(acPoi, tr, ed, SFS, SluoksAtrLaukai, FcAnotacijos);
+														hats.Add(acPoi);
+														break;
+													case ArcShapeFile.eShapeType.PolyLine:
+													case ArcShapeFile.eShapeType.PolyLineZ:
+														// SHP polilinija neša informaciją ir apie tame pačiame šape esančias kitas polilinijas, todėl jas reikia atskirti taip, kaip nurodyta žemiau 
+														foreach (ArcShapeFile.Part EOpart in EO.Parts)
+														{
+															Autodesk.AutoCAD.DatabaseServices.Polyline acPoly = new Autodesk.AutoCAD.DatabaseServices.Polyline();
+															acPoly.SetDatabaseDefaults();
+															Autodesk.AutoCAD.Geometry.Point2d vertico;
+															int index = -1;
+															for (int j = EOpart.Begins; j <= EOpart.Ends; j++)
+															{
+																vertico = new Autodesk.AutoCAD.Geometry.Point2d(EO.Vertices[j].X_Cord, EO.Vertices[j].Y_Cord);
+																index++;
+																acPoly.AddVertexAt(index, vertico, 0, 0, 0);
+															}
+															BlkTabRec.AppendEntity(acPoly);
+															tr.AddNewlyCreatedDBObject(acPoly, true);
+															db.WriteZpdrisEntityData(acPoly, tr, ed, SFS, SluoksAtrLaukai, FcAnotacijos);
+															hats.Add(acPoly);
+														}
+														break;
+												}
+												// Gauname sąsajų duomenis iš dataseto
+												ZKadaDataSet.ZpdrisEOsavybes_Row savyb = DataSet.ZPDRIS_Struktura.GetEOsavybesRow(SluoksId, SFS);
+												foreach (Autodesk.AutoCAD.DatabaseServices.Entity hat in hats)
+												{
+													if (savyb != null)
+													{
+														hat.ColorIndex = savyb.Spalva;
+														db.SetLinetype(tr, savyb.Linijos_tipas, false);
+														hat.Linetype = savyb.Linijos_tipas;
+														hat.LineWeight = (Autodesk.AutoCAD.DatabaseServices.LineWeight)savyb.Storis;
+														hat.Transparency = new Autodesk.AutoCAD.Colors.Transparency(System.Convert.ToByte(255 * (100 - savyb.Permatomumas) / 100d));
+														if (EO.ShapeType == ArcShapeFile.eShapeType.PolyGon || EO.ShapeType == ArcShapeFile.eShapeType.PolyGonZ)
+														{
+															Autodesk.AutoCAD.DatabaseServices.Hatch acHatch = (Autodesk.AutoCAD.DatabaseServices.Hatch)hat; // Kadangi ShapeType yra Hatch, tai žemiau esančios funkcijos gali naudoti būtent šią klasę
+															if (savyb.Strichas.Length > 0)
+															{
+																if (savyb.Strichas != "SOLID")
+																{
+																	acHatch.SetHatchPattern(Autodesk.AutoCAD.DatabaseServices.HatchPatternType.CustomDefined, savyb.Strichas);
+																	acHatch.PatternAngle = (System.Math.PI / 180) * savyb.Stricho_kampas;
+																	acHatch.PatternScale = savyb.Stricho_mastelis;
+																	acHatch.BackgroundColor = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, (short)savyb.Stricho_uzpildo_spalva);
+																}
+																else
+																{
+																	acHatch.SetHatchPattern(Autodesk.AutoCAD.DatabaseServices.HatchPatternType.PreDefined, savyb.Strichas);
+																}
+															}
+														}
+													}
+												}
+												EO.MoveNext();
+											}
+											ProgBar.Stop();
+										}
+									}
+								}
+							}
+						}
+						finally
+						{
+							// Išskleistas aplankas pašalinamas ir tada, kai tinkamų rinkmenų nėra ar importas nutrūksta
 							if (System.IO.Directory.Exists(TmpDir)) System.IO.Directory.Delete(TmpDir, true);
 						}
 					}
