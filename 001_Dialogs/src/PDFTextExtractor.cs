@@ -25,12 +25,17 @@ internal static partial class PdfManager
     {
         public List<CMapRange> CMapRanges;
         public List<CMapChar> CMapChars;
+        public int KodoIlgis;//šešioliktainių skaitmenų skaičius vienam kodui: 2 (vieno baito) arba 4
     }
     private static Dictionary<string, CMapToUnicode> GetPDFPageFontsToUnicodeCMap(PdfSharp.Pdf.PdfPage page)
     {
         Dictionary<string, CMapToUnicode> PDFPageFontsToUnicodeCMap = new Dictionary<string, CMapToUnicode>();
 
         PdfSharp.Pdf.PdfDictionary FontResourceDictionary = ((PdfSharp.Pdf.PdfDictionary)page.Resources).Elements.GetDictionary("/Font");
+        if (FontResourceDictionary == null)
+        {
+            return PDFPageFontsToUnicodeCMap;//puslapis be šriftų (pvz. skenuotas)
+        }
 
         foreach (string fontKey in FontResourceDictionary.Elements.Keys)
         {
@@ -54,6 +59,10 @@ internal static partial class PdfManager
     {
         Dictionary<string, CMapDifferences> PDFPageFontsDifferenceCMap = new Dictionary<string, CMapDifferences>();
         PdfSharp.Pdf.PdfDictionary FontResourceDictionary = ((PdfSharp.Pdf.PdfDictionary)page.Resources).Elements.GetDictionary("/Font");
+        if (FontResourceDictionary == null)
+        {
+            return PDFPageFontsDifferenceCMap;//puslapis be šriftų (pvz. skenuotas)
+        }
         foreach (string fontKey in FontResourceDictionary.Elements.Keys)
         {
             PdfSharp.Pdf.PdfDictionary FontDictionary = FontResourceDictionary.Elements.GetDictionary(fontKey);
@@ -62,6 +71,10 @@ internal static partial class PdfManager
             {
                 PdfSharp.Pdf.PdfItem FontDictionaryEncodingPdfItem = null;
                 FontDictionary.Elements.TryGetValue("/Encoding", out FontDictionaryEncodingPdfItem);
+                if (FontDictionaryEncodingPdfItem is PdfSharp.Pdf.Advanced.PdfReference)
+                {
+                    FontDictionaryEncodingPdfItem = ((PdfSharp.Pdf.Advanced.PdfReference)FontDictionaryEncodingPdfItem).Value;//netiesioginis objektas (pvz. 12 0 R)
+                }
                 // Check if the value for "Encoding" is a Dictionary (e.g. <<  >>) and not a Stream (e.g. << /Differences [ ]>>)
                 if ((FontDictionaryEncodingPdfItem != null) && (FontDictionaryEncodingPdfItem.GetType().Name == "PdfDictionary"))
                 {
@@ -170,6 +183,7 @@ internal static partial class PdfManager
                 if (tmp.Count == 2)
                 {
                     textFontCMapResult.CMapChars.Add(new CMapChar() { Character = tmp[0].ToCharFromHEX(), UnicodeCharacter = tmp[1].ToCharFromHEX() });
+                    textFontCMapResult.KodoIlgis = tmp[0].Length;
                 }
             }
         }
@@ -181,6 +195,7 @@ internal static partial class PdfManager
                 if (tmp.Count == 3)
                 {
                     textFontCMapResult.CMapRanges.Add(new CMapRange() { BeginCharacter = tmp[0].ToCharFromHEX(), EndCharacter = tmp[1].ToCharFromHEX(), BeginUnicodeCharacter = tmp[2].ToCharFromHEX() });
+                    textFontCMapResult.KodoIlgis = tmp[0].Length;
                 }
             }
         }
@@ -208,7 +223,7 @@ internal static partial class PdfManager
             switch (TextType)
             {
                 case "hex":
-                    PdfText = HexEncodedStringToCharArray(PDFText);
+                    PdfText = HexEncodedStringToCharArray(PDFText, TextFontCMapToUnicode.KodoIlgis);
                     break;
                 case "txt":
                     PdfText = PDFText.ToCharArray();
@@ -246,17 +261,30 @@ internal static partial class PdfManager
         {
             PDFText = PDFText.Replace(@"\(", "(");
             PDFText = PDFText.Replace(@"\)", ")");
-            foreach (CMapChar CMapChar in TextFontCMapDifferences.CMapChars)
+            if (TextType == "hex")
             {
-                PDFText = PDFText.Replace(CMapChar.Character, CMapChar.UnicodeCharacter);
+                PDFText = new String(HexEncodedStringToCharArray(PDFText, 2));//vieno baito kodai
             }
+            char[] DifferencesText = PDFText.ToCharArray();//kiekvienas simbolis keičiamas tik vieną kartą
+            for (int i = 0; i <= DifferencesText.Length - 1; i++)
+            {
+                foreach (CMapChar CMapChar in TextFontCMapDifferences.CMapChars)
+                {
+                    if (DifferencesText[i].Equals(CMapChar.Character))
+                    {
+                        DifferencesText[i] = CMapChar.UnicodeCharacter;
+                        break;
+                    }
+                }
+            }
+            PDFText = new String(DifferencesText);
             returnText = PDFText;
         }
         else
         {
-            returnText = PDFText;
+            returnText = TextType == "hex" ? new String(HexEncodedStringToCharArray(PDFText, 2)) : PDFText;
         }
-        returnText = returnText.Replace((char)10, (char)0);
+        returnText = returnText.Replace(((char)10).ToString(), "");
         if ((returnText == (char)32 + ""))
         {
             returnText = "";
@@ -265,18 +293,18 @@ internal static partial class PdfManager
     }
     #endregion
     #region [ HEX to char Conversion ]
-    private static char[] HexEncodedStringToCharArray(string s)
+    private static char[] HexEncodedStringToCharArray(string s, int KodoIlgis)
     {
         s = s.Replace(((char)32).ToString(), "").Replace("\n", "").Replace("\r", "");
         if ((s.Length & 1) == 1)
         {
             throw new FormatException("Odd string length when even string length is required.");
         }
-        int n = s.Length / 4;
+        int n = s.Length / KodoIlgis;
         char[] chars = new char[(n - 1) + 1];
         for (int i = 0; i <= (n - 1); i++)
         {
-            chars[i] = s.Substring(i * 4, 4).ToCharFromHEX();
+            chars[i] = s.Substring(i * KodoIlgis, KodoIlgis).ToCharFromHEX();
         }
         return chars;
     }

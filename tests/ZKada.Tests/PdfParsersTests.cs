@@ -39,6 +39,32 @@ public class PdfParsersTests : IDisposable
             });
 
         Assert.Equal(new[] { "Žemės ūkio naudmenų našumo balas: (ĄČĘĖĮŠŲŪŽ) „UAB“", "Šab" }, Tekstai(failas));
+
+        // antras puslapis be šriftų (pvz. skenuotas)
+        Assert.Equal(new[] { "Šešupė" }, Tekstai(Pdf(new[] { "Šešupė" }, "", (doc, fonts) => doc.AddPage())));
+        // /Encoding - netiesioginė nuoroda į žodyną su /Differences
+        Assert.Equal(new[] { "ąčę" }, Tekstai(Pdf(new[] { "ąčę" }, "", (doc, fonts) =>
+        {
+            var f1 = fonts.Elements.GetDictionary("/F1");
+            var enc = f1.Elements.GetDictionary("/Encoding");
+            doc.Internals.AddObject(enc);
+            f1.Elements["/Encoding"] = enc.Reference;
+        })));
+        // /F3: /Differences kodas A -> B, kodas B -> C (pakeista raidė antrą kartą nekeičiama)
+        Assert.Equal(new[] { "BC" }, Tekstai(Pdf(new string[0], "BT\n/F3 8 Tf\n30 90 Td\n(AB) Tj\nET\n", (doc, fonts) =>
+        {
+            var enc = new PdfDictionary(doc);
+            enc.Elements["/Differences"] = new PdfArray(doc, new PdfInteger(65), new PdfName("/B"), new PdfName("/C"));
+            fonts.Elements["/F3"] = Sriftas(doc, "/Encoding", enc);
+        })));
+        // vieno baito kodų šešioliktainis tekstas: /F4 su ToUnicode CMap ir /F1 su /Differences
+        Assert.Equal(new[] { "Šab", "ąš" }, Tekstai(Pdf(new string[0], "BT\n/F4 8 Tf\n30 90 Td\n<414243> Tj\nET\nBT\n/F1 8 Tf\n30 80 Td\n<8085> Tj\nET\n", (doc, fonts) =>
+        {
+            var cmap = new PdfDictionary(doc);
+            doc.Internals.AddObject(cmap);
+            cmap.CreateStream(Encoding.ASCII.GetBytes("begincmap\n1 beginbfchar\n<41> <0160>\nendbfchar\n1 beginbfrange\n<42> <43> <0061>\nendbfrange\nendcmap\n"));
+            fonts.Elements["/F4"] = Sriftas(doc, "/ToUnicode", cmap.Reference);
+        })));
     }
 
     static readonly string[] PazymosPradzia = { "PAŽYMA APIE GRETIMŲ ŽEMĖS SKLYPŲ SAVININKUS", "Nekilnojamojo turto registras", "Užsakovas:",
@@ -63,6 +89,11 @@ public class PdfParsersTests : IDisposable
         Assert.Equal("UAB „MEDIS“, 123456789|Kauno g. 1 LT-44100 Kaunas; PETRAS PETRAITIS, 1970-03-03|Liepų al. 3-4 LT-01100 Vilnius",
             antra.ToListSavininkaiAdresai());
 
+        // užsienio adresas baigiasi šalimi didžiosiomis raidėmis eilutės gale
+        var uzsienio = new GretimybiuPazyma(Pdf(PazymosPradzia.Concat(new[] {
+            "794000030126", "3", "JONAS JONAITIS, 1960-01-01, Narvos g. 5 Talinas, ESTIJA", "440099990003", "Pažymą parengė" })));
+        Assert.Equal("JONAS JONAITIS, 1960-01-01", uzsienio.Gretimybes["4400-9999-0003"].Savininkai[0].PavadinimasKodasArbaVardasPavardeGimimoData);
+
         // ne pažyma: nėra gretimybių
         Assert.Empty(new GretimybiuPazyma(Pdf(new[] { "Kitas dokumentas", "1", "440012345678" })).Gretimybes);
     }
@@ -76,6 +107,12 @@ public class PdfParsersTests : IDisposable
         // miestelis: vardininkas iš adresų sąrašo
         var miestelis = new AdresasSiuntai("Gamtininkų skg. 19-1 Aukštadvario mstl. LT-21371 Trakų r. sav.");
         Assert.Equal(("Gamtininkų skg.", "19", "1", "Aukštadvaris", "21371"), (miestelis.Gatve, miestelis.Namas, miestelis.Butas, miestelis.Gyvenviete, miestelis.PastoKodas));
+
+        // be kaimo ar miestelio; namo numeris su raide
+        var beKaimo = new AdresasSiuntai("Sodų g. 5 LT-21100 Trakų r. sav.");
+        Assert.Equal(("Sodų g.", "5", "", "", "21100"), (beKaimo.Gatve, beKaimo.Namas, beKaimo.Butas, beKaimo.Gyvenviete, beKaimo.PastoKodas));
+        var suRaide = new AdresasSiuntai("Sodų g. 5A Bražuolės k. LT-21100 Trakų r. sav.");
+        Assert.Equal(("Sodų g.", "5A", "", "Bražuolės k."), (suRaide.Gatve, suRaide.Namas, suRaide.Butas, suRaide.Gyvenviete));
 
         var beGatves = new AdresasSiuntai("6-2 Rodūnios k. LT-17400 Lietuva");
         Assert.Equal(("", "6", "2", "Rodūnios k.", "17400"), (beGatves.Gatve, beGatves.Namas, beGatves.Butas, beGatves.Gyvenviete, beGatves.PastoKodas));

@@ -44,6 +44,7 @@ namespace ZKada
                 case "Žarėnai-Latveliai":
                     Kilmininkas = "Žarėnų-Latvelių"; break;
                 default:
+                    if (tekstas.Length < 3) { Kilmininkas = tekstas; break; }//per trumpas pavadinimas
                     string SubString = tekstas.Substring(tekstas.Length - 3, 3);
                     string MainString = tekstas.Substring(0, tekstas.Length - 3);
                     switch (SubString)
@@ -152,7 +153,9 @@ namespace ZKada
                 if (GatvesStart > 0)
                 {
                     int Length = gatveNamasButasKaimasMiestelisEilute.Length;//0 based
-                    int CapitalLetterIndex = GetFirstIndexOfUpperCase(gatveNamasButasKaimasMiestelisEilute, GatvesStart);                    
+                    int NamoPabaiga = gatveNamasButasKaimasMiestelisEilute.IndexOf(' ', gatveNamasButasKaimasMiestelisEilute.IndexOf('.', GatvesStart) + 2);//namo numeris gali būti su raide, pvz. 5A
+                    int CapitalLetterIndex = GetFirstIndexOfUpperCase(gatveNamasButasKaimasMiestelisEilute, NamoPabaiga < 0 ? Length : NamoPabaiga);                    
+                    if (CapitalLetterIndex < 0) { GetGatveNamasButas(gatveNamasButasKaimasMiestelisEilute, out gatve, out namas, out butas); break; }//nėra kaimo ar miestelio
                     GetGatveNamasButas(gatveNamasButasKaimasMiestelisEilute.Substring(0, CapitalLetterIndex - 1), out gatve, out namas, out butas);
                     kaimasMiestelis = gatveNamasButasKaimasMiestelisEilute.Substring(CapitalLetterIndex, Length - CapitalLetterIndex);
                     break;
@@ -174,7 +177,7 @@ namespace ZKada
             char[] allChars = text.ToCharArray();
             if (allChars.Length > startIndex)
             {
-                for (int i = startIndex; i < allChars.Length - 1; i++)
+                for (int i = startIndex; i < allChars.Length; i++)
                 {
                     if (Char.IsUpper(allChars[i]))
                     {
@@ -428,7 +431,7 @@ namespace ZKada
         public static string ToInicialai(this string vardasPavarde)
         {
             string inicialai = "";
-            string[] splits = vardasPavarde.Split(' ');
+            string[] splits = vardasPavarde.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < splits.Length; i++)
             {
                 if (i == 0) inicialai = splits[i].Substring(0, 1) + '.';
@@ -459,13 +462,13 @@ namespace ZKada
             double e_rad = Math.Sqrt((a_rad * a_rad - b_rad * b_rad) / (a_rad * a_rad));
             double et_rad = Math.Sqrt((a_rad * a_rad - b_rad * b_rad) / (b_rad * b_rad));
             double n_rad = (a_rad - b_rad) / (a_rad + b_rad);
-            double m1_rad = a_rad * (1 - n_rad) * (1 - n_rad * n_rad) * (1 + 2 * n_rad * n_rad + 3 * Math.Pow(n_rad, 4)) * (PI / 180);
+            double m1_rad = a_rad * (1 - n_rad) * (1 - n_rad * n_rad) * (1 + 9.0 / 4 * n_rad * n_rad + 225.0 / 64 * Math.Pow(n_rad, 4)) * (PI / 180);
             double M_rad = (Y - 0) * Hemisp;
             double X_rad = (X - 500000) * Hemisp;
 
             double lat_rad = (M_rad / m0) * PI / (180 * m1_rad);
             lat_rad = lat_rad + (3 * n_rad / 2 - 27 * Math.Pow(n_rad, 3) / 32) * Math.Sin(2 * lat_rad) + (21 * n_rad * n_rad / 16 - 55 * Math.Pow(n_rad, 4) / 32) * Math.Sin(4 * lat_rad) + 151 * Math.Pow(n_rad, 3) / 96 * Math.Sin(6 * lat_rad) + 1097 * Math.Pow(n_rad, 4) / 512 * Math.Sin(8 * lat_rad);
-            double RM_rad = a_rad * (1 - e_rad * e_rad) / Math.Pow((1 - e_rad * e_rad * Math.Sin(lat_rad) * Math.Sin(lat_rad)), 1);
+            double RM_rad = a_rad * (1 - e_rad * e_rad) / Math.Pow((1 - e_rad * e_rad * Math.Sin(lat_rad) * Math.Sin(lat_rad)), 1.5);
             double RN_rad = a_rad / Math.Sqrt(1 - e_rad * e_rad * Math.Sin(lat_rad) * Math.Sin(lat_rad));
             double eta2_rad = RN_rad / RM_rad;
             double tan = Math.Tan(lat_rad);

@@ -13,7 +13,11 @@ namespace ZKada
         public GretimybiuPazyma(string pdfFile)
         {
             Gretimybes = new Dictionary<string, Gretimybe>();
-            List<string> pdftexts = PdfManager.ExtractPDFTexts(PdfReader.Open(pdfFile, PdfDocumentOpenMode.Import));
+            List<string> pdftexts;
+            using (PdfSharp.Pdf.PdfDocument pdfDoc = PdfReader.Open(pdfFile, PdfDocumentOpenMode.Import))
+            {
+                pdftexts = PdfManager.ExtractPDFTexts(pdfDoc);
+            }
             bool isValid = false;
             if (pdftexts.Count > 0 && pdftexts[0].StartsWith("PAŽYMA APIE GRETIMŲ") && pdftexts.Count > 9 && pdftexts[9].StartsWith("Kadastr"))
             {isValid= true;}
@@ -99,8 +103,8 @@ namespace ZKada
                         int startIndexOfLastWord = Extensions.GetFirstIndexOfDoubleUpperCase(s, commaIndex[i], new List<string> { "LT" });
                         while (startIndexOfLastWord > 0)
                         {
-                            int kIndexOf = s.IndexOf("k.", startIndexOfLastWord, 6);
-                            int vsIndexOf = s.IndexOf("vs.", startIndexOfLastWord, 7);
+                            int kIndexOf = s.IndexOf("k.", startIndexOfLastWord, Math.Min(6, s.Length - startIndexOfLastWord));
+                            int vsIndexOf = s.IndexOf("vs.", startIndexOfLastWord, Math.Min(7, s.Length - startIndexOfLastWord));
                             if (kIndexOf > 0 || vsIndexOf > 0)//tikrina ar nera taip, kad kazkoks butas, esantis gyvenvietese yra laikomas, kaip kitas savininkas
                             {
                                 if (kIndexOf > 0)
