@@ -3,7 +3,7 @@
 // Fields[..].Value, Vertices (0-based) and Parts (Begins/Ends index Vertices, inclusive) follow MoveNext().
 // Writing: Open(path, shapeType), Fields.Add, then per record Vertices.Add / NewPart / Fields[..].Value and
 // WriteShape(); each WriteShape rewrites .shp/.shx/.dbf with all records so far, so the files are complete
-// while the ShapeFile is still open (the caller zips them before Dispose).
+// while the ShapeFile is still open.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -127,7 +127,7 @@ namespace Autodesk.AutoCAD.Host
                 while (ex is TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
                 Output.WriteLine("Klaida/Error: " + ex.GetType().FullName + ": " + ex.Message);
             }
-            finally { CommandFlags = CommandFlags.Modal; }
+            finally { if ((CommandFlags & CommandFlags.Redraw) == 0) Ed.SetImpliedSelection(null); CommandFlags = CommandFlags.Modal; }
         }
 
         Editor Ed => Document.Editor;

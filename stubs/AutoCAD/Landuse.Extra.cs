@@ -51,6 +51,9 @@ namespace Autodesk.AutoCAD.EditorInput
 
     public sealed partial class Editor
     {
+        /// <summary>The UCS: typed points and angles are in it (a scale+move matrix here, so a moved UCS only).</summary>
+        public Matrix3d CurrentUserCoordinateSystem { get; set; }
+
         /// <summary>A typed number, or a point (its distance from the base point).</summary>
         public PromptDoubleResult GetDistance(PromptDistanceOptions options)
         {

@@ -100,6 +100,13 @@ namespace ZKada.Tests
             var ilgiai = Enumerable.Range(0, 3).Select(i => Math.Round(pl.GetPoint2dAt(i).GetDistanceTo(pl.GetPoint2dAt(i + 1)), 9));
             Assert.Equal(new[] { 30.25, 40, 12.5 }, ilgiai);
             Assert.Equal(new Point2d(130.25, 140), pl.GetPoint2dAt(2));
+
+            // in a UCS moved to 1000,2000 the typed points are UCS points, so the polyline lies 1000,2000 further in the WCS
+            TestHost.Start();
+            Application.DocumentManager.MdiActiveDocument.Editor.CurrentUserCoordinateSystem = Matrix3d.Displacement(new Vector3d(1000, 2000, 0));
+            TestHost.Run("ZK3_NAUDM_LAUZTE_KRASTINEMIS\n100,100\n30.25\n0\n\n");
+            pl = Assert.Single(TestHost.Entities<Polyline>());
+            Assert.Equal(new Point2d(1130.25, 2100), pl.GetPoint2dAt(1));
         }
 
         [Fact]
@@ -155,6 +162,14 @@ namespace ZKada.Tests
             Assert.Equal("ZKADA_A=1.5\\PZKADA_B=Ariama", mt.Contents);
             Assert.Equal(new Point3d(7, 8, 0), mt.Location);
             Assert.Equal("TASKAI", mt.Layer);
+
+            // several values of one application: a line each, not each line carrying the values before it
+            TestHost.Start();
+            var taskas = new DBPoint(new Point3d(1, 2, 0));
+            Add(taskas, "TASKAI", ("ZKADA_A", "1.5"));
+            taskas.XData = new ResultBuffer(new TypedValue(1001, "ZKADA_A"), new TypedValue(1000, "1.5"), new TypedValue(1000, "2.5"));
+            TestHost.Run("ZK3_XDATA_MTEXT\n" + Handle(taskas) + "\n");
+            Assert.Equal("ZKADA_A=1.5\\PZKADA_A=2.5", Assert.Single(TestHost.Entities<MText>()).Contents);
         }
 
         // Process.Start(url) is all the command does with the address, and under mono here it finds no program for an
@@ -171,8 +186,9 @@ namespace ZKada.Tests
             Assert.Contains("Win32Exception", isvestis);
             var c = Extensions.ScreenCenterPointWCS(Application.DocumentManager.MdiActiveDocument.Editor.GetCurrentView());
             double[] wgs = Extensions.ConvertLKS94ToWGS84(new double[] { (int)c.X, (int)c.Y });
-            Assert.Equal(54.7, wgs[0], 1);
-            Assert.Equal(25.3, wgs[1], 1);
+            // LKS94 (582000; 6061000) is 54.6787614°, 25.2715202° in WGS84 (inverse transverse Mercator by Krüger's series, GRS80)
+            Assert.Equal(54.678761, wgs[0], 6);
+            Assert.Equal(25.271520, wgs[1], 6);
 
             View(0, 0);
             isvestis = TestHost.Run("ZK3_WWW_GOOGLE_EARTH\n");

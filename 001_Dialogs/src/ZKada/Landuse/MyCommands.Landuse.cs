@@ -61,6 +61,7 @@ namespace ZKada
                 {
                     pline.AddVertexAt(i, new Point2d(virsunes[i].X, virsunes[i].Y), 0, 0, 0);
                 }
+                pline.TransformBy(ed.CurrentUserCoordinateSystem); // taškai ir kampai įvesti UCS, laužtė perkeliama į WCS
                 BlockTableRecord space = db.GetCurrentSpace(tr, OpenMode.ForWrite);
                 space.AppendEntity(pline);
                 tr.AddNewlyCreatedDBObject(pline, true);

@@ -95,8 +95,7 @@ namespace ZKada
                                 switch (value.TypeCode)
                                 {
                                     case (int)DxfCode.ExtendedDataAsciiString:
-                                        xDataMText += "=" + value.Value.ToString();
-                                        atributai.Add(xDataMText);
+                                        atributai.Add(xDataMText + "=" + value.Value.ToString());
                                         break;
                                     case (int)DxfCode.ExtendedDataRegAppName:
                                         xDataMText = value.Value.ToString();                                        
@@ -263,7 +262,7 @@ namespace ZKada
 
 
         #region Functionality
-        [CommandMethod("ZKADA", "ZK3_PAZYMET_PAGALBINIUS_OBJEKTUS", CommandFlags.Modal)]
+        [CommandMethod("ZKADA", "ZK3_PAZYMET_PAGALBINIUS_OBJEKTUS", CommandFlags.UsePickSet | CommandFlags.Redraw)]
         public void ZK3_PAZYMET_PAGALBINIUS_OBJEKTUS()
         {
             if (!AppLicense.IsActive) return;

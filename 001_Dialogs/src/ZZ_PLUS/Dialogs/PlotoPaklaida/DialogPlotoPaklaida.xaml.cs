@@ -86,6 +86,12 @@ namespace ZKada.Dialogs.PlotoPaklaida
                         tbPlotasMax.Text = max.ToString();
                         tbPlotasMin.Text = min.ToString();
                     }
+                    else
+                    {
+                        tbPlotasMax.Text = "";
+                        tbPlotasMin.Text = "";
+                        tbPlotasPaklaida.Text = "";
+                    }
                 }
                 else
                 {

@@ -302,10 +302,10 @@ namespace ZKada.Dialogs.SklypaiIsvadai
                             shapefile.WriteShape();
                         }
                     }
-
-                    ZipFile.CreateFromDirectory(m_dirName, m_zipName);
-                    Directory.Delete(m_dirName, true);
                 }
+
+                ZipFile.CreateFromDirectory(m_dirName, m_zipName);
+                Directory.Delete(m_dirName, true);
             }
             catch (System.Exception ex)
             {
