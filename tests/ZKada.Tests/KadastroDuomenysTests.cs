@@ -60,12 +60,23 @@ namespace ZKada.Tests
             duomenys.NasumoBalas = 37.5;
             duomenys.YraNaudojimoPlanas = true;
             duomenys.CentroKoordinates = "6061234/581234";
+            duomenys.KadastroVietovesPavadinimas = "Pagiriai";
+            duomenys.FormavimoDokumentoTipas = "žemės reformos žemėtvarkos projektas";
+            duomenys.FormavimoDokumentoSubjektasSprendimoTipas = "nutarimu";
+            Assert.EndsWith("NUTARIMU NR. ", duomenys.GetProjektoUzrasasPatikslinimui());
             var skaiciavimai = new ZSKD.SkaiciavimuDuomenys();
             Assert.Equal(ds.KartografineMedziaga.Pavadinimai[0], skaiciavimai.KartografineMedziaga);
             skaiciavimai.MaksimaliPaklaidaKvM = 18;
             var savininkas = new ZSKD.Savininkas { Pavadinimas = "Jonas Jonaitis", KodasArbaGimimoData = "1970-01-01", AukstesneEilute = true, EilesNr = 1 };
             var statinys = new ZSKD.Statinys { Pavadinimas = ds.GalimiStatinioPavadinimai[0], UnikalusNr = "4400-1111-2222", EilesNr = 1 };
             var servitutas = new ZSKD.Servitutas { Kodas = 202, Plotas = "120", PazymejimasPlane = "S1", EilesNr = 1 };
+            var sutuoktiniai = new ZSKD.Savininkas { Pavadinimas = "Jonas Jonaitis|Ona Jonaitienė", KodasArbaGimimoData = "1970-01-01|",
+                PastabaPavadinime = "|, atstovaujama", Kontaktai = "Sodų g. 1|", IgaliojimoDataNr = "|2020-01-01 Nr. 5" };
+            sutuoktiniai.FillSutuoktiniai();
+            Assert.Equal(new[] { "1970-01-01", "" }, sutuoktiniai.Sutuoktiniai.Select(s => s.GimimoData));
+            Assert.Equal(new[] { "", ", atstovaujama" }, sutuoktiniai.Sutuoktiniai.Select(s => s.Pastaba));
+            Assert.Equal(new[] { "Sodų g. 1", "" }, sutuoktiniai.Sutuoktiniai.Select(s => s.Kontaktai));
+            Assert.Equal(new[] { "", "2020-01-01 Nr. 5" }, sutuoktiniai.Sutuoktiniai.Select(s => s.IgaliojimoDataNr));
 
             Rasyk(riba, "zk3SklypoDuomenys", duomenys.ToDataList());
             Rasyk(riba, "zk3SklypoSkaiciavimai", skaiciavimai.ToDataList());

@@ -86,7 +86,7 @@ namespace ZKada
                             duomenys.Budas2.ToString() + "[" + duomenys.Budas2Plotas.ToString() + "]";
 
                     if(duomenys.Budas3 != duomenys.Paskirtis && duomenys.Budas3Plotas > 0)
-                        budas = budas + ";" + duomenys.Budas3.ToString() + "[" + duomenys.Budas3Plotas.ToString() + "]";
+                        budas = budas + (budas.Contains("[") ? "" : "[" + duomenys.BudasPlotas.ToString() + "]") + ";" + duomenys.Budas3.ToString() + "[" + duomenys.Budas3Plotas.ToString() + "]";
 
                 }
 

@@ -419,7 +419,7 @@ namespace ZKada
                     if (formavimoDokumentoSubjektasSprendimoTipas.Length > 0)
                     {
                         int sIndex = formavimoDokumentoSubjektasSprendimoTipas.LastIndexOf(' ');
-                        string subjektas = formavimoDokumentoSubjektasSprendimoTipas.Substring(0, sIndex);
+                        string subjektas = sIndex < 0 ? "" : formavimoDokumentoSubjektasSprendimoTipas.Substring(0, sIndex);
                         string dokumentas = formavimoDokumentoSubjektasSprendimoTipas.Substring(sIndex + 1);
                         if (mazosiosRaides)
                         {
@@ -489,12 +489,12 @@ namespace ZKada
             }
             public override int GetHashCode()
             {
-                return Pavadinimas.GetHashCode();
+                return Pavadinimas?.GetHashCode() ?? 0;
             }
             public bool Equals(SavininkasRekvizitai other)
             {
                 if (other == null) return false;
-                return (this.Pavadinimas.Equals(other.Pavadinimas));
+                return (string.Equals(this.Pavadinimas, other.Pavadinimas));
             }
             public static bool operator ==(SavininkasRekvizitai obj1, SavininkasRekvizitai obj2)
             {

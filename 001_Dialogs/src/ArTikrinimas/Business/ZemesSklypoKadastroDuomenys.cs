@@ -130,7 +130,7 @@ namespace ZKada
                     string[] igaliojimoDataNrArray = new string[2];
                     if (pastabaPavadinime.Contains("|"))
                     {
-                        notesArray = pastabaPavadinime.Split(valDelimiterArray, StringSplitOptions.RemoveEmptyEntries);
+                        notesArray = pastabaPavadinime.Split(valDelimiterArray, StringSplitOptions.None);
                     }
                     else
                     {
@@ -139,7 +139,7 @@ namespace ZKada
                     }
                     if (kodasArbaGimimoData.Contains("|"))
                     {
-                        dateArray = kodasArbaGimimoData.Split(valDelimiterArray, StringSplitOptions.RemoveEmptyEntries);
+                        dateArray = kodasArbaGimimoData.Split(valDelimiterArray, StringSplitOptions.None);
                     }
                     else
                     {
@@ -148,7 +148,7 @@ namespace ZKada
                     }
                     if (kontaktai.Contains("|"))
                     {
-                        contactArray = kontaktai.Split(valDelimiterArray, StringSplitOptions.RemoveEmptyEntries);
+                        contactArray = kontaktai.Split(valDelimiterArray, StringSplitOptions.None);
                     }
                     else
                     {
@@ -157,7 +157,7 @@ namespace ZKada
                     }
                     if (igaliojimoDataNr.Contains("|"))
                     {
-                        igaliojimoDataNrArray = igaliojimoDataNr.Split(valDelimiterArray, StringSplitOptions.RemoveEmptyEntries);
+                        igaliojimoDataNrArray = igaliojimoDataNr.Split(valDelimiterArray, StringSplitOptions.None);
                     }
                     else
                     {

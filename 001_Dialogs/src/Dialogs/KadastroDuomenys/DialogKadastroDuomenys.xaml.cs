@@ -529,6 +529,7 @@ namespace ZKada.Dialogs.KadastroDuomenys
                     zskdKvietimas.ZenklinimoLaikas = cbGalimiKvietimuZenklinimoLaikai.Text;
                     m_zskd.Kvietimai.Insert(index, zskdKvietimas);
                     m_zskd.SetRbzPosIgalintasToFalse(zskdKvietimas);
+                    m_zskd.GalimiKvietimai.RemoveAt(cbGalimiKvietimai.SelectedIndex);
                 }
             }
         }
@@ -546,6 +547,7 @@ namespace ZKada.Dialogs.KadastroDuomenys
                     zskdKvietimas.ZenklinimoLaikas = cbGalimiKvietimuZenklinimoLaikai.Text;
                     m_zskd.Kvietimai.Insert(index, zskdKvietimas);
                     m_zskd.SetRbzPosIgalintasToFalse(zskdKvietimas);
+                    m_zskd.GalimiKvietimai.RemoveAt(cbGalimiKvietimai.SelectedIndex);
                 }
             }
         }

@@ -54,6 +54,13 @@ namespace ZKada
                             reikAtnaujintiSklypoCentra = true;
                         }
                     }
+                    else
+                    {
+                        // atšaukus centras neatnaujinamas ir nebeklausiama
+                        reikAtnaujintiSklypoCentra = false;
+                        m_tm.EraseTransient(m_sklypoCentroMarkeris, intCol);
+                        m_sklypoCentroMarkeris.Dispose();
+                    }
                     if (reikAtnaujintiSklypoCentra)
                     {
                         ppo.Message = "\nParodytas sklypo centras nepatenka į sklypą, rodyk pakartotinai: ";
