@@ -195,7 +195,10 @@ namespace ZKada
                 if (ent.ExtensionDictionary.IsNull is true)
                 {
 
-                    ent.UpgradeOpen();
+                    if (IsWrite is false)
+                    {
+                        ent.UpgradeOpen();
+                    };
                     ent.CreateExtensionDictionary();
 
                 };
@@ -306,9 +309,7 @@ namespace ZKada
                 Hatch OHt = (Hatch)CopyEntity;
                 Hatch NHt = (Hatch)PasteEntity;
 
-                NHt.SetHatchPattern(OHt.PatternType, OHt.PatternName);
-
-                if (NHt.IsSolidFill is false)
+                if (OHt.IsSolidFill is false)
                 {
                     NHt.PatternScale = OHt.PatternScale;
                     NHt.PatternSpace = OHt.PatternSpace;
@@ -316,6 +317,8 @@ namespace ZKada
                     NHt.PatternAngle = OHt.PatternAngle;
 
                 };
+
+                NHt.SetHatchPattern(OHt.PatternType, OHt.PatternName);
 
                 NHt.Elevation = OHt.Elevation;
 
@@ -804,7 +807,10 @@ namespace ZKada
             {
 
                 AttributeReference attRef = (AttributeReference)acTrans.GetObject(objId, OpenMode.ForRead);
-                attribRefDict.Add(attRef.Tag, attRef.TextString);
+                if (attribRefDict.ContainsKey(attRef.Tag) is false)
+                {
+                    attribRefDict.Add(attRef.Tag, attRef.TextString);
+                };
 
             }
             return attribRefDict;

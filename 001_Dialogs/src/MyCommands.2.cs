@@ -50,6 +50,7 @@ namespace ZKada
                         }
                         else
                         {
+                            blockRef.Dispose();
                             trans.Abort();
                             break;
                         }
@@ -79,6 +80,7 @@ namespace ZKada
             pko.Keywords.Add("PD");
             pko.AllowNone = false;
             var kwRes = doc.Editor.GetKeywords(pko);
+            if (kwRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK) return;
 
             var pio = new Autodesk.AutoCAD.EditorInput.PromptIntegerOptions("\nĮvesk pradinį posūkio numerį: ");
             pio.DefaultValue = 1;
@@ -114,6 +116,7 @@ namespace ZKada
                         }
                         else
                         {
+                            blockRef.Dispose();
                             trans.Abort();
                             break;
                         }
@@ -148,6 +151,7 @@ namespace ZKada
                     pko.Keywords.Add("PD");
                     pko.AllowNone = false;
                     var kwRes = doc.Editor.GetKeywords(pko);
+                    if (kwRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK) return;
 
                     var pio = new Autodesk.AutoCAD.EditorInput.PromptIntegerOptions("Įvesk pradinį posūkio numerį: ");
                     pio.DefaultValue = 1;
@@ -322,6 +326,7 @@ namespace ZKada
                         }
                         else
                         {
+                            blockRef.Dispose();
                             trans.Abort();
                             break;
                         }
@@ -374,6 +379,7 @@ namespace ZKada
                         }
                         else
                         {
+                            blockRef.Dispose();
                             trans.Abort();
                             break;
                         }

@@ -123,6 +123,7 @@ namespace ZKada
 
                     kopts.AllowNone = false;
                     PromptResult result = doc.Editor.GetKeywords(kopts);
+                    if (result.Status != PromptStatus.OK) { return; }
                     string keyword = result.StringResult;
 
                     switch (keyword)

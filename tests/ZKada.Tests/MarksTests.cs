@@ -126,17 +126,32 @@ namespace ZKada.Tests
         }
 
         [Fact]
+        public void CancelledMarkTypeLeavesTheMarksAsTheyWere()
+        {
+            TestHost.Start();
+            var pl = Boundary("0,0", "50,0", "50,40");
+            TestHost.Run("ZK3_RIBOZENKLIAI\n7\n100,100\n\n");
+
+            TestHost.Run("ZK3_RIBOZENKLIAI_POSUKIAI_ZEMES_SKLYPO_RIBOS_LAUZTEJE\n" + Handle(pl) + "\n*CANCEL*\n");
+
+            Assert.Equal(new Point3d(100, 100, 0), Blocks("ZK3_Ribozenklis").Single().Pos);
+            Assert.Empty(Blocks("ZK3_Posukis"));
+        }
+
+        [Fact]
         public void ClosedPolylineRoundedClockwiseFromThePickedVertex()
         {
             TestHost.Start();
             TestHost.Run("PLINE\n10.004,20.006\n10.001,20.009\n30.002,20.004\n30,40\n10,40\nC\n");
             var pl = TestHost.Entities<Polyline>().Single();
+            pl.SetBulgeAt(2, 0.5);   // an arc from (30,20) to (30,40)
 
             TestHost.Run("ZK3_UZDAROSIOS_LAUZTES_KOORD_APV\n" + Handle(pl) + "\n30,20\n");
 
             pl = TestHost.Entities<Polyline>().Single();
             var pts = Enumerable.Range(0, pl.NumberOfVertices).Select(i => pl.GetPoint2dAt(i)).ToArray();
             Assert.Equal(new[] { new Point2d(30, 20), new Point2d(10, 20.01), new Point2d(10, 40), new Point2d(30, 40) }, pts);
+            Assert.Equal(new[] { 0, 0, 0, -0.5 }, Enumerable.Range(0, 4).Select(i => pl.GetBulgeAt(i)));   // the arc stays on (30,40)-(30,20)
             Assert.True(pl.Closed);
         }
 

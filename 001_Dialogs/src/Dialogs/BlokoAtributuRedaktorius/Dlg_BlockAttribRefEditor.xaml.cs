@@ -213,7 +213,7 @@ namespace ZKada.Dialogs.BlokoAtributuRedaktorius
                         {
                             if (ar.Invisible)
                             {
-                                if (ar.IsReadEnabled)
+                                if (!ar.IsWriteEnabled)
                                     ar.UpgradeOpen();
                                 ar.Invisible = false;
                             }
@@ -222,7 +222,7 @@ namespace ZKada.Dialogs.BlokoAtributuRedaktorius
                         {
                             if (!ar.Invisible)
                             {
-                                if (ar.IsReadEnabled)
+                                if (!ar.IsWriteEnabled)
                                     ar.UpgradeOpen();
                                 ar.Invisible = true;
                             }

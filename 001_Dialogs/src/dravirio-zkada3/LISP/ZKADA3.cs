@@ -91,6 +91,7 @@ namespace ZKada
                         }
                         else
                         {
+                            blockRef.Dispose();
                             loop = true;
                             trans.Abort();
                         }
