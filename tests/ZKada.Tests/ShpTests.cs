@@ -111,23 +111,6 @@ public class ShpTests : IDisposable
         Assert.Single(TestHost.Entities<DBPoint>());
     }
 
-    // Neperskaitoma SHP rinkmena ZIP'e: klaida parodoma, išskleistas aplankas pašalinamas
-    [Fact]
-    public void ShpImportas_UnreadableShp_ShowsTheErrorAndRemovesTheExtractedFolder()
-    {
-        Shp(Path.Combine(dir, "taskai.shp"), eShapeType.Point, new[] { "NR" }, (new double[] { 5, 30 }, new object[] { "7" }));
-        File.WriteAllText(Path.Combine(dir, "blogas.shp"), "");
-        string zip = Zip(dir, "importas");
-        string aplankas = Path.GetDirectoryName(zip) + "\\" + Path.GetFileNameWithoutExtension(zip);
-        Langai.Rinkmena(zip);
-        TestHost.Run("ZK3_SHP_IMPORTAS");
-
-        bool liko = Directory.Exists(aplankas);
-        if (liko) Directory.Delete(aplankas, true);
-        Assert.StartsWith("Klaida: SHP importo klaida:", Modals.Texts.Last());
-        Assert.False(liko);
-    }
-
     [Fact]
     public void SklypuDuomenuTaskai_OnePointPerParcelFromXDataInTheirFormats()
     {

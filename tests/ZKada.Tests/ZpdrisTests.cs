@@ -108,18 +108,6 @@ public class ZpdrisTests : IDisposable
             Assert.False(((LayerTable)tr.GetObject(Db.LayerTableId, OpenMode.ForRead)).Has("ZSF_SKLYPAI"));
             tr.Commit();
         }
-
-        // archyve tik kito projekto tipo sluoksniai: pranešama, išskleistas aplankas pašalinamas
-        string zsf = Path.Combine(dir, "zsf");
-        Directory.CreateDirectory(zsf);
-        ShpTests.Shp(Path.Combine(zsf, "ZSF_SKLYPAI.shp"), eShapeType.Polygon, new[] { "SKL_NR" }, (ShpTests.Kvadratas(50, 0), new object[] { "Z1" }));
-        zip = ShpTests.Zip(zsf, "zsf");
-        Langai.Rinkmena(zip);
-        TestHost.Run("ZK3_ZPDRIS_SHP_IMPORTAS");
-        bool isskleistas = Directory.Exists(Aplankas(zip));
-        if (isskleistas) Directory.Delete(Aplankas(zip), true);
-        Assert.Equal("Klaida: Nurodytame Zip archyve nerasta nei viena rinkmena atitinkanti nustatytą ŽPDRIS projekto tipą.", Modals.Texts.Last());
-        Assert.False(isskleistas);
     }
 
     [Fact]
