@@ -45,6 +45,9 @@ public class ShpTests : IDisposable
         return zip;
     }
 
+    // Aplankas šalia archyvo jo vardu (kaip jį sudaro importas)
+    internal static string Aplankas(string zip) => Path.GetDirectoryName(zip) + @"\" + Path.GetFileNameWithoutExtension(zip);
+
     // Sklypai (du), taškas, linija ir dirvožemio vertinimas (BALAS 45.5, 30 ir tuščias) viename ZIP, importuojami ZK3_SHP_IMPORTAS
     string Importuok()
     {
@@ -99,7 +102,7 @@ public class ShpTests : IDisposable
     {
         Shp(Path.Combine(dir, "taskai.shp"), eShapeType.Point, new[] { "NR" }, (new double[] { 5, 30 }, new object[] { "7" }));
         string zip = Zip(dir, "importas");
-        string aplankas = Path.GetDirectoryName(zip) + "\\" + Path.GetFileNameWithoutExtension(zip);
+        string aplankas = Aplankas(zip);
         Directory.CreateDirectory(aplankas);
         File.WriteAllText(Path.Combine(aplankas, "mano.txt"), "x");
         Langai.Rinkmena(zip);

@@ -32,9 +32,6 @@ public class ZpdrisTests : IDisposable
 
     static string H(Entity e) => e.ObjectId.ToString().Trim('(', ')');   // rankena, kaip ją rodo LIST
 
-    // Aplankas šalia archyvo jo vardu (kaip jį sudaro importas)
-    static string Aplankas(string zip) => Path.GetDirectoryName(zip) + @"\" + Path.GetFileNameWithoutExtension(zip);
-
     static string Anotacija(string layer) => TestHost.Entities<DBText>().Where(t => t.Layer == layer).Select(t => t.TextString).SingleOrDefault();
 
     [Fact]
@@ -85,7 +82,7 @@ public class ZpdrisTests : IDisposable
         Directory.CreateDirectory(Path.Combine(dir, "taskai"));   // archyvo poaplankyje
         ShpTests.Shp(Path.Combine(dir, "taskai", "ZK_TASKAI.shp"), eShapeType.Point, new[] { "TASKO_NR" }, (new double[] { 3, 4 }, new object[] { "12" }));
         ShpTests.Shp(Path.Combine(dir, "ZSF_SKLYPAI.shp"), eShapeType.Polygon, new[] { "SKL_NR" }, (ShpTests.Kvadratas(50, 0), new object[] { "Z1" }));
-        string zip = ShpTests.Zip(dir, "zpdris"), savas = Aplankas(zip);   // naudotojo aplankas archyvo vardu šalia jo
+        string zip = ShpTests.Zip(dir, "zpdris"), savas = ShpTests.Aplankas(zip);   // naudotojo aplankas archyvo vardu šalia jo
         Directory.CreateDirectory(savas);
         File.WriteAllText(Path.Combine(savas, "mano.txt"), "x");
         Langai.Rinkmena(zip);
