@@ -31,7 +31,7 @@ namespace JalveBex
         {
             if (this.RCode.Text.Length > 0)
             {
-                string filename = (Environment.MachineName.ToString() + "_" + this.mvar_appName + "_RequestCode_" + System.DateTime.Today.ToShortDateString());
+                string filename = Environment.MachineName + "_" + this.mvar_appName + "_RequestCode_" + System.DateTime.Today.ToShortDateString();
                 System.Windows.Forms.SaveFileDialog fd = new System.Windows.Forms.SaveFileDialog
                 {
                     InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal),
@@ -62,8 +62,7 @@ namespace JalveBex
                 {
                     using (StreamReader sr = new StreamReader(fd.OpenFile()))
                     {
-                        string result_1 = sr.ReadToEnd();
-                        this.SCode.Text = result_1;
+                        this.SCode.Text = sr.ReadToEnd();
                     }
                 }
             }

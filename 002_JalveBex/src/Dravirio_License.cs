@@ -28,7 +28,7 @@ namespace JalveBex
         private string mvar_FirstRunDate;
         private int mvar_SubscriptionAllDays;
 
-        static readonly HttpClient SyroZoHttpClient = new HttpClient();
+        static readonly HttpClient LicenseServerHttpClient = new HttpClient();
         readonly string mvar_UpdateLicenseInfoOnServerPHPaddress;
         readonly string mvar_UpdateLicenseInfoOnServerPHPauthorization;
         readonly bool mvar_EnableHttpRequest;
@@ -37,7 +37,7 @@ namespace JalveBex
         {
             //HttpClient
             var baseaddress = new Uri(licData.BaseServerAddress);
-            SyroZoHttpClient.BaseAddress = baseaddress;
+            LicenseServerHttpClient.BaseAddress = baseaddress;
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             System.Net.ServicePoint sp = System.Net.ServicePointManager.FindServicePoint(baseaddress);
             if (sp != null)
@@ -69,7 +69,7 @@ namespace JalveBex
 
         ~Dravirio_License()
         {
-            SyroZoHttpClient.Dispose();
+            LicenseServerHttpClient.Dispose();
         }
 
         // Methods
@@ -344,8 +344,8 @@ namespace JalveBex
                     var content = new FormUrlEncodedContent(values);
 
                     byte[] byteArray = Encoding.ASCII.GetBytes(mvar_UpdateLicenseInfoOnServerPHPauthorization);
-                    SyroZoHttpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(byteArray));
-                    var response = await SyroZoHttpClient.PostAsync(mvar_UpdateLicenseInfoOnServerPHPaddress, content);
+                    LicenseServerHttpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(byteArray));
+                    var response = await LicenseServerHttpClient.PostAsync(mvar_UpdateLicenseInfoOnServerPHPaddress, content);
 
                     _ = response.IsSuccessStatusCode;
                 }
