@@ -82,13 +82,13 @@ namespace ZKada
 							foreach (ZKadaDataSet.ZpdrisAtributiniaiLaukai_Row item1 in AttrRow)
 							{
 								Autodesk.AutoCAD.DatabaseServices.Xrecord xrec2 = new Autodesk.AutoCAD.DatabaseServices.Xrecord();
-								if (item1.Tipo_ID == 1)
+								if (item1.Tipo_ID == (int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Text)
 								{ // Tai text field su ilgiu
-									xrec2.Data = new Autodesk.AutoCAD.DatabaseServices.ResultBuffer(new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)item1.Tipo_ID, ""), new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Int32, item1.Ilgis));
+									xrec2.Data = new Autodesk.AutoCAD.DatabaseServices.ResultBuffer(new Autodesk.AutoCAD.DatabaseServices.TypedValue(item1.Tipo_ID, ""), new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Int32, item1.Ilgis));
 								}
 								else
 								{
-									xrec2.Data = new Autodesk.AutoCAD.DatabaseServices.ResultBuffer(new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)item1.Tipo_ID, 0));
+									xrec2.Data = new Autodesk.AutoCAD.DatabaseServices.ResultBuffer(new Autodesk.AutoCAD.DatabaseServices.TypedValue(item1.Tipo_ID, 0));
 								}
 								AttrFeatClass.SetAt(item1.Pavadinimas, xrec2);
 								tr.AddNewlyCreatedDBObject(xrec2, true);

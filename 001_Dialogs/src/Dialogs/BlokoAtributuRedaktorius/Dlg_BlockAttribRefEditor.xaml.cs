@@ -30,7 +30,7 @@ namespace ZKada.Dialogs.BlokoAtributuRedaktorius
 
             //Idwsim, kad surasto pirma atributa ir bus pagal juos tvarkiusi
             Dictionary<string, ObjectIdCollection> firstRefs = new Dictionary<string, ObjectIdCollection>();
-            string BlockName = "";
+            string blockName = "";
             int nBlockRef = 0;
             bool differBlockName = false;
             foreach (SelectedObject item in BlockRefs)
@@ -40,14 +40,14 @@ namespace ZKada.Dialogs.BlokoAtributuRedaktorius
                 if (nBlockRef == 1)
                 {
                     firstRefs = _br.GetAllAttribRefs(m_acTrans);
-                    BlockName = _br.OriginName();
+                    blockName = _br.OriginName();
                 }
                 else
                 {
                     var bn = _br.OriginName();
-                    if (!differBlockName && (BlockName != bn))
+                    if (!differBlockName && (blockName != bn))
                     {
-                        BlockName = m_DifferentValueString;
+                        blockName = m_DifferentValueString;
                         differBlockName = true;
                     }
                     
@@ -127,7 +127,7 @@ namespace ZKada.Dialogs.BlokoAtributuRedaktorius
 
             dataGrid.DataContext = m_data;
 
-            this.BlockName.Text = BlockName;
+            this.BlockName.Text = blockName;
         }
 
         public class BlockAttribRefDataRowViewModel : INotifyPropertyChanged

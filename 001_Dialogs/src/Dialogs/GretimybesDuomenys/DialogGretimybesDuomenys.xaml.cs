@@ -30,9 +30,8 @@ namespace ZKada.Dialogs.GretimybesDuomenys
             m_acTrans = acTrans;
             m_rpBlokas = rpBlokas;
 
-            var rpGretimybe = new ZemesSklypoKadastroDuomenys.RPgretimybe(m_acTrans, rpBlokas, zskd);
-            DataContext = rpGretimybe;
-            m_rpGretimybe = rpGretimybe;
+            m_rpGretimybe = new ZemesSklypoKadastroDuomenys.RPgretimybe(m_acTrans, rpBlokas, zskd);
+            DataContext = m_rpGretimybe;
         }
 
         #region Savininkų sąrašo komandos
@@ -85,8 +84,7 @@ namespace ZKada.Dialogs.GretimybesDuomenys
             {
                 for (int i = currs.Count - 1; i >= 0; --i)
                 {
-                    var curr = currs[i];
-                    var cv = (ZemesSklypoKadastroDuomenys.RPgretimybe.RPgretimybesSavininkas)curr;
+                    var cv = (ZemesSklypoKadastroDuomenys.RPgretimybe.RPgretimybesSavininkas)currs[i];
                     m_rpGretimybe.GretimybesSavininkai.Remove(cv);
                 }
             }
@@ -137,8 +135,8 @@ namespace ZKada.Dialogs.GretimybesDuomenys
                 PromptSelectionResult selRes = ed.GetSelection(options, filter);
                 if (selRes.Status == PromptStatus.OK)
                 {
-                    var rpBlock = m_acTrans.GetObject(selRes.Value[0].ObjectId, OpenMode.ForRead) as BlockReference;
-                    var allRefs = rpBlock.GetAllAttribRefValues(m_acTrans);
+                    var sklypoBlokas = m_acTrans.GetObject(selRes.Value[0].ObjectId, OpenMode.ForRead) as BlockReference;
+                    var allRefs = sklypoBlokas.GetAllAttribRefValues(m_acTrans);
                     if (allRefs.ContainsKey("KADASTRO_NR"))
                         m_rpGretimybe.GretimybesDuomenys.KadastroNr = allRefs["KADASTRO_NR"];
 
@@ -149,40 +147,40 @@ namespace ZKada.Dialogs.GretimybesDuomenys
 
                     if (allRefs.ContainsKey("SAVININKAI_ADRESAI"))
                     {
-                        var SSstrs = allRefs["SAVININKAI_ADRESAI"];
-                        var SSa = SSstrs.Split(new string[] { "; " }, StringSplitOptions.RemoveEmptyEntries);
-                        if (SSa.Length > 0)
+                        var savininkaiAdresai = allRefs["SAVININKAI_ADRESAI"];
+                        var savininkuIrasai = savininkaiAdresai.Split(new string[] { "; " }, StringSplitOptions.RemoveEmptyEntries);
+                        if (savininkuIrasai.Length > 0)
                         {
-                            foreach (var item in SSa)
+                            foreach (var item in savininkuIrasai)
                             {
-                                var as1 = "";
-                                var as3 = "";
+                                var pavadinimasKodas = "";
+                                var papildomaInfo = "";
                                 if (item.Contains("|"))
                                 {
-                                    var saas = item.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
-                                    if (saas.Length == 2)
+                                    var dalys = item.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+                                    if (dalys.Length == 2)
                                     {
-                                        as1 = saas[0];
-                                        as3 = saas[1];
+                                        pavadinimasKodas = dalys[0];
+                                        papildomaInfo = dalys[1];
                                     }
-                                    else if (saas.Length == 1)
+                                    else if (dalys.Length == 1)
                                     {
-                                        as1 = saas[0];
+                                        pavadinimasKodas = dalys[0];
                                     }
                                 }
                                 else
-                                    as1 = item;
+                                    pavadinimasKodas = item;
 
-                                var tNKf = as1.SplitPavadinimas_Kodas();
-                                if (tNKf.Count == 2)
+                                var pavadinimasIrKodas = pavadinimasKodas.SplitPavadinimas_Kodas();
+                                if (pavadinimasIrKodas.Count == 2)
                                 {
-                                    var savinink = new ZemesSklypoKadastroDuomenys.RPgretimybe.RPgretimybesSavininkas(tNKf[0], tNKf[1]);
-                                    if (as3.Length > 0)
+                                    var savinink = new ZemesSklypoKadastroDuomenys.RPgretimybe.RPgretimybesSavininkas(pavadinimasIrKodas[0], pavadinimasIrKodas[1]);
+                                    if (papildomaInfo.Length > 0)
                                     {
-                                        if (as3.Contains("LT-")) //Atpažinom, kad šis yra to paties savininko adresas
-                                            savinink.Adresas = as3;
+                                        if (papildomaInfo.Contains("LT-")) //Atpažinom, kad šis yra to paties savininko adresas
+                                            savinink.Adresas = papildomaInfo;
                                         else
-                                            savinink.KitaInformacija = as3;
+                                            savinink.KitaInformacija = papildomaInfo;
                                     }
                                     bool isCode;
                                     int nCode = savinink.KodasArbaGimimoData.ToMyInteger(out isCode);

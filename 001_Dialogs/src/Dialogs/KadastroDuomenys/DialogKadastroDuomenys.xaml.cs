@@ -468,15 +468,15 @@ namespace ZKada.Dialogs.KadastroDuomenys
         #region -------- KVIETIMAI EVENTS --------
         private void cbGalimiKvietimai_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            int selectedItem = cbGalimiKvietimai.SelectedIndex;
-            if (selectedItem == -1)
+            int selectedIndex = cbGalimiKvietimai.SelectedIndex;
+            if (selectedIndex == -1)
             {
                 btnAddKvietimas.IsEnabled = false;
                 btnAddKvietimasAuksciau.IsEnabled = false;
                 btnAddKvietimasZemiau.IsEnabled = false;
                 return;
             }
-            if (selectedItem == 0)
+            if (selectedIndex == 0)
             {
                 btnAddKvietimas.IsEnabled = true;
                 btnAddKvietimasAuksciau.IsEnabled = false;
@@ -499,11 +499,11 @@ namespace ZKada.Dialogs.KadastroDuomenys
                     
                     for (int i = 1; i < m_zskd.GalimiKvietimai.Count; i++)
                     {
-                        var clickedKvietimas = m_zskd.GalimiKvietimai[i];
-                        clickedKvietimas.ZenklinimoData = m_zskd.Duomenys.RibuPazenklinimoAktoData;
-                        clickedKvietimas.ZenklinimoLaikas = cbGalimiKvietimuZenklinimoLaikai.Text;
-                        m_zskd.Kvietimai.Add(clickedKvietimas);
-                        m_zskd.SetRbzPosIgalintasToFalse(clickedKvietimas);
+                        var galimasKvietimas = m_zskd.GalimiKvietimai[i];
+                        galimasKvietimas.ZenklinimoData = m_zskd.Duomenys.RibuPazenklinimoAktoData;
+                        galimasKvietimas.ZenklinimoLaikas = cbGalimiKvietimuZenklinimoLaikai.Text;
+                        m_zskd.Kvietimai.Add(galimasKvietimas);
+                        m_zskd.SetRbzPosIgalintasToFalse(galimasKvietimas);
                     }
                     m_zskd.GalimiKvietimai.Clear();
                     return;

@@ -32,20 +32,20 @@ namespace ZKada.Dialogs.SklypaiIsvadai
             m_sklypaiR = sklypai_R;
             m_sklypaiM = sklypai_M;
 
-            int plotinfo_R, plotinfo_I_R;
-            Extensions.GetPolylinesPolygonsInfo(m_sklypaiR, m_acTrans, out plotinfo_R, out plotinfo_I_R);
-            int plotinfo_M, plotinfo_I_M;
-            Extensions.GetPolylinesPolygonsInfo(m_sklypaiM, m_acTrans, out plotinfo_M, out plotinfo_I_M);
+            int plotas_R, isiterpusiu_R;
+            Extensions.GetPolylinesPolygonsInfo(m_sklypaiR, m_acTrans, out plotas_R, out isiterpusiu_R);
+            int plotas_M, isiterpusiu_M;
+            Extensions.GetPolylinesPolygonsInfo(m_sklypaiM, m_acTrans, out plotas_M, out isiterpusiu_M);
 
             m_data = new SklypaiIsvadaiData();
 
-            m_data.PLOTAS_M = plotinfo_M;
-            m_data.PLOTAS_R = plotinfo_R; 
+            m_data.PLOTAS_M = plotas_M;
+            m_data.PLOTAS_R = plotas_R; 
             m_data.INFO_R = "Rasta kontūrų - " + sklypai_R.Count.ToString() + " vnt." +
-                                 ", iš jų įsiterpusių - " + plotinfo_I_R.ToString() + " vnt." +
-                                 ", plotas brėžinyje - " + plotinfo_R.ToString() + " m²";
+                                 ", iš jų įsiterpusių - " + isiterpusiu_R.ToString() + " vnt." +
+                                 ", plotas brėžinyje - " + plotas_R.ToString() + " m²";
             m_data.INFO_M = "Rasta kontūrų - " + sklypai_M.Count.ToString() + " vnt." +
-                                 ", iš jų įsiterpusių - " + plotinfo_I_M.ToString() + " vnt.";
+                                 ", iš jų įsiterpusių - " + isiterpusiu_M.ToString() + " vnt.";
 
             m_data.TIPAS_R = "R";
             m_data.TIPAS_M = "M";
@@ -154,22 +154,22 @@ namespace ZKada.Dialogs.SklypaiIsvadai
             //Issaugojam
             bool isError = false;
 
-            string m_dirName = System.IO.Path.GetDirectoryName(m_acCurDb.Filename) + "\\EDR_SKLYPAI_ISVADAI-" + System.IO.Path.GetFileNameWithoutExtension(m_acCurDb.Filename);
-            string m_zipName = m_dirName + ".zip";
+            string dirName = System.IO.Path.GetDirectoryName(m_acCurDb.Filename) + "\\EDR_SKLYPAI_ISVADAI-" + System.IO.Path.GetFileNameWithoutExtension(m_acCurDb.Filename);
+            string zipName = dirName + ".zip";
 
-            if (!Directory.Exists(m_dirName))
+            if (!Directory.Exists(dirName))
             {
-                Directory.CreateDirectory(m_dirName);
+                Directory.CreateDirectory(dirName);
             }
 
             try
             {
-                if (File.Exists(m_zipName))
+                if (File.Exists(zipName))
                 {
-                    File.Delete(m_zipName);
+                    File.Delete(zipName);
                 }
 
-                string shpFileName = m_dirName + "\\SKLYPAI_ISVADAI.shp";
+                string shpFileName = dirName + "\\SKLYPAI_ISVADAI.shp";
 
                 using (ShapeFile shapefile = new ShapeFile())
                 {
@@ -304,8 +304,8 @@ namespace ZKada.Dialogs.SklypaiIsvadai
                     }
                 }
 
-                ZipFile.CreateFromDirectory(m_dirName, m_zipName);
-                Directory.Delete(m_dirName, true);
+                ZipFile.CreateFromDirectory(dirName, zipName);
+                Directory.Delete(dirName, true);
             }
             catch (System.Exception ex)
             {

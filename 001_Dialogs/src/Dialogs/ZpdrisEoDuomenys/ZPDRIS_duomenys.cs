@@ -51,7 +51,7 @@ namespace ZKada.Dialogs.ZpdrisEoDuomenys
                     if (val.Data != null) value = val.Data.AsArray()[0].Value.ToString();
                 }
                 TextBox tb = new TextBox { Name = r.Pavadinimas, Text = value, Width = 260 };
-                if (r.Tipo_ID == 1 && r.Ilgis > 0) tb.MaxLength = r.Ilgis;
+                if (r.Tipo_ID == (int)DxfCode.Text && r.Ilgis > 0) tb.MaxLength = r.Ilgis;
                 laukai.Controls.Add(new Label { Text = r.Pavadinimas + (r.Pavadinimas == ZPDRIS_EO_AnotacijosLaukas ? " (anotacija)" : ""), AutoSize = true, Anchor = AnchorStyles.Left });
                 laukai.Controls.Add(tb);
                 reiksmes.Add(r.Pavadinimas, tb);
