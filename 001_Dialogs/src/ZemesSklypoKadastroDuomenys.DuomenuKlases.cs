@@ -121,15 +121,13 @@ namespace ZKada
             #region Constructors
             public PagrindiniaiDuomenys()
             {
-                Type type = typeof(PagrindiniaiDuomenys);
-                Extensions.InitializePublicPropreties(type, this, MyCommands.DataSet.DuomenysPropertiesMapping);
+                Extensions.InitializePublicPropreties(typeof(PagrindiniaiDuomenys), this, MyCommands.DataSet.DuomenysPropertiesMapping);
                 if (this.sklypoEilesNrSutartyje == 0) { sklypoEilesNrSutartyje = 1; }
                 if (this.ribuPazenklinimoAktoEilesNr == 0) { ribuPazenklinimoAktoEilesNr = 1; }
             }
             public PagrindiniaiDuomenys(List<string> duomenys)
             {
-                Type type = typeof(PagrindiniaiDuomenys);
-                Extensions.FillPublicPropreties(type, this, MyCommands.DataSet.DuomenysPropertiesMapping, duomenys);
+                Extensions.FillPublicPropreties(typeof(PagrindiniaiDuomenys), this, MyCommands.DataSet.DuomenysPropertiesMapping, duomenys);
                 if (sklypoEilesNrSutartyje == 0) { sklypoEilesNrSutartyje = 1; }
                 if (ribuPazenklinimoAktoEilesNr == 0) { ribuPazenklinimoAktoEilesNr = 1; }
                 if (!MyConstants.yraKadastroNr.IsMatch(kadastroNr)) { kadastroNr = this.kadastroNr.ToKadastroNr(); }
@@ -139,8 +137,7 @@ namespace ZKada
             #region Create data list
             public List<string> ToDataList()
             {
-                Type type = typeof(PagrindiniaiDuomenys);
-                return Extensions.GetPublicPropertiesValuesList(type, this, MyCommands.DataSet.DuomenysPropertiesMapping);
+                return Extensions.GetPublicPropertiesValuesList(typeof(PagrindiniaiDuomenys), this, MyCommands.DataSet.DuomenysPropertiesMapping);
             }
             #endregion
 
@@ -277,12 +274,11 @@ namespace ZKada
                 if (formavimoDokumentoTipas.Length > 0)
                 {
                     uzrasas = formavimoDokumentoTipas + ", patvirtintu ";
-                    string tempas = formavimoDokumentoSubjektasSprendimoTipas;
-                    int pzIndex = tempas.LastIndexOf(' ');
+                    int pzIndex = formavimoDokumentoSubjektasSprendimoTipas.LastIndexOf(' ');
                     string datosEilutė = " " + formavimoDokumentoData;
                     if (pzIndex > 0)
                     {
-                        datosEilutė = tempas.Insert(pzIndex, " " + this.formavimoDokumentoData);
+                        datosEilutė = formavimoDokumentoSubjektasSprendimoTipas.Insert(pzIndex, " " + this.formavimoDokumentoData);
                     }
                     uzrasas = uzrasas + datosEilutė + " Nr. " + formavimoDokumentoNr;
                     if (zenklinamaVadovaujantisKitaisDokumentais.Length > 0)
@@ -483,9 +479,9 @@ namespace ZKada
             public override bool Equals(object obj)
             {
                 if (obj == null) return false;
-                SavininkasRekvizitai objAsPart = obj as SavininkasRekvizitai;
-                if (objAsPart == null) return false;
-                else return Equals(objAsPart);
+                SavininkasRekvizitai other = obj as SavininkasRekvizitai;
+                if (other == null) return false;
+                else return Equals(other);
             }
             public override int GetHashCode()
             {
@@ -625,16 +621,14 @@ namespace ZKada
             public List<string> GalimiStatinioPazymejimaiPlane { get; }
             public Statinys()
             {
-                Type statinioTipas = typeof(Statinys);
-                Extensions.InitializePublicPropreties(statinioTipas, this, MyCommands.DataSet.StatinysPropertiesMapping);
+                Extensions.InitializePublicPropreties(typeof(Statinys), this, MyCommands.DataSet.StatinysPropertiesMapping);
                 GalimosPastabosStatinioPavadinime = MyCommands.DataSet.GalimosPastabosStatinioPavadinime;
                 GalimiStatinioPavadinimai = MyCommands.DataSet.GalimiStatinioPavadinimai;
                 GalimiStatinioPazymejimaiPlane = MyCommands.DataSet.GalimiStatinioPazymejimaiPlane;
             }
             public Statinys(NTRDBisrasas.Statinys statNTR)
             {
-                Type statinioTipas = typeof(Statinys);
-                Extensions.InitializePublicPropreties(statinioTipas, this, MyCommands.DataSet.StatinysPropertiesMapping);
+                Extensions.InitializePublicPropreties(typeof(Statinys), this, MyCommands.DataSet.StatinysPropertiesMapping);
                 GalimosPastabosStatinioPavadinime = MyCommands.DataSet.GalimosPastabosStatinioPavadinime;
                 GalimiStatinioPavadinimai = MyCommands.DataSet.GalimiStatinioPavadinimai;
                 GalimiStatinioPazymejimaiPlane = MyCommands.DataSet.GalimiStatinioPazymejimaiPlane;
@@ -644,8 +638,7 @@ namespace ZKada
             }
             public Statinys(List<string> statinioDuomenys)
             {
-                Type statinioTipas = typeof(Statinys);
-                Extensions.FillPublicPropreties(statinioTipas, this, MyCommands.DataSet.StatinysPropertiesMapping, statinioDuomenys);
+                Extensions.FillPublicPropreties(typeof(Statinys), this, MyCommands.DataSet.StatinysPropertiesMapping, statinioDuomenys);
                 GalimosPastabosStatinioPavadinime = MyCommands.DataSet.GalimosPastabosStatinioPavadinime;
                 GalimiStatinioPavadinimai = MyCommands.DataSet.GalimiStatinioPavadinimai;
                 GalimiStatinioPazymejimaiPlane = MyCommands.DataSet.GalimiStatinioPazymejimaiPlane;
@@ -653,8 +646,7 @@ namespace ZKada
             #region Create data list
             public List<string> ToDataList()
             {
-                Type statinioTipas = typeof(Statinys);
-                return Extensions.GetPublicPropertiesValuesList(statinioTipas, this, MyCommands.DataSet.StatinysPropertiesMapping);
+                return Extensions.GetPublicPropertiesValuesList(typeof(Statinys), this, MyCommands.DataSet.StatinysPropertiesMapping);
             }
             #endregion
 
@@ -785,27 +777,24 @@ namespace ZKada
 
             public Servitutas()
             {
-                Type servitutoTipas = typeof(Servitutas);
                 GalimiServitutai = MyCommands.DataSet.Servitutai.ServitutaiTarnaujantysOC;
                 GalimiServitutoPazymejimaiPlane = MyCommands.DataSet.Servitutai.GalimiPazymejimaiPlane;
                 GalimosPastabosServitutoPavadinime = MyCommands.DataSet.Servitutai.GalimosPastabos;
-                Extensions.InitializePublicPropreties(servitutoTipas, this, MyCommands.DataSet.ServitutasPropertiesMapping);
+                Extensions.InitializePublicPropreties(typeof(Servitutas), this, MyCommands.DataSet.ServitutasPropertiesMapping);
             }
             public Servitutas(List<string> servitutoDuomenys)
             {
-                Type servitutoTipas = typeof(Servitutas);
                 GalimiServitutai = MyCommands.DataSet.Servitutai.ServitutaiTarnaujantysOC;
                 GalimiServitutoPazymejimaiPlane = MyCommands.DataSet.Servitutai.GalimiPazymejimaiPlane;
                 GalimosPastabosServitutoPavadinime = MyCommands.DataSet.Servitutai.GalimosPastabos;
-                Extensions.FillPublicPropreties(servitutoTipas, this, MyCommands.DataSet.ServitutasPropertiesMapping, servitutoDuomenys);
+                Extensions.FillPublicPropreties(typeof(Servitutas), this, MyCommands.DataSet.ServitutasPropertiesMapping, servitutoDuomenys);
             }
             public Servitutas(NTRDBisrasas.Servitutas servNTR)
             {
-                Type servitutoTipas = typeof(Servitutas);
                 GalimiServitutai = MyCommands.DataSet.Servitutai.ServitutaiTarnaujantysOC;
                 GalimiServitutoPazymejimaiPlane = MyCommands.DataSet.Servitutai.GalimiPazymejimaiPlane;
                 GalimosPastabosServitutoPavadinime = MyCommands.DataSet.Servitutai.GalimosPastabos;
-                Extensions.InitializePublicPropreties(servitutoTipas, this, MyCommands.DataSet.ServitutasPropertiesMapping);
+                Extensions.InitializePublicPropreties(typeof(Servitutas), this, MyCommands.DataSet.ServitutasPropertiesMapping);
                 kodas = servNTR.Kodas;
                 if (servNTR.PlotasKvM != 0)
                     plotas = servNTR.PlotasKvM.ToString();
@@ -814,15 +803,13 @@ namespace ZKada
             #region Create data list
             public List<string> ToDataList()
             {
-                Type servitutoTipas = typeof(Servitutas);
-                return Extensions.GetPublicPropertiesValuesList(servitutoTipas, this, MyCommands.DataSet.ServitutasPropertiesMapping);
+                return Extensions.GetPublicPropertiesValuesList(typeof(Servitutas), this, MyCommands.DataSet.ServitutasPropertiesMapping);
             }
             #endregion
             #region Gauna tinktamą pavadinimo su pastabom eilutę įrašžmui į abejkę.
             public string GetPavadinimasSuPastabom()
             {
-                string uzrasas = "";
-                uzrasas = MyCommands.DataSet.Servitutai.GetPavadinimas(kodas);
+                string uzrasas = MyCommands.DataSet.Servitutai.GetPavadinimas(kodas);
                 if (pazymejimasPlane.Length > 0)
                 {
                     uzrasas = uzrasas + "; servituto pažymėjimas plane – " + pazymejimasPlane;
@@ -998,15 +985,13 @@ namespace ZKada
             #region Constructors
             public SkaiciavimuDuomenys()
             {
-                Type type = typeof(SkaiciavimuDuomenys);
-                Extensions.InitializePublicPropreties(type, this, MyCommands.DataSet.SkaiciavimaiPropertiesMapping);
+                Extensions.InitializePublicPropreties(typeof(SkaiciavimuDuomenys), this, MyCommands.DataSet.SkaiciavimaiPropertiesMapping);
                 if (kartografineMedziaga.Length == 0)
                     kartografineMedziaga = MyCommands.DataSet.KartografineMedziaga.Pavadinimai[0]; 
             }
             public SkaiciavimuDuomenys(List<string> duomenys)
             {
-                Type type = typeof(SkaiciavimuDuomenys);
-                Extensions.FillPublicPropreties(type, this, MyCommands.DataSet.SkaiciavimaiPropertiesMapping, duomenys);
+                Extensions.FillPublicPropreties(typeof(SkaiciavimuDuomenys), this, MyCommands.DataSet.SkaiciavimaiPropertiesMapping, duomenys);
                 if (kartografineMedziaga.Length == 0)
                     kartografineMedziaga = MyCommands.DataSet.KartografineMedziaga.Pavadinimai[0];
             }
@@ -1014,8 +999,7 @@ namespace ZKada
             #region Create data list
             public List<string> ToDataList()
             {
-                Type type = typeof(SkaiciavimuDuomenys);
-                return Extensions.GetPublicPropertiesValuesList(type, this, MyCommands.DataSet.SkaiciavimaiPropertiesMapping);
+                return Extensions.GetPublicPropertiesValuesList(typeof(SkaiciavimuDuomenys), this, MyCommands.DataSet.SkaiciavimaiPropertiesMapping);
             }
             #endregion
 
@@ -1114,8 +1098,7 @@ namespace ZKada
             }
             public Gretimybe()
             {
-                Type gretimybesTipas = typeof(Gretimybe);
-                Extensions.InitializePublicPropreties(gretimybesTipas, this, MyCommands.DataSet.GretimybePropertiesMapping);
+                Extensions.InitializePublicPropreties(typeof(Gretimybe), this, MyCommands.DataSet.GretimybePropertiesMapping);
             }
             #region Property sąsajų užtikrinimo užkoduoti rankiniu būdu poreikis
             public event PropertyChangedEventHandler PropertyChanged;

@@ -20,7 +20,7 @@ namespace ZKada
     {
         public void Set_SklypoCentras()
         {
-            Extensions.Zoom(m_acDocEd, ((Entity)m_ribosIsorinePolilinija).GeometricExtents);
+            Extensions.Zoom(m_acDocEd, m_ribosIsorinePolilinija.GeometricExtents);
 
             using (var ss = m_acDocEd.StartUserInteraction(m_dialog))
             {
@@ -118,8 +118,7 @@ namespace ZKada
                                     kontaktai = "nėra kontaktų";
                                 }
 
-                                ZemesSklypoKadastroDuomenys.SavininkasRekvizitai savRekv = new ZemesSklypoKadastroDuomenys.SavininkasRekvizitai(pavadinimasArbaVardasPavarde, kontaktai);
-                                galimiUzsakovai.Add(savRekv);
+                                galimiUzsakovai.Add(new ZemesSklypoKadastroDuomenys.SavininkasRekvizitai(pavadinimasArbaVardasPavarde, kontaktai));
                             }
                         }
                         else
@@ -129,8 +128,7 @@ namespace ZKada
                             {
                                 pavadinimasArbaVardasPavarde += savin.PastabaPavadinime;
                             }
-                            ZemesSklypoKadastroDuomenys.SavininkasRekvizitai savRekv = new ZemesSklypoKadastroDuomenys.SavininkasRekvizitai(pavadinimasArbaVardasPavarde, savin.Kontaktai);
-                            galimiUzsakovai.Add(savRekv);
+                            galimiUzsakovai.Add(new ZemesSklypoKadastroDuomenys.SavininkasRekvizitai(pavadinimasArbaVardasPavarde, savin.Kontaktai));
                         }
                     }
                 }
@@ -143,9 +141,9 @@ namespace ZKada
             foreach (ZemesSklypoKadastroDuomenys.Savininkas sav in savininkai)
             {
                 string kodasArGimimoData;
-                string pavardenis;
-                savNTR.GetPavadinimasKodasGimimoData(out pavardenis, out kodasArGimimoData);
-                if (sav.Pavadinimas == pavardenis && sav.KodasArbaGimimoData == kodasArGimimoData)
+                string pavadinimas;
+                savNTR.GetPavadinimasKodasGimimoData(out pavadinimas, out kodasArGimimoData);
+                if (sav.Pavadinimas == pavadinimas && sav.KodasArbaGimimoData == kodasArGimimoData)
                 {
                     resultBool = true;
                     break;
@@ -238,9 +236,8 @@ namespace ZKada
             int pelkes = duomenys.PelkesHa.HaToKvm();
             int pazeista = duomenys.PazeistaHa.HaToKvm();
             int nenaudojama = duomenys.NenaudojamaHa.HaToKvm();
-            int rezult = duomenys.Plotas - ariama - sodai - pievos - miskas - keliai - uzstatyta - vandenys - zeldiniai - pelkes - pazeista - nenaudojama;
 
-            return (rezult.ToString());
+            return (duomenys.Plotas - ariama - sodai - pievos - miskas - keliai - uzstatyta - vandenys - zeldiniai - pelkes - pazeista - nenaudojama).ToString();
         }
         public void SetEksplikacija()
         {
@@ -265,11 +262,11 @@ namespace ZKada
             {
                 if (objId.ObjectClass.DxfName == "HATCH")
                 {
-                    var line = (Hatch)m_acTrans.GetObject(objId, OpenMode.ForRead);
-                    if (MyCommands.DataSet.EnvironmentSettings.YraNaudmenuPlotas(line, out ZKadaDataSet.EnvironmentName naudmuPlotoTipas))
+                    var hatch = (Hatch)m_acTrans.GetObject(objId, OpenMode.ForRead);
+                    if (MyCommands.DataSet.EnvironmentSettings.YraNaudmenuPlotas(hatch, out ZKadaDataSet.EnvironmentName naudmuPlotoTipas))
                     {
                         likesPlotu++;
-                        List<List<IntPoint>> ribuHatch = line.ToClippPaths(100000L);
+                        List<List<IntPoint>> ribuHatch = hatch.ToClippPaths(100000L);
                         clp.Clear();
                         clp.AddPaths(ribuSkeletas, PolyType.ptSubject, true);
                         clp.AddPaths(ribuHatch, PolyType.ptClip, true);
@@ -427,10 +424,10 @@ namespace ZKada
             {
                 if (objId.ObjectClass.DxfName == "HATCH")
                 {
-                    var line = (Hatch)m_acTrans.GetObject(objId, OpenMode.ForRead);
-                    if (MyCommands.DataSet.EnvironmentSettings.YraZemesUkioNaudmenuPlotas(line))
+                    var hatch = (Hatch)m_acTrans.GetObject(objId, OpenMode.ForRead);
+                    if (MyCommands.DataSet.EnvironmentSettings.YraZemesUkioNaudmenuPlotas(hatch))
                     {
-                        List<List<IntPoint>> ribuHatch = line.ToClippPaths(100000L);
+                        List<List<IntPoint>> ribuHatch = hatch.ToClippPaths(100000L);
                         clp.AddPaths(ribuHatch, PolyType.ptClip, true);
                         likesPlotu2++;
                     }
@@ -445,14 +442,14 @@ namespace ZKada
                 {
                     if (objId.ObjectClass.DxfName == "HATCH")
                     {
-                        var line = (Hatch)m_acTrans.GetObject(objId, OpenMode.ForRead);
-                        if (line.Layer == MyConstants.DirvozemioVertinimoSluoksnis)
+                        var hatch = (Hatch)m_acTrans.GetObject(objId, OpenMode.ForRead);
+                        if (hatch.Layer == MyConstants.DirvozemioVertinimoSluoksnis)
                         {
-                            Dictionary<string, string> xdatas = line.GetXDataValues(new List<string> { balas });
+                            Dictionary<string, string> xdatas = hatch.GetXDataValues(new List<string> { balas });
                             if (xdatas.ContainsKey(balas) && xdatas[balas].IsNumeric())
                             {
                                 clp.Clear();
-                                List<List<IntPoint>> ribuHatch = line.ToClippPaths(100000L);
+                                List<List<IntPoint>> ribuHatch = hatch.ToClippPaths(100000L);
                                 
                                 clp.AddPaths(solnClosed, PolyType.ptSubject, true);
                                 clp.AddPaths(ribuHatch, PolyType.ptClip, true);

@@ -84,23 +84,21 @@ namespace ZKada
                 {
                     foreach (KeyValuePair<int, List<string>> keyValue in dataLists)
                     {
-                        List<string> gretDuom = keyValue.Value;
-                        gretimybesDuomenys = new RPgretimybesDuomenys(m_zskd, gretDuom);
+                        gretimybesDuomenys = new RPgretimybesDuomenys(m_zskd, keyValue.Value);
                     }
                 }
                 else
                 {
                     gretimybesDuomenys = new RPgretimybesDuomenys(m_zskd);
                 }
-                gretimybesDuomenys.RibozenklioPosukioNr = ((string)m_blkRef.GetAttributeReference(m_acTrans, "NR", OpenMode.ForRead).TextString).ToMyInteger(out succeeded);
+                gretimybesDuomenys.RibozenklioPosukioNr = m_blkRef.GetAttributeReference(m_acTrans, "NR", OpenMode.ForRead).TextString.ToMyInteger(out succeeded);
             }
             private void Fill_GretimybesSavininkai()
             {
                 Dictionary<int, List<string>> dataRows = m_blkRefID.ReadXrecordDataRows("zk3RPgretimybesSavininkas", m_acTrans);
                 foreach (KeyValuePair<int, List<string>> keyValue in dataRows)
                 {
-                    RPgretimybesSavininkas gretimybesSav = new RPgretimybesSavininkas(keyValue.Value);
-                    gretimybesSavininkai.Add(gretimybesSav);
+                    gretimybesSavininkai.Add(new RPgretimybesSavininkas(keyValue.Value));
                 }
             }
             private void Write_GretimybesSavininkai()
@@ -108,17 +106,14 @@ namespace ZKada
                 Dictionary<int, List<string>> dataLists = new Dictionary<int, List<string>>();
                 foreach (RPgretimybesSavininkas gretSav in gretimybesSavininkai)
                 {
-                    List<string> dataList = gretSav.ToDataList();
-                    int key = gretSav.EilesNr;
-                    dataLists.Add(key, dataList);
+                    dataLists.Add(gretSav.EilesNr, gretSav.ToDataList());
                 }
                 m_blkRefID.WriteXrecordDataRows("zk3RPgretimybesSavininkas", dataLists, m_acTrans);
             }
             private void Write_GretimybesDuomenys()
             {
                 Dictionary<int, List<string>> dataRows = new Dictionary<int, List<string>>();
-                List<string> gretDuom = gretimybesDuomenys.ToDataList();
-                dataRows.Add(1, gretDuom);
+                dataRows.Add(1, gretimybesDuomenys.ToDataList());
                 m_blkRefID.WriteXrecordDataRows("zk3RPgretimybesDuomenys", dataRows, m_acTrans);
                 AttributeReference attDescr = m_blkRef.GetAttributeReference(m_acTrans, "GRETIMYBES_ANOTACIJA", OpenMode.ForWrite);
                 AttributeReference attNr = m_blkRef.GetAttributeReference(m_acTrans, "NR", OpenMode.ForRead);
@@ -147,7 +142,7 @@ namespace ZKada
                     attRef.Height = attNr.Height * 0.8;
                     attRef.WidthFactor = 0.8;
                     attRef.TextStyleId = attNr.TextStyleId;
-                    attRef.ColorIndex = (int)MyCommands.DataSet.EnvironmentSettings.EnvironmentSettings_Rows[ZKadaDataSet.EnvironmentName.Sklypu_duomenu_taskai].EntityColor;
+                    attRef.ColorIndex = MyCommands.DataSet.EnvironmentSettings.EnvironmentSettings_Rows[ZKadaDataSet.EnvironmentName.Sklypu_duomenu_taskai].EntityColor;
                     attRef.Linetype = "ByBlock";
                     attRef.LineWeight = LineWeight.ByBlock;
                     attRef.Position = m_blkRef.Position.Add(new Vector3d(blRefScale * 2, blRefScale * 5, 0));
