@@ -28,31 +28,31 @@ namespace ZKada
         public NTRDBisrasas(string pdfFile)
         {
             List<string> pdftexts = PdfManager.ExtractPDFTexts(PdfReader.Open(pdfFile, PdfDocumentOpenMode.Import));
-            bool yraRegistroNr = false, yraRegTipo = false, yraAdreso = false, yraAdresoEilutes = false, yraZemesSklypoDuomenys = false, yraStatiniuDuomenys = false, yraSavininkuDuomenys = false, yraPatiketiniuDuomenys = false, yraServitutuDuomenys = false;
+            bool yraAntrastes = false, yraRegistroNr = false, yraRegTipo = false, yraAdresoEilutes = false, yraZemesSklypoDuomenys = false, yraStatiniuDuomenys = false, yraSavininkuDuomenys = false, yraPatiketiniuDuomenys = false, yraServitutuDuomenys = false;
             int i;
 
             for (i = 0; i < pdftexts.Count; i++)
             {
                 string dtext = pdftexts[i];
 
-                if (!yraRegistroNr && dtext.StartsWith("NEKILNOJAMOJO TURTO REGISTRO DUOMENŲ BAZĖS IŠRAŠAS"))
+                if (!yraAntrastes && dtext.StartsWith("NEKILNOJAMOJO TURTO REGISTRO DUOMENŲ BAZĖS IŠRAŠAS"))
                 {
-                    yraRegistroNr = true;
+                    yraAntrastes = true;
                     i++;
                     RegistroGavimoData = pdftexts[i].Substring(0, 10);
                 }
 
-                if (yraRegistroNr)
+                if (yraAntrastes)
                 {
-                    if (!yraRegTipo && dtext == "Registro Nr.:")
+                    if (!yraRegistroNr && dtext == "Registro Nr.:")
                     {
                         i++;
                         dtext = pdftexts[i];
                         RegistroNumeris = dtext;
-                        yraRegTipo = true;
+                        yraRegistroNr = true;
                     }
 
-                    if (!yraAdreso && dtext == "Registro tipas:")
+                    if (!yraRegTipo && dtext == "Registro tipas:")
                     {
                         i++;
                         dtext = pdftexts[i];
@@ -70,7 +70,7 @@ namespace ZKada
                                 RegistroTipas = RegTipas.ZemesSklypasSuStatiniais;
                                 break;
                         }
-                        yraAdreso = true;
+                        yraRegTipo = true;
                     }
 
                     if (!yraAdresoEilutes && dtext == "Adresas:")
@@ -90,7 +90,7 @@ namespace ZKada
                         yraAdresoEilutes = true;
                     }
 
-                    if (!yraZemesSklypoDuomenys && yraAdreso && (RegistroTipas == RegTipas.ZemesSklypas || RegistroTipas == RegTipas.ZemesSklypasSuStatiniais) && dtext == "2.1.")
+                    if (!yraZemesSklypoDuomenys && yraRegTipo && (RegistroTipas == RegTipas.ZemesSklypas || RegistroTipas == RegTipas.ZemesSklypasSuStatiniais) && dtext == "2.1.")
                     {
                         yraZemesSklypoDuomenys = true;
                         this.yraZemesDuomenys = yraZemesSklypoDuomenys;
@@ -103,14 +103,14 @@ namespace ZKada
                         }
                     }
 
-                    if (!yraStatiniuDuomenys && yraAdreso && RegistroTipas == RegTipas.Statiniai && dtext == "2.1.")
+                    if (!yraStatiniuDuomenys && yraRegTipo && RegistroTipas == RegTipas.Statiniai && dtext == "2.1.")
                     {
                         yraStatiniuDuomenys = true;
                         this.yraStatiniuDuomenys = true;
                         StatiniuDuomenys = new Statiniai(pdftexts, ref i);
                     }
 
-                    if (!yraStatiniuDuomenys && yraAdreso && RegistroTipas == RegTipas.ZemesSklypasSuStatiniais && dtext == "2.2.")
+                    if (!yraStatiniuDuomenys && yraRegTipo && RegistroTipas == RegTipas.ZemesSklypasSuStatiniais && dtext == "2.2.")
                     {
                         yraStatiniuDuomenys = true;
                         this.yraStatiniuDuomenys = true;
@@ -354,10 +354,10 @@ namespace ZKada
 
                 if(yraPastatas && PazymejimasPlane.Length > 0 && !PazymejimasPlane.Contains("/"))
                 {
-                    int kateVidur = PazymejimasPlane.IndexOf('(');
+                    int skliaustoPoz = PazymejimasPlane.IndexOf('(');
 
-                    if(kateVidur > 0)
-                        PazymejimasPlane = PazymejimasPlane.Insert(kateVidur - 1, "/");
+                    if(skliaustoPoz > 0)
+                        PazymejimasPlane = PazymejimasPlane.Insert(skliaustoPoz - 1, "/");
                     else
                         PazymejimasPlane = PazymejimasPlane.Insert(PazymejimasPlane.Length - 1, "/");
                 }
@@ -535,8 +535,8 @@ namespace ZKada
             }
             public override bool Equals(object obj)
             {
-                if(obj is Savininkas osavinkinkas)
-                    return Equals(osavinkinkas);
+                if(obj is Savininkas kitas)
+                    return Equals(kitas);
                 else
                     return false;
             }
@@ -625,8 +625,7 @@ namespace ZKada
                                 dtext += pdftexts[i];
                             }
 
-                            Daiktas daik = new(dtext);
-                            NTRsavininkas.Daiktai.Add(daik);
+                            NTRsavininkas.Daiktai.Add(new Daiktas(dtext));
                             i++;
                             dtext = pdftexts[i];
                         } while (!dtext.StartsWith("Įregistr"));
@@ -736,8 +735,7 @@ namespace ZKada
                                 dtext = pdftexts[i];
                             }
 
-                            Daiktas daik = new(galutinisDaiktasNTR);
-                            NTRpatiketinis.Daiktai.Add(daik);
+                            NTRpatiketinis.Daiktai.Add(new Daiktas(galutinisDaiktasNTR));
                         } while (!dtext.StartsWith("Įregistr"));
                         PatiketiniuSarasas.Add(NTRpatiketinis);
                     }
@@ -761,15 +759,15 @@ namespace ZKada
 
                 foreach (var sant in GatviuSantrumpos)
                 {
-                    int RastiPostringa = gatvesNamoNrEilute.IndexOf(sant);
+                    int santrumposPoz = gatvesNamoNrEilute.IndexOf(sant);
 
-                    if (RastiPostringa > 0)
+                    if (santrumposPoz > 0)
                     {
                         int StringPabaiga = gatvesNamoNrEilute.Length;
-                        int RastiTasksaKabliuka = gatvesNamoNrEilute.IndexOf('.', RastiPostringa);
+                        int taskoPoz = gatvesNamoNrEilute.IndexOf('.', santrumposPoz);
 
-                        galutinis[0] = gatvesNamoNrEilute.Substring(0, RastiTasksaKabliuka + 1);
-                        galutinis[1] = gatvesNamoNrEilute.Substring(RastiTasksaKabliuka + 2, StringPabaiga - RastiTasksaKabliuka - 2);
+                        galutinis[0] = gatvesNamoNrEilute.Substring(0, taskoPoz + 1);
+                        galutinis[1] = gatvesNamoNrEilute.Substring(taskoPoz + 2, StringPabaiga - taskoPoz - 2);
                         break;
                     }
                 }

@@ -14,9 +14,9 @@ namespace ZKada
 
             int skPildyta = 0;
             string adr1 = @"\fTimes New Roman|b1;" + duomenys.GetAdresoEilute(false, true);
-            string adr;
-            string sklIdTrumpas = @"\fTimes New Roman|b1;" + duomenys.GetSklypoIdUzrasas(PagrindiniaiDuomenys.SklypoIdUzrasoTipas.Numeris, out string sklId, out adr);
-            adr = @"\fTimes New Roman|b1;" + adr;
+            string kadProjNr;
+            string sklIdNumeris = @"\fTimes New Roman|b1;" + duomenys.GetSklypoIdUzrasas(PagrindiniaiDuomenys.SklypoIdUzrasoTipas.Numeris, out string sklId, out kadProjNr);
+            kadProjNr = @"\fTimes New Roman|b1;" + kadProjNr;
 
             string veiksmas = MyActivityDetails.GetKadastroDuomenisNustate(true) + ",";
             string data = duomenys.KadastroDuomenuLapoData;
@@ -72,7 +72,7 @@ namespace ZKada
                                 acTable.Cells[1, 0].TextString = kreipinys1;
                                 acTable.Cells[7, 2].TextString = data;
                                 acTable.Cells[9, 2].TextString = MyActivityDetails.SudarymoVieta;
-                                acTable.Cells[12, 3].TextString = sklIdTrumpas;
+                                acTable.Cells[12, 3].TextString = sklIdNumeris;
                                 acTable.Cells[14, 1].TextString = adr1;
                                 acTable.Cells[17, 0].TextString = veiksmas;
                                 acTable.Cells[20, 0].TextString = kreipinys2;
@@ -115,7 +115,7 @@ namespace ZKada
                                 acTable.Cells[1, 0].TextString = kreipinys1;
                                 acTable.Cells[7, 2].TextString = data;
                                 acTable.Cells[9, 2].TextString = MyActivityDetails.SudarymoVieta;
-                                acTable.Cells[12, 3].TextString = sklIdTrumpas;
+                                acTable.Cells[12, 3].TextString = sklIdNumeris;
                                 acTable.Cells[14, 1].TextString = adr1;
                                 acTable.Cells[17, 0].TextString = veiksmas;
                                 acTable.Cells[20, 0].TextString = kreipinys2;
@@ -158,7 +158,7 @@ namespace ZKada
                                 acTable.Cells[7, 2].TextString = data;
                                 acTable.Cells[9, 2].TextString = MyActivityDetails.SudarymoVieta;
                                 acTable.Cells[12, 1].TextString = "Atlikus žemės sklypo, " + sklId;
-                                acTable.Cells[12, 3].TextString = adr;
+                                acTable.Cells[12, 3].TextString = kadProjNr;
                                 acTable.Cells[14, 1].TextString = adr1;
                                 acTable.Cells[16, 0].TextString = "kadastrinius matavimus nustatytas viršplotis " + skaiciavimai.PlotuSkirtumasKvM + " m². Prašau parduoti susidariusį viršplotį.";
                                 acTable.Cells[17, 0].TextString = kreipinys2;
@@ -201,7 +201,7 @@ namespace ZKada
                                 acTable.Cells[7, 2].TextString = data;
                                 acTable.Cells[9, 2].TextString = MyActivityDetails.SudarymoVieta;
                                 acTable.Cells[12, 1].TextString = "Atlikus žemės sklypo, " + sklId;
-                                acTable.Cells[12, 3].TextString = adr;
+                                acTable.Cells[12, 3].TextString = kadProjNr;
                                 acTable.Cells[14, 1].TextString = adr1;
                                 acTable.Cells[16, 0].TextString = "kadastrinius matavimus nustatytas ploto trūkumas " + skaiciavimai.PlotuSkirtumasKvM + " m². Prašau pervesti piniginę kompensaciją už trūkstamą plotą į šią atsiskaitomąją sąskaitą: ";
                                 acTable.Cells[17, 0].TextString = kreipinys2;
@@ -227,10 +227,10 @@ namespace ZKada
             string firm3 = @"\H2.5;" + MyActivityDetails.GetVykdytojas() + @"}\P{\H2.0;" + firm2 + @"}";
             string adre = duomenys.GetAdresoEilute(false, true);
             duomenys.GetSklypoIdUzrasas(PagrindiniaiDuomenys.SklypoIdUzrasoTipas.Numeris, out string sklid, out string sklid2);
-            string sklid2up = sklid.ToUpper();
-            sklid2up = sklid2up.Insert(0, "Į ŽEMĖS SKLYPO, ");
+            string sklidDidziosiomis = sklid.ToUpper();
+            sklidDidziosiomis = sklidDidziosiomis.Insert(0, "Į ŽEMĖS SKLYPO, ");
 
-            string butusAdr = "bus atliekamas žemės sklypo, " + sklid + " " + sklid2 + ", esančio " + adre + ", ribų ženklinimas.";
+            string zenklinimoTekstas = "bus atliekamas žemės sklypo, " + sklid + " " + sklid2 + ", esančio " + adre + ", ribų ženklinimas.";
             string kontaktas = "  Jei negalėsite dalyvauti ženklinant žemės sklypo, " + sklid + " " + sklid2 + ", ribas, turite pranešti apie savo neatvykimą likus ne mažiau kaip 2 dienoms iki darbų pradžios adresu:";
             string patvirtinKv = "  Kvietimą į žemės sklypo, " + sklid + " " + sklid2 + ", ribų ženklinimą gavau.";
             string sutnr = duomenys.SutartiesNr + "(" + duomenys.SklypoEilesNrSutartyje.ToString() + "." + duomenys.JeiSkiriaObjektaiZemesSklypoDaliesNr.ToString() + ")kv";
@@ -281,7 +281,7 @@ namespace ZKada
                                 acTable.Cells[2, 0].TextString = firm2;
                                 acTable.Cells[4, 1].TextString = kv.KviestinisAsmuo;
 
-                                acTable.Cells[7, 0].TextString = @"\fTimes New Roman|b1;" + sklid2up;
+                                acTable.Cells[7, 0].TextString = @"\fTimes New Roman|b1;" + sklidDidziosiomis;
                                 acTable.Cells[7, 6].TextString = @"\fTimes New Roman|b1;" + sklid2;
                                 acTable.Cells[9, 0].TextString = @"\fTimes New Roman|b1;" + adre.ToUpper();
                                 acTable.Cells[12, 2].TextString = kv.KvietimoData;
@@ -294,7 +294,7 @@ namespace ZKada
                                     + kv.ZenklinimoLaikas + " val.";
                                 }
                                     
-                                acTable.Cells[20, 0].TextString = butusAdr;
+                                acTable.Cells[20, 0].TextString = zenklinimoTekstas;
                                 acTable.Rows[21].Height = 6.05;
                                 acTable.Cells[21, 0].TextString = "  " + kv.TekstasKvieciameJus + sklid + " " + sklid2 + ", ribas.";
                                 acTable.Cells[22, 0].TextString = kontaktas;
@@ -334,14 +334,14 @@ namespace ZKada
             string addr = duomenys.GetAdresoEilute(false, false);
             string addr1 = duomenys.GetAdresoEilute(true, true);
 
-            string userCalls = MyActivityDetails.GetRibasPazenklino();
+            string ribasPazenklino = MyActivityDetails.GetRibasPazenklino();
 
             string sklIdZenklId = duomenys.GetSklypoIdUzrasas(PagrindiniaiDuomenys.SklypoIdUzrasoTipas.Numeris, out var sklId, out var sklZen);
             string apie = sklId.StartsWith("k") ? "įregistruotas Nekilnojamojo turto registre:" : "nurodytas teritorijų planavimo dokumente arba žemės valdos projekte:";
             apie = apie.Insert(0, "  3. Žemės sklypo adresas ir plotas, ");
 
 
-            var atender = new List<AktoDalyvisSavininkas>();
+            var dalyviaiSavininkai = new List<AktoDalyvisSavininkas>();
 
             ObjectId laid = LayoutManager.Current.GetLayoutId("05_RA(1)");
             if (laid.IsValid)
@@ -364,7 +364,7 @@ namespace ZKada
                             acTable.Cells[3, 0].TextString = @"\fTimes New Roman|b1;" + addr1;
                             acTable.Rows[6].Height = 6.05;
                             acTable.Cells[6, 0].TextString = @"\fTimes New Roman|b1;" + GetSavininkuSarasasRA();
-                            acTable.Cells[9, 0].TextString = userCalls;
+                            acTable.Cells[9, 0].TextString = ribasPazenklino;
                             acTable.Rows[11].Height = 6.05;
                             acTable.Cells[11, 0].TextString = duomenys.GetPazenklinoVadovaudamasis();
                             acTable.Cells[13, 0].TextString = apie;
@@ -374,35 +374,35 @@ namespace ZKada
 
                         if (ts.Name == "ZK3_AktoDalyviai")
                         {
-                            var atendeTempus = GetDalyviaiAktui(sklIdZenklId, out atender);
+                            var dalyviai = GetDalyviaiAktui(sklIdZenklId, out dalyviaiSavininkai);
 
                             acTable.UpgradeOpen();
                             Extensions.ClearData(acTable, 1, 6.05);
 
                             int right_row = acTable.Rows.Count - 1;
 
-                            if (atendeTempus.Count >= right_row)
+                            if (dalyviai.Count >= right_row)
                             {
-                                acTable.InsertRows(right_row, 6.05, atendeTempus.Count - right_row + 1);
+                                acTable.InsertRows(right_row, 6.05, dalyviai.Count - right_row + 1);
                             }
 
-                            for (int i = 0; i < atendeTempus.Count; i++)
+                            for (int i = 0; i < dalyviai.Count; i++)
                             {
                                 int j = i + 1;
-                                ((CellRange)acTable.Rows[j]).Style = "_DATA";
+                                acTable.Rows[j].Style = "_DATA";
                                 acTable.Cells[j, 0].TextString = j.ToString();
-                                acTable.Cells[j, 1].TextString = atendeTempus[i].SklypoKadProjNr;
-                                acTable.Cells[j, 2].TextString = atendeTempus[i].Pavadinimas;
-                                acTable.Cells[j, 4].TextString = atendeTempus[i].IgaliojimoDataNr;
+                                acTable.Cells[j, 1].TextString = dalyviai[i].SklypoKadProjNr;
+                                acTable.Cells[j, 2].TextString = dalyviai[i].Pavadinimas;
+                                acTable.Cells[j, 4].TextString = dalyviai[i].IgaliojimoDataNr;
 
-                                if (atendeTempus[i].AukstesneEilute)
+                                if (dalyviai[i].AukstesneEilute)
                                 {
                                     acTable.Rows[j].Height = 15;
-                                    ((CellRange)acTable.Cells[j, 2]).Alignment = CellAlignment.TopCenter;
+                                    acTable.Cells[j, 2].Alignment = CellAlignment.TopCenter;
                                 }
                                 else
                                 {
-                                    ((CellRange)acTable.Cells[j, 2]).Alignment = CellAlignment.MiddleCenter;
+                                    acTable.Cells[j, 2].Alignment = CellAlignment.MiddleCenter;
                                 }
                             }
                             yrakta = true;
@@ -452,22 +452,22 @@ namespace ZKada
 
                             Extensions.ClearData(acTable, right_row, finishRow - 1, 6.05);
 
-                            if (atender.Count >= nFreeRows)
-                                acTable.InsertRowsAndInherit(finishRow, finishRow - 1, atender.Count - nFreeRows + 1);
-                            for (int i = 0; i < atender.Count; i++)
+                            if (dalyviaiSavininkai.Count >= nFreeRows)
+                                acTable.InsertRowsAndInherit(finishRow, finishRow - 1, dalyviaiSavininkai.Count - nFreeRows + 1);
+                            for (int i = 0; i < dalyviaiSavininkai.Count; i++)
                             {
                                 int j = right_row + i;
-                                ((CellRange)acTable.Rows[j]).Style = "_DATA";
-                                acTable.Cells[j, 0].TextString = atender[i].Pavadinimas;
+                                acTable.Rows[j].Style = "_DATA";
+                                acTable.Cells[j, 0].TextString = dalyviaiSavininkai[i].Pavadinimas;
 
-                                if (atender[i].AukstesneEilute)
+                                if (dalyviaiSavininkai[i].AukstesneEilute)
                                 {
                                     acTable.Rows[j].Height = 15;
-                                    ((CellRange)acTable.Cells[j, 0]).Alignment = CellAlignment.TopLeft;
+                                    acTable.Cells[j, 0].Alignment = CellAlignment.TopLeft;
                                 }
                                 else
                                 {
-                                    ((CellRange)acTable.Cells[j, 0]).Alignment = CellAlignment.MiddleLeft;
+                                    acTable.Cells[j, 0].Alignment = CellAlignment.MiddleLeft;
                                 }
                             }
                             right_row = acTable.Rows.Count - 2;

@@ -29,7 +29,7 @@ namespace ZKada
             try
             {
                 String sluoksnis = "0000";
-                Point3d ikisPoint3d = sklypoCentras.ToPoint3d();
+                Point3d iterpimoTaskas = sklypoCentras.ToPoint3d();
 
                 if (matomi)
                 {
@@ -39,17 +39,17 @@ namespace ZKada
                         geomatTipoInserto_PPO.AllowNone = false;
                         PromptPointResult PPResult = m_acDocEd.GetPoint(geomatTipoInserto_PPO);
                         if (PPResult.Status == PromptStatus.OK)
-                            ikisPoint3d = PPResult.Value;
+                            iterpimoTaskas = PPResult.Value;
                     }
                 }
 
 
                 Boolean adresas = true;
-                String mjm = "";
+                String gatveNamoNr = "";
                 if (duomenys.Gatve.Length > 0 && duomenys.NamoNr.Length > 0)
-                    mjm = duomenys.Gatve + " " + duomenys.NamoNr;
+                    gatveNamoNr = duomenys.Gatve + " " + duomenys.NamoNr;
                 else if (duomenys.NamoNr.Length > 0)
-                    mjm = duomenys.NamoNr;
+                    gatveNamoNr = duomenys.NamoNr;
                 else
                     adresas = false;
 
@@ -69,10 +69,10 @@ namespace ZKada
                         { "SAVIVALDYBE", duomenys.Savivaldybe},
                         { "SENIUNIJA",   duomenys.Seniunija },
                         { "GYVENAMOJI_VIETOVE",  duomenys.Gyvenviete },
-                        { "GATVE_NAMO_NR", mjm }
+                        { "GATVE_NAMO_NR", gatveNamoNr }
                      };
 
-                Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans, "SKLYPO_ADRESAS", ikisPoint3d, "0", geomatInserto_atributes, 1.0, matomi);
+                Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans, "SKLYPO_ADRESAS", iterpimoTaskas, "0", geomatInserto_atributes, 1.0, matomi);
 
                 String budas;
                 
@@ -96,7 +96,7 @@ namespace ZKada
                         { "NAUDOJIMO_BUDAS",  budas }
                     };
 
-                Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans, "ZemesSklypoKadastroDuomenys41", ikisPoint3d.Subtract(new Vector3d(0, 2, 0)), "0",
+                Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans, "ZemesSklypoKadastroDuomenys41", iterpimoTaskas.Subtract(new Vector3d(0, 2, 0)), "0",
                     geomatInserto_atributes, 1.0, matomi);
 
 
@@ -121,28 +121,25 @@ namespace ZKada
                 if (duomenys.AriamaHa.Length > 0)
                 {
                     Boolean konv_klaida;
-                    Double r = duomenys.AriamaHa.ToMyDouble(out konv_klaida);
 
                     geomatInserto_atributes["ARIAMA"] = duomenys.AriamaHa;
-                    kitaNaudm = r;
+                    kitaNaudm = duomenys.AriamaHa.ToMyDouble(out konv_klaida);
                 }
 
                 if (duomenys.SodaiHa.Length > 0)
                 {
                     Boolean konv_klaida;
-                    Double r = duomenys.SodaiHa.ToMyDouble(out konv_klaida);
 
                     geomatInserto_atributes["SODAI"] = duomenys.SodaiHa;
-                    kitaNaudm += r;
+                    kitaNaudm += duomenys.SodaiHa.ToMyDouble(out konv_klaida);
                 }
 
                 if (duomenys.PievosHa.Length > 0)
                 {
                     Boolean konv_klaida;
-                    Double r = duomenys.PievosHa.ToMyDouble(out konv_klaida);
 
                     geomatInserto_atributes["PIEVOS"] = duomenys.PievosHa;
-                    kitaNaudm += r;
+                    kitaNaudm += duomenys.PievosHa.ToMyDouble(out konv_klaida);
                 }
 
                 if (kitaNaudm > 0)
@@ -175,7 +172,7 @@ namespace ZKada
                 if (duomenys.NusausintaHa.Length > 0)
                     geomatInserto_atributes["NUSAUSINTA"] = duomenys.NusausintaHa;
 
-                Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans, "Zemes_naudmenu_eksplikacija_pildymas", ikisPoint3d.Subtract(new Vector3d(0, 4, 0)),
+                Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans, "Zemes_naudmenu_eksplikacija_pildymas", iterpimoTaskas.Subtract(new Vector3d(0, 4, 0)),
                                                 "0", geomatInserto_atributes, 1.0, matomi);
 
 
@@ -219,21 +216,21 @@ namespace ZKada
                     { "LITPOS",  LITPOS },
                 };
 
-                Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans, "DUOMENYS", ikisPoint3d.Subtract(new Vector3d(0, 8, 0)), "0",
+                Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans, "DUOMENYS", iterpimoTaskas.Subtract(new Vector3d(0, 8, 0)), "0",
                     geomatInserto_atributes, 1.0, matomi);
 
 
-                Point3d lirasPoint3d = ikisPoint3d.Subtract(new Vector3d(-45, -2, 0));
+                Point3d gretimybiuTaskas = iterpimoTaskas.Subtract(new Vector3d(-45, -2, 0));
 
                 if (gretimybes.Count == 0)
                 {
                     geomatInserto_atributes = new Dictionary<String, String>()
                     {
                     };
-                    lirasPoint3d = lirasPoint3d.Add(new Vector3d(0, -2, 0));
+                    gretimybiuTaskas = gretimybiuTaskas.Add(new Vector3d(0, -2, 0));
 
                     Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans,
-                        "GRETIMYBE_1", lirasPoint3d, "0", geomatInserto_atributes, 1.0, matomi);
+                        "GRETIMYBE_1", gretimybiuTaskas, "0", geomatInserto_atributes, 1.0, matomi);
                 }
                 else
                 {
@@ -245,24 +242,24 @@ namespace ZKada
                             { "KADASTRO_NR", gret.KadastroNr },
                             { "PASTABOS", gret.Pastaba },
                         };
-                        lirasPoint3d = lirasPoint3d.Add(new Vector3d(0, -2, 0));
+                        gretimybiuTaskas = gretimybiuTaskas.Add(new Vector3d(0, -2, 0));
 
                         Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans,
-                            "GRETIMYBE_1", lirasPoint3d, "0", geomatInserto_atributes, 1.0, matomi);
+                            "GRETIMYBE_1", gretimybiuTaskas, "0", geomatInserto_atributes, 1.0, matomi);
                     }
                 }
 
 
-                Point3d likXpoint3d = ikisPoint3d.Subtract(new Vector3d(-60, -2, 0));
+                Point3d servitutuTaskas = iterpimoTaskas.Subtract(new Vector3d(-60, -2, 0));
 
                 if (servitutai.Count == 0)
                 {
                     geomatInserto_atributes = new Dictionary<String, String>()
                     {
                     };
-                    likXpoint3d = likXpoint3d.Add(new Vector3d(0, -2, 0));
+                    servitutuTaskas = servitutuTaskas.Add(new Vector3d(0, -2, 0));
                     Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans,
-                        "SERVITUTAI_P1", likXpoint3d, "0", geomatInserto_atributes, 1.0, matomi);
+                        "SERVITUTAI_P1", servitutuTaskas, "0", geomatInserto_atributes, 1.0, matomi);
                 }
                 else
                     foreach (Servitutas serv in servitutai)
@@ -274,13 +271,13 @@ namespace ZKada
                             { "PAVADINIMAS", serv.GetPavadinimasSuPastabom() },
                             { "PLOTAS", serv.Plotas },
                         };
-                        likXpoint3d = likXpoint3d.Add(new Vector3d(0, -2, 0));
+                        servitutuTaskas = servitutuTaskas.Add(new Vector3d(0, -2, 0));
                         Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans,
-                            "SERVITUTAI_P1", likXpoint3d, "0", geomatInserto_atributes, 1.0, matomi);
+                            "SERVITUTAI_P1", servitutuTaskas, "0", geomatInserto_atributes, 1.0, matomi);
                     }
 
 
-                Point3d lirXpoint3d = ikisPoint3d.Subtract(new Vector3d(-15, -2, 0));
+                Point3d statiniuTaskas = iterpimoTaskas.Subtract(new Vector3d(-15, -2, 0));
 
                 List<Statinys> statiniaiSuteikti = statiniai.Where(dr => dr.SavininkasKaiNepriklZeme.Length == 0).ToList();
                 if (statiniaiSuteikti.Count == 0)
@@ -288,9 +285,9 @@ namespace ZKada
                     geomatInserto_atributes = new Dictionary<String, String>()
                     {
                     };
-                    lirXpoint3d = lirXpoint3d.Add(new Vector3d(0, -2, 0));
+                    statiniuTaskas = statiniuTaskas.Add(new Vector3d(0, -2, 0));
                     Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans,
-                        "ZemesSklypoKadastroDuomenys7_P1", lirXpoint3d, "0", geomatInserto_atributes, 1.0, matomi);
+                        "ZemesSklypoKadastroDuomenys7_P1", statiniuTaskas, "0", geomatInserto_atributes, 1.0, matomi);
                 }
                 else
                     foreach (Statinys stat in statiniaiSuteikti)
@@ -314,13 +311,13 @@ namespace ZKada
                             { "NR_UNIKALUS", unikalusNRReiksme},
                             { "NR_PLANE", NrPlaneReiksme },
                         };
-                        lirXpoint3d = lirXpoint3d.Add(new Vector3d(0, -2, 0));
+                        statiniuTaskas = statiniuTaskas.Add(new Vector3d(0, -2, 0));
                         Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans,
-                            "ZemesSklypoKadastroDuomenys7_P1", lirXpoint3d, "0", geomatInserto_atributes, 1.0, matomi);
+                            "ZemesSklypoKadastroDuomenys7_P1", statiniuTaskas, "0", geomatInserto_atributes, 1.0, matomi);
                     }
 
 
-                lirXpoint3d = ikisPoint3d.Subtract(new Vector3d(-30, -2, 0));
+                statiniuTaskas = iterpimoTaskas.Subtract(new Vector3d(-30, -2, 0));
 
                 List<Statinys> statiniaiNeSuteikti = statiniai.Where(dr => dr.SavininkasKaiNepriklZeme.Length > 0).ToList();
                 if (statiniaiNeSuteikti.Count == 0)
@@ -328,9 +325,9 @@ namespace ZKada
                     geomatInserto_atributes = new Dictionary<String, String>()
                     {
                     };
-                    lirXpoint3d = lirXpoint3d.Add(new Vector3d(0, -2, 0));
+                    statiniuTaskas = statiniuTaskas.Add(new Vector3d(0, -2, 0));
                     Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans,
-                        "ZemesSklypoKadastroDuomenys8_P1", lirXpoint3d, "0", geomatInserto_atributes, 1.0, matomi);
+                        "ZemesSklypoKadastroDuomenys8_P1", statiniuTaskas, "0", geomatInserto_atributes, 1.0, matomi);
                 }
                 else
                     foreach (Statinys stat in statiniaiNeSuteikti)
@@ -356,9 +353,9 @@ namespace ZKada
                             { "NR_UNIKALUS", unikalusNRReiksme},
                             { "NR_PLANE", NrPlaneReiksme },
                         };
-                        lirXpoint3d = lirXpoint3d.Add(new Vector3d(0, -2, 0));
+                        statiniuTaskas = statiniuTaskas.Add(new Vector3d(0, -2, 0));
                         Extensions.InsertBlockReferenceMspace(m_acCurDb, m_acTrans,
-                            "ZemesSklypoKadastroDuomenys8_P1", lirXpoint3d, "0", geomatInserto_atributes, 1.0, matomi);
+                            "ZemesSklypoKadastroDuomenys8_P1", statiniuTaskas, "0", geomatInserto_atributes, 1.0, matomi);
                     }
 
 
@@ -442,8 +439,8 @@ namespace ZKada
 
                     if (ribosTaskaiTokieKaiIrIsorinesRibosPolilinijosTaskai && vidRiboTaskaiTokieKaiIrVidRibuTaskai)
                     {
-                        var moDef = (BlockTableRecord)curBTR; int kiek2 = ribAndTAsk2.Count; String duplNRreiksmes = "";
-                        moDef.UpgradeOpen();
+                        int kiek2 = ribAndTAsk2.Count; String duplNRreiksmes = "";
+                        curBTR.UpgradeOpen();
                         Extensions.CreateTextStyle_TimesNewRoman(m_acCurDb, m_acTrans);
 
                         int x = -75;
@@ -455,10 +452,10 @@ namespace ZKada
                             dbText.Height = 1.0;
                             dbText.Layer = sluoksnis;
                             dbText.ColorIndex = 1; //raudona
-                            dbText.Position = ikisPoint3d.Subtract(new Vector3d(x, i_nr * 2, 0));
+                            dbText.Position = iterpimoTaskas.Subtract(new Vector3d(x, i_nr * 2, 0));
                             dbText.Visible = matomi;
 
-                            moDef.AppendEntity(dbText);
+                            curBTR.AppendEntity(dbText);
                             m_acTrans.AddNewlyCreatedDBObject(dbText, true);
 
                             dbText = new DBText();
@@ -467,10 +464,10 @@ namespace ZKada
                             dbText.Height = 1.0;
                             dbText.Layer = sluoksnis;
                             dbText.ColorIndex = 1;
-                            dbText.Position = ikisPoint3d.Subtract(new Vector3d(x - 3, i_nr * 2, 0));
+                            dbText.Position = iterpimoTaskas.Subtract(new Vector3d(x - 3, i_nr * 2, 0));
                             dbText.Visible = matomi;
 
-                            moDef.AppendEntity(dbText);
+                            curBTR.AppendEntity(dbText);
                             m_acTrans.AddNewlyCreatedDBObject(dbText, true);
 
                             dbText = new DBText();
@@ -479,10 +476,10 @@ namespace ZKada
                             dbText.Height = 1.0;
                             dbText.Layer = sluoksnis;
                             dbText.ColorIndex = 1;
-                            dbText.Position = ikisPoint3d.Subtract(new Vector3d(x - 6, i_nr * 2, 0));
+                            dbText.Position = iterpimoTaskas.Subtract(new Vector3d(x - 6, i_nr * 2, 0));
                             dbText.Visible = matomi;
 
-                            moDef.AppendEntity(dbText);
+                            curBTR.AppendEntity(dbText);
                             m_acTrans.AddNewlyCreatedDBObject(dbText, true);
 
                             dbText = new DBText();
@@ -491,10 +488,10 @@ namespace ZKada
                             dbText.Height = 1.0;
                             dbText.Layer = sluoksnis;
                             dbText.ColorIndex = 1;
-                            dbText.Position = ikisPoint3d.Subtract(new Vector3d(x - 15, i_nr * 2, 0));
+                            dbText.Position = iterpimoTaskas.Subtract(new Vector3d(x - 15, i_nr * 2, 0));
                             dbText.Visible = matomi;
 
-                            moDef.AppendEntity(dbText);
+                            curBTR.AppendEntity(dbText);
                             m_acTrans.AddNewlyCreatedDBObject(dbText, true);
 
                             if (i_nr < kiek2 - 1 && ribAndTAsk2[i_nr].nr == ribAndTAsk2[i_nr + 1].nr)

@@ -14,8 +14,7 @@ namespace ZKada
         private void GeoMatDuomPradNust(bool YraGatveNamoNr)
         {
             #region "Nustatomi bloko atributai"
-            int I;
-            GeoMatBlokuTekstuIsvalymas(out I);
+            GeoMatBlokuTekstuIsvalymas(out _);
             Autodesk.AutoCAD.DatabaseServices.BlockTable acBlkTbl = (Autodesk.AutoCAD.DatabaseServices.BlockTable)m_acTrans.GetObject(m_acCurDb.BlockTableId, OpenMode.ForRead);
 
             ObjectId acTxt_TimesNewRoman = m_acCurDb.CreateTextStyle_TimesNewRoman(m_acTrans);

@@ -32,208 +32,208 @@ namespace ZKada
 
                 //Objects in block
                 bool yraDuomenuBrazinyje = false;
-                foreach (ObjectId pagrBlckSavyb in acLayoutBlck)
+                foreach (ObjectId sObjId in acLayoutBlck)
                 {
                     //Table
-                    if (pagrBlckSavyb.ObjectClass.DxfName == "ACAD_TABLE")
+                    if (sObjId.ObjectClass.DxfName == "ACAD_TABLE")
                     {
-                        Table pastTablObj = (Table)m_acTrans.GetObject(pagrBlckSavyb, OpenMode.ForRead);
-                        TableStyle pastTablStl = (TableStyle)m_acTrans.GetObject(pastTablObj.TableStyle, OpenMode.ForRead);
+                        Table acTable = (Table)m_acTrans.GetObject(sObjId, OpenMode.ForRead);
+                        TableStyle ts = (TableStyle)m_acTrans.GetObject(acTable.TableStyle, OpenMode.ForRead);
 
                         //Pastaba
-                        if (pastTablStl.Name == "ZK3_PlanasPastaba")
+                        if (ts.Name == "ZK3_PlanasPastaba")
                         {
-                            pastTablObj.UpgradeOpen();
-                            pastTablObj.Cells[0, 0].TextString = duomenys.PastabaZemesSklypoPlane;
+                            acTable.UpgradeOpen();
+                            acTable.Cells[0, 0].TextString = duomenys.PastabaZemesSklypoPlane;
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Antraštės
-                        if (pastTablStl.Name == "ZK3_PlanasAntraste")
+                        if (ts.Name == "ZK3_PlanasAntraste")
                         {
-                            pastTablObj.UpgradeOpen();
+                            acTable.UpgradeOpen();
                             if (duomenys.YraNaudojimoPlanas)
-                                pastTablObj.Cells[0, 0].TextString = "\\fTimes New Roman|b1;ŽEMĖS SKLYPO NAUDOJIMO PLANAS M 1:" + duomenys.Mastelis.ToString();
+                                acTable.Cells[0, 0].TextString = "\\fTimes New Roman|b1;ŽEMĖS SKLYPO NAUDOJIMO PLANAS M 1:" + duomenys.Mastelis.ToString();
                             else
-                                pastTablObj.Cells[0, 0].TextString = "\\fTimes New Roman|b1;ŽEMĖS SKLYPO PLANAS M 1:" + duomenys.Mastelis.ToString();
-                            pastTablObj.Cells[1, 0].TextString = "\\fTimes New Roman|b1;Žemės sklypo plotas " + duomenys.Plotas.ToString() + " m²";
+                                acTable.Cells[0, 0].TextString = "\\fTimes New Roman|b1;ŽEMĖS SKLYPO PLANAS M 1:" + duomenys.Mastelis.ToString();
+                            acTable.Cells[1, 0].TextString = "\\fTimes New Roman|b1;Žemės sklypo plotas " + duomenys.Plotas.ToString() + " m²";
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Kadastro duomenys
-                        if (pastTablStl.Name == "ZK3_PlanasKadastro")
+                        if (ts.Name == "ZK3_PlanasKadastro")
                         {
-                            pastTablObj.UpgradeOpen();
-                            pastTablObj.Cells[0, 1].TextString = duomenys.KadastroVietovesPavadinimas;
-                            pastTablObj.ClearData(2, 2, 1, (pastTablObj.Columns.Count - 1), 6.05);
+                            acTable.UpgradeOpen();
+                            acTable.Cells[0, 1].TextString = duomenys.KadastroVietovesPavadinimas;
+                            acTable.ClearData(2, 2, 1, (acTable.Columns.Count - 1), 6.05);
                             for (int sk = 0; sk < gabalai.Count; sk++)
                             {
-                                pastTablObj.Cells[2, 1 + sk].TextString = "\\fTimes New Roman|b1;" + gabalai[sk];
+                                acTable.Cells[2, 1 + sk].TextString = "\\fTimes New Roman|b1;" + gabalai[sk];
                             }
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Adresas
-                        if (pastTablStl.Name == "ZK3_PlanasAdresas")
+                        if (ts.Name == "ZK3_PlanasAdresas")
                         {
-                            pastTablObj.UpgradeOpen();
-                            pastTablObj.Cells[0, 1].TextString = duomenys.Savivaldybe;
-                            pastTablObj.Cells[1, 1].TextString = duomenys.Seniunija;
-                            pastTablObj.Cells[2, 1].TextString = duomenys.Gyvenviete;
-                            pastTablObj.Cells[3, 1].TextString = duomenys.GetGatveNamoNr();
+                            acTable.UpgradeOpen();
+                            acTable.Cells[0, 1].TextString = duomenys.Savivaldybe;
+                            acTable.Cells[1, 1].TextString = duomenys.Seniunija;
+                            acTable.Cells[2, 1].TextString = duomenys.Gyvenviete;
+                            acTable.Cells[3, 1].TextString = duomenys.GetGatveNamoNr();
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Žemės sklypo gretimybės
-                        if (pastTablStl.Name == "ZK3_PlanasGretimybe")
+                        if (ts.Name == "ZK3_PlanasGretimybe")
                         {
-                            pastTablObj.UpgradeOpen();
+                            acTable.UpgradeOpen();
                             //Koreguoja eilučių skaičių
                             int gretSkaic = gretimybes.Count;
-                            int antrLentPadNr = pastTablObj.Rows.Count;
-                            int esamEileciuSk = antrLentPadNr - 1;
+                            int eiluciuSk = acTable.Rows.Count;
+                            int esamEileciuSk = eiluciuSk - 1;
                             if (gretSkaic > esamEileciuSk)
-                                pastTablObj.InsertRows(antrLentPadNr, 6.05, gretSkaic - esamEileciuSk);
+                                acTable.InsertRows(eiluciuSk, 6.05, gretSkaic - esamEileciuSk);
                             else if (gretSkaic < esamEileciuSk)
-                                pastTablObj.DeleteRows(antrLentPadNr - esamEileciuSk, esamEileciuSk - gretSkaic);
+                                acTable.DeleteRows(eiluciuSk - esamEileciuSk, esamEileciuSk - gretSkaic);
 
                             //Pildo lentelę
                             for (int sk = 0; sk < gretSkaic; sk++)
                             {
-                                pastTablObj.Rows[sk + 1].Style = "_DATA";
-                                pastTablObj.Cells[sk + 1, 0].TextString = gretimybes[sk].NuoIki;
-                                pastTablObj.Cells[sk + 1, 1].TextString = gretimybes[sk].KadastroNr;
-                                pastTablObj.Cells[sk + 1, 2].TextString = gretimybes[sk].Pastaba;
+                                acTable.Rows[sk + 1].Style = "_DATA";
+                                acTable.Cells[sk + 1, 0].TextString = gretimybes[sk].NuoIki;
+                                acTable.Cells[sk + 1, 1].TextString = gretimybes[sk].KadastroNr;
+                                acTable.Cells[sk + 1, 2].TextString = gretimybes[sk].Pastaba;
                             }
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Dalinių aktas
-                        if (pastTablStl.Name == "ZK3_PlanasAktas")
+                        if (ts.Name == "ZK3_PlanasAktas")
                         {
-                            pastTablObj.UpgradeOpen();
+                            acTable.UpgradeOpen();
                             if (duomenys.YraNaudojimoPlanas)
-                                pastTablObj.Cells[0, 0].TextString = "Su nustatytomis žemės sklypo dalimis ir jų plotais sutinku.";
+                                acTable.Cells[0, 0].TextString = "Su nustatytomis žemės sklypo dalimis ir jų plotais sutinku.";
                             else
                             {
                                 DateTime zenklinimoData;
                                 if (DateTime.TryParse(duomenys.RibuPazenklinimoAktoData, out zenklinimoData))
-                                    pastTablObj.Cells[0, 0].TextString = "Su pagal " + zenklinimoData.ToString("yyyy 'm'. MMMM 'mėn'. dd 'd'.") + " atliktą žemės sklypo ribų paženklinimą-parodymą parengtame žemės sklypo plane išbraižytomis ribomis ir apskaičiuotu žemės sklypo plotu sutinku.";
+                                    acTable.Cells[0, 0].TextString = "Su pagal " + zenklinimoData.ToString("yyyy 'm'. MMMM 'mėn'. dd 'd'.") + " atliktą žemės sklypo ribų paženklinimą-parodymą parengtame žemės sklypo plane išbraižytomis ribomis ir apskaičiuotu žemės sklypo plotu sutinku.";
                                 else
-                                    pastTablObj.Cells[0, 0].TextString = "Su pagal                            atliktą žemės sklypo ribų paženklinimą–parodymą parengtame žemės sklypo plane išbraižytomis ribomis ir apskaičiuotu žemės sklypo plotu sutinku.";
+                                    acTable.Cells[0, 0].TextString = "Su pagal                            atliktą žemės sklypo ribų paženklinimą–parodymą parengtame žemės sklypo plane išbraižytomis ribomis ir apskaičiuotu žemės sklypo plotu sutinku.";
                             }
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Dalyvių sąrašas
-                        if (pastTablStl.Name == "ZK3_PlanasSavininkai")
+                        if (ts.Name == "ZK3_PlanasSavininkai")
                         {
-                            pastTablObj.UpgradeOpen();
+                            acTable.UpgradeOpen();
                             //Koreguoja eilučių skaičių
                             int savSkaic = savininkai.Count;
-                            int antrLentPadNr = pastTablObj.Rows.Count;
-                            int esamEileciuSk = antrLentPadNr - 1;
+                            int eiluciuSk = acTable.Rows.Count;
+                            int esamEileciuSk = eiluciuSk - 1;
                             if (savSkaic > esamEileciuSk)
-                                pastTablObj.InsertRows(antrLentPadNr, 6.05, savSkaic - esamEileciuSk);
+                                acTable.InsertRows(eiluciuSk, 6.05, savSkaic - esamEileciuSk);
                             else if (savSkaic < esamEileciuSk)
-                                pastTablObj.DeleteRows(antrLentPadNr - esamEileciuSk, esamEileciuSk - savSkaic);
+                                acTable.DeleteRows(eiluciuSk - esamEileciuSk, esamEileciuSk - savSkaic);
 
                             //Pildo lentelę
                             for (int sav = 0; sav < savSkaic; sav++)
                             {
-                                pastTablObj.Rows[sav + 1].Style = "_DATA";
+                                acTable.Rows[sav + 1].Style = "_DATA";
                                 Savininkas savinikas = savininkai[sav];
                                 savinikas.FillSutuoktiniai();
-                                pastTablObj.Cells[sav + 1, 0].TextString = savinikas.GetIdentifikatorius();
-                                pastTablObj.Cells[sav + 1, 1].TextString = savinikas.GetPavadinimasVardasPavarde();
+                                acTable.Cells[sav + 1, 0].TextString = savinikas.GetIdentifikatorius();
+                                acTable.Cells[sav + 1, 1].TextString = savinikas.GetPavadinimasVardasPavarde();
                                 if (savinikas.AukstesneEilute == true)
                                 {
-                                    pastTablObj.Rows[sav + 1].Height = 15;
-                                    pastTablObj.Cells[sav + 1, 1].Alignment = CellAlignment.BottomLeft;
+                                    acTable.Rows[sav + 1].Height = 15;
+                                    acTable.Cells[sav + 1, 1].Alignment = CellAlignment.BottomLeft;
                                 }
                                 else
                                 {
-                                    pastTablObj.Rows[sav + 1].Height = 6.05;
-                                    pastTablObj.Cells[sav + 1, 1].Alignment = CellAlignment.MiddleLeft;
+                                    acTable.Rows[sav + 1].Height = 6.05;
+                                    acTable.Cells[sav + 1, 1].Alignment = CellAlignment.MiddleLeft;
                                 }
                             }
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Matininkas
-                        if (pastTablStl.Name == "ZK3_PlanasLentele")
+                        if (ts.Name == "ZK3_PlanasLentele")
                         {
-                            pastTablObj.UpgradeOpen();
+                            acTable.UpgradeOpen();
                             string matininkoPav = "{\\fTimes New Roman|b1;" + MyActivityDetails.GetVykdytojas() + "}\\P{\\H1.75;" + MyActivityDetails.GetRekvizitai() + "}";
                             string _1SpecialistasDuom = MyActivityDetails.Get1SpecialistoVardasPavarde();
                             string vadovasDuom = MyActivityDetails.VadovoVardasPavarde;
-                            string ketvIfSuv = "Matininkas";
+                            string matininkoPareigos = "Matininkas";
                             if (duomenys.ZemesSklypoPlanoNr.Length > 0)
                                 matininkoPav += ", plano Nr. " + duomenys.ZemesSklypoPlanoNr;
 
                             //Lentelė
-                            pastTablObj.Cells[0, 0].TextString = matininkoPav;
-                            CellRange cl1 = CellRange.Create(pastTablObj, 3, 1, 4, 1);
-                            CellRange cl2 = CellRange.Create(pastTablObj, 3, 2, 4, 2);
-                            CellRange cl3 = CellRange.Create(pastTablObj, 3, 3, 4, 3);
-                            pastTablObj.UnmergeCells(cl1);
-                            pastTablObj.UnmergeCells(cl2);
-                            pastTablObj.UnmergeCells(cl3);
+                            acTable.Cells[0, 0].TextString = matininkoPav;
+                            CellRange cl1 = CellRange.Create(acTable, 3, 1, 4, 1);
+                            CellRange cl2 = CellRange.Create(acTable, 3, 2, 4, 2);
+                            CellRange cl3 = CellRange.Create(acTable, 3, 3, 4, 3);
+                            acTable.UnmergeCells(cl1);
+                            acTable.UnmergeCells(cl2);
+                            acTable.UnmergeCells(cl3);
                             if (MyActivityDetails.YraImone)
                             {
-                                pastTablObj.Cells[3, 0].TextString = MyActivityDetails.VadovoPareigos.FirstCharToUpper(); ;
-                                pastTablObj.Cells[3, 2].TextString = vadovasDuom;
-                                pastTablObj.Cells[3, 3].TextString = duomenys.ZemesSklypoPlanoData;
-                                pastTablObj.Cells[4, 0].TextString = ketvIfSuv;
+                                acTable.Cells[3, 0].TextString = MyActivityDetails.VadovoPareigos.FirstCharToUpper();
+                                acTable.Cells[3, 2].TextString = vadovasDuom;
+                                acTable.Cells[3, 3].TextString = duomenys.ZemesSklypoPlanoData;
+                                acTable.Cells[4, 0].TextString = matininkoPareigos;
                                 if (vadovasDuom == _1SpecialistasDuom)
                                 {
-                                    pastTablObj.MergeCells(cl1);
-                                    pastTablObj.MergeCells(cl2);
-                                    pastTablObj.MergeCells(cl3);
+                                    acTable.MergeCells(cl1);
+                                    acTable.MergeCells(cl2);
+                                    acTable.MergeCells(cl3);
                                 }
                                 else
                                 {
-                                    pastTablObj.Cells[4, 2].TextString = _1SpecialistasDuom;
-                                    pastTablObj.Cells[4, 3].TextString = duomenys.ZemesSklypoPlanoData;
+                                    acTable.Cells[4, 2].TextString = _1SpecialistasDuom;
+                                    acTable.Cells[4, 3].TextString = duomenys.ZemesSklypoPlanoData;
                                 }
                             }
                             else
                             {
-                                pastTablObj.Cells[3, 0].TextString = ketvIfSuv;
-                                pastTablObj.Cells[3, 2].TextString = _1SpecialistasDuom;
-                                pastTablObj.Cells[3, 3].TextString = duomenys.ZemesSklypoPlanoData;
-                                pastTablObj.ClearData(4, 4, 6.05);
+                                acTable.Cells[3, 0].TextString = matininkoPareigos;
+                                acTable.Cells[3, 2].TextString = _1SpecialistasDuom;
+                                acTable.Cells[3, 3].TextString = duomenys.ZemesSklypoPlanoData;
+                                acTable.ClearData(4, 4, 6.05);
                             }
-                            pastTablObj.Cells[5, 0].TextString = "Matininko kvalifikacijos pažymėjimo Nr. " + MyActivityDetails.Get1SpecialistoKvalPazNr();
+                            acTable.Cells[5, 0].TextString = "Matininko kvalifikacijos pažymėjimo Nr. " + MyActivityDetails.Get1SpecialistoKvalPazNr();
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Naudojimo plotų lentelė
-                        if (pastTablStl.Name == "ZK3_PlanasNaudPlotas")
+                        if (ts.Name == "ZK3_PlanasNaudPlotas")
                         {
-                            pastTablObj.UpgradeOpen();
+                            acTable.UpgradeOpen();
                             //Koreguoja eilučių skaičių
                             int savSkaic = savininkai.Count;
-                            int antrLentPadNr = pastTablObj.Rows.Count;
-                            int esamEileciuSk = antrLentPadNr - 4;
+                            int eiluciuSk = acTable.Rows.Count;
+                            int esamEileciuSk = eiluciuSk - 4;
                             if (savSkaic > esamEileciuSk)
-                                pastTablObj.InsertRows(antrLentPadNr, 6.05, savSkaic - esamEileciuSk);
+                                acTable.InsertRows(eiluciuSk, 6.05, savSkaic - esamEileciuSk);
                             else if (savSkaic < esamEileciuSk)
-                                pastTablObj.DeleteRows(antrLentPadNr - esamEileciuSk, esamEileciuSk - savSkaic);
+                                acTable.DeleteRows(eiluciuSk - esamEileciuSk, esamEileciuSk - savSkaic);
 
                             //Pildo lentelę
                             for (int sav = 0; sav < savSkaic; sav++)
                             {
-                                pastTablObj.Rows[sav + 4].Style = "_DATA";
+                                acTable.Rows[sav + 4].Style = "_DATA";
                                 Savininkas savinikas = savininkai[sav];
-                                pastTablObj.Cells[sav + 4, 0].TextString = savinikas.PrivatiAtskiraiZymejimas;
-                                pastTablObj.Cells[sav + 4, 1].TextString = savinikas.PrivatiAtskiraiPlotas;
-                                pastTablObj.Cells[sav + 4, 2].TextString = savinikas.PrivatiBendraiZymejimas;
-                                pastTablObj.Cells[sav + 4, 3].TextString = savinikas.PrivatiBendraiPlotas;
-                                pastTablObj.Cells[sav + 4, 4].TextString = savinikas.ValstybineAtskiraiZymejimas;
-                                pastTablObj.Cells[sav + 4, 5].TextString = savinikas.ValstybineAtskiraiPlotas;
-                                pastTablObj.Cells[sav + 4, 6].TextString = savinikas.ValstybineBendraiZymejimas;
-                                pastTablObj.Cells[sav + 4, 7].TextString = savinikas.ValstybineBendraiPlotas;
+                                acTable.Cells[sav + 4, 0].TextString = savinikas.PrivatiAtskiraiZymejimas;
+                                acTable.Cells[sav + 4, 1].TextString = savinikas.PrivatiAtskiraiPlotas;
+                                acTable.Cells[sav + 4, 2].TextString = savinikas.PrivatiBendraiZymejimas;
+                                acTable.Cells[sav + 4, 3].TextString = savinikas.PrivatiBendraiPlotas;
+                                acTable.Cells[sav + 4, 4].TextString = savinikas.ValstybineAtskiraiZymejimas;
+                                acTable.Cells[sav + 4, 5].TextString = savinikas.ValstybineAtskiraiPlotas;
+                                acTable.Cells[sav + 4, 6].TextString = savinikas.ValstybineBendraiZymejimas;
+                                acTable.Cells[sav + 4, 7].TextString = savinikas.ValstybineBendraiPlotas;
 
                             }
                             yraDuomenuBrazinyje = true;
@@ -255,96 +255,96 @@ namespace ZKada
 
                 //Objects in block
                 bool yraDuomenuBrazinyje = false;
-                foreach (ObjectId pagrBlckSavyb in acLayoutBlck)
+                foreach (ObjectId sObjId in acLayoutBlck)
                 {
                     //Table
-                    if (pagrBlckSavyb.ObjectClass.DxfName == "ACAD_TABLE")
+                    if (sObjId.ObjectClass.DxfName == "ACAD_TABLE")
                     {
-                        Table pastTablObj = (Table)m_acTrans.GetObject(pagrBlckSavyb, OpenMode.ForRead);
-                        TableStyle pastTablStl = (TableStyle)m_acTrans.GetObject(pastTablObj.TableStyle, OpenMode.ForRead);
+                        Table acTable = (Table)m_acTrans.GetObject(sObjId, OpenMode.ForRead);
+                        TableStyle ts = (TableStyle)m_acTrans.GetObject(acTable.TableStyle, OpenMode.ForRead);
 
                         //Antraštės
-                        if (pastTablStl.Name == "ZK3_KZAntraste")
+                        if (ts.Name == "ZK3_KZAntraste")
                         {
-                            pastTablObj.UpgradeOpen();
+                            acTable.UpgradeOpen();
                             if (duomenys.YraNaudojimoPlanas)
-                                pastTablObj.Cells[0, 0].TextString = "ŽEMĖS SKLYPO NAUDOJIMO PLANAS M 1:" + duomenys.Mastelis.ToString();
+                                acTable.Cells[0, 0].TextString = "ŽEMĖS SKLYPO NAUDOJIMO PLANAS M 1:" + duomenys.Mastelis.ToString();
                             else
-                                pastTablObj.Cells[0, 0].TextString = "ŽEMĖS SKLYPO PLANAS M 1:" + duomenys.Mastelis.ToString();
-                            pastTablObj.Cells[1, 0].TextString = "Žemės sklypo plotas " + duomenys.Plotas.ToString() + " m²";
-                            pastTablObj.ClearData(3, 3, 1, (pastTablObj.Columns.Count - 1), 6.05);
+                                acTable.Cells[0, 0].TextString = "ŽEMĖS SKLYPO PLANAS M 1:" + duomenys.Mastelis.ToString();
+                            acTable.Cells[1, 0].TextString = "Žemės sklypo plotas " + duomenys.Plotas.ToString() + " m²";
+                            acTable.ClearData(3, 3, 1, (acTable.Columns.Count - 1), 6.05);
                             for (int sk = 0; sk < gabalai.Count; sk++)
                             {
-                                pastTablObj.Cells[3, 1 + sk].TextString = gabalai[sk];
+                                acTable.Cells[3, 1 + sk].TextString = gabalai[sk];
                             }
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Lentelė
-                        if (pastTablStl.Name == "ZK3_KZLentele")
+                        if (ts.Name == "ZK3_KZLentele")
                         {
-                            pastTablObj.UpgradeOpen();
-                            pastTablObj.Cells[2, 1].TextString = duomenys.GetCentroKoordUzrasas();
+                            acTable.UpgradeOpen();
+                            acTable.Cells[2, 1].TextString = duomenys.GetCentroKoordUzrasas();
                             List<DarboLaikasLitPOS> darboLaikai = skaiciavimai.GetDarboLaikaiLitPOS();
-                            pastTablObj.Cells[1, 3].TextString = darboLaikai[0].Data;
-                            pastTablObj.Cells[2, 3].TextString = darboLaikai[0].Prisijungta;
-                            pastTablObj.Cells[3, 3].TextString = darboLaikai[0].Atsijungta;
-                            pastTablObj.Cells[1, 4].TextString = darboLaikai[1].Data;
-                            pastTablObj.Cells[2, 4].TextString = darboLaikai[1].Prisijungta;
-                            pastTablObj.Cells[3, 4].TextString = darboLaikai[1].Atsijungta;
-                            pastTablObj.Cells[1, 5].TextString = darboLaikai[2].Data;
-                            pastTablObj.Cells[2, 5].TextString = darboLaikai[2].Prisijungta;
-                            pastTablObj.Cells[3, 5].TextString = darboLaikai[2].Atsijungta;
-                            pastTablObj.Cells[6, 1].TextString = MyActivityDetails.Get1SpecialistoVardasPavarde();
-                            pastTablObj.Cells[6, 3].TextString = MyActivityDetails.Get1SpecialistoKvalPazNr();
-                            pastTablObj.Cells[6, 5].TextString = duomenys.ZemesSklypoPlanoData;
+                            acTable.Cells[1, 3].TextString = darboLaikai[0].Data;
+                            acTable.Cells[2, 3].TextString = darboLaikai[0].Prisijungta;
+                            acTable.Cells[3, 3].TextString = darboLaikai[0].Atsijungta;
+                            acTable.Cells[1, 4].TextString = darboLaikai[1].Data;
+                            acTable.Cells[2, 4].TextString = darboLaikai[1].Prisijungta;
+                            acTable.Cells[3, 4].TextString = darboLaikai[1].Atsijungta;
+                            acTable.Cells[1, 5].TextString = darboLaikai[2].Data;
+                            acTable.Cells[2, 5].TextString = darboLaikai[2].Prisijungta;
+                            acTable.Cells[3, 5].TextString = darboLaikai[2].Atsijungta;
+                            acTable.Cells[6, 1].TextString = MyActivityDetails.Get1SpecialistoVardasPavarde();
+                            acTable.Cells[6, 3].TextString = MyActivityDetails.Get1SpecialistoKvalPazNr();
+                            acTable.Cells[6, 5].TextString = duomenys.ZemesSklypoPlanoData;
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Servitutų sąrašas
-                        if (pastTablStl.Name == "ZK3_KZServitutai")
+                        if (ts.Name == "ZK3_KZServitutai")
                         {
-                            pastTablObj.UpgradeOpen();
+                            acTable.UpgradeOpen();
                             int servSkaic = servitutai.Count;
-                            int antrLentPadNr = pastTablObj.Rows.Count;
-                            int esamEileciuSk = antrLentPadNr - 2;
+                            int eiluciuSk = acTable.Rows.Count;
+                            int esamEileciuSk = eiluciuSk - 2;
                             if (servSkaic > esamEileciuSk)
-                                pastTablObj.InsertRows(antrLentPadNr, 6.05, servSkaic - esamEileciuSk);
+                                acTable.InsertRows(eiluciuSk, 6.05, servSkaic - esamEileciuSk);
                             else
                             {
                                 if ((servSkaic < esamEileciuSk) && (esamEileciuSk > 1))
                                 {
                                     if (servSkaic > 0)
-                                        pastTablObj.DeleteRows(antrLentPadNr - esamEileciuSk + servSkaic, esamEileciuSk - servSkaic);
+                                        acTable.DeleteRows(eiluciuSk - esamEileciuSk + servSkaic, esamEileciuSk - servSkaic);
                                     else if (servSkaic == 0)
-                                        pastTablObj.DeleteRows(antrLentPadNr - esamEileciuSk + servSkaic, esamEileciuSk - servSkaic - 1);
+                                        acTable.DeleteRows(eiluciuSk - esamEileciuSk + servSkaic, esamEileciuSk - servSkaic - 1);
                                 }
                                 if (servSkaic == 0)
                                 {
-                                    pastTablObj.Rows[2].Height = 6.05;
-                                    for (int sk = 0; sk < pastTablObj.Columns.Count; sk++)
-                                        pastTablObj.Cells[2, sk].TextString = "-";
+                                    acTable.Rows[2].Height = 6.05;
+                                    for (int sk = 0; sk < acTable.Columns.Count; sk++)
+                                        acTable.Cells[2, sk].TextString = "-";
                                 }
                             }
 
                             //Pildo lentelę
                             for (int serv = 0; serv < servSkaic; serv++)
                             {
-                                pastTablObj.Rows[serv + 2].Style = "_DATA";
+                                acTable.Rows[serv + 2].Style = "_DATA";
                                 Servitutas servitutas = servitutai[serv];
-                                pastTablObj.Cells[serv + 2, 0].TextString = servitutas.EilesNr.ToString();
-                                pastTablObj.Cells[serv + 2, 1].TextString = servitutas.Kodas.ToString();
-                                pastTablObj.Cells[serv + 2, 2].TextString = servitutas.GetPavadinimasSuPastabom();
-                                pastTablObj.Cells[serv + 2, 3].TextString = servitutas.Plotas;
+                                acTable.Cells[serv + 2, 0].TextString = servitutas.EilesNr.ToString();
+                                acTable.Cells[serv + 2, 1].TextString = servitutas.Kodas.ToString();
+                                acTable.Cells[serv + 2, 2].TextString = servitutas.GetPavadinimasSuPastabom();
+                                acTable.Cells[serv + 2, 3].TextString = servitutas.Plotas;
                             }
                             yraDuomenuBrazinyje = true;
                         }
 
                         //Koordinačių žiniaraštis
-                        if (pastTablStl.Name == "ZK3_KZKoordinates")
+                        if (ts.Name == "ZK3_KZKoordinates")
                         {
-                            pastTablObj.UpgradeOpen();
-                            pastTablObj.ClearData(2, 5.33);
+                            acTable.UpgradeOpen();
+                            acTable.ClearData(2, 5.33);
                             List<RibozenklisPosukis> ribozenklaiIrPosukiai = new List<RibozenklisPosukis>();
                             BlockTableRecord btr = m_acCurDb.GetModelSpace(m_acTrans, OpenMode.ForRead);
                             {
@@ -417,27 +417,27 @@ namespace ZKada
                                     {
                                         //Koreguoja eilučių skaičių
                                         int linijuSkaic = ribozenklaiIrPosukiaiApskr.Count;
-                                        int eileciuSk = pastTablObj.Rows.Count - 2;
-                                        int columnsSk = pastTablObj.Columns.Count;
+                                        int eileciuSk = acTable.Rows.Count - 2;
+                                        int columnsSk = acTable.Columns.Count;
                                         while (linijuSkaic > ((eileciuSk * columnsSk) / 4))
                                         {
-                                            pastTablObj.InsertColumnsAndInherit(columnsSk, columnsSk - 1, 4);
-                                            pastTablObj.Cells[1, columnsSk].TextString = "Taško Nr.";
-                                            pastTablObj.Cells[1, columnsSk].Borders.Bottom.IsVisible = true;
-                                            pastTablObj.Columns[columnsSk].Width = 16;
-                                            pastTablObj.Cells[1, columnsSk + 1].TextString = "Kodas";
-                                            pastTablObj.Cells[1, columnsSk + 1].Borders.Bottom.IsVisible = true;
-                                            pastTablObj.Columns[columnsSk + 1].Width = 12;
-                                            pastTablObj.Cells[1, columnsSk + 2].TextString = "X";
-                                            pastTablObj.Cells[1, columnsSk + 2].Borders.Bottom.IsVisible = true;
-                                            pastTablObj.Columns[columnsSk + 2].Width = 29;
-                                            pastTablObj.Cells[1, columnsSk + 3].TextString = "Y";
-                                            pastTablObj.Cells[1, columnsSk + 3].Borders.Bottom.IsVisible = true;
-                                            pastTablObj.Columns[columnsSk + 3].Width = 28;
-                                            columnsSk = pastTablObj.Columns.Count;
+                                            acTable.InsertColumnsAndInherit(columnsSk, columnsSk - 1, 4);
+                                            acTable.Cells[1, columnsSk].TextString = "Taško Nr.";
+                                            acTable.Cells[1, columnsSk].Borders.Bottom.IsVisible = true;
+                                            acTable.Columns[columnsSk].Width = 16;
+                                            acTable.Cells[1, columnsSk + 1].TextString = "Kodas";
+                                            acTable.Cells[1, columnsSk + 1].Borders.Bottom.IsVisible = true;
+                                            acTable.Columns[columnsSk + 1].Width = 12;
+                                            acTable.Cells[1, columnsSk + 2].TextString = "X";
+                                            acTable.Cells[1, columnsSk + 2].Borders.Bottom.IsVisible = true;
+                                            acTable.Columns[columnsSk + 2].Width = 29;
+                                            acTable.Cells[1, columnsSk + 3].TextString = "Y";
+                                            acTable.Cells[1, columnsSk + 3].Borders.Bottom.IsVisible = true;
+                                            acTable.Columns[columnsSk + 3].Width = 28;
+                                            columnsSk = acTable.Columns.Count;
                                         }
-                                        CellRange cl = CellRange.Create(pastTablObj, 0, 0, 0, pastTablObj.Columns.Count - 1);
-                                        pastTablObj.MergeCells(cl);
+                                        CellRange cl = CellRange.Create(acTable, 0, 0, 0, acTable.Columns.Count - 1);
+                                        acTable.MergeCells(cl);
 
                                         //Pildo lentelę
                                         string netNr = "";
@@ -446,10 +446,10 @@ namespace ZKada
                                             double sk2 = (sk / eileciuSk);
                                             int eilNr = sk + 2 - (((int)sk2.Fix()) * eileciuSk);
                                             int colNr = ((int)sk2.Fix()) * 4;
-                                            pastTablObj.Cells[eilNr, colNr].TextString = ribozenklaiIrPosukiaiApskr[sk].nr.ToString();
-                                            pastTablObj.Cells[eilNr, colNr + 1].TextString = ribozenklaiIrPosukiaiApskr[sk].kodas;
-                                            pastTablObj.Cells[eilNr, colNr + 2].TextString = ribozenklaiIrPosukiaiApskr[sk].X.AsString(2);
-                                            pastTablObj.Cells[eilNr, colNr + 3].TextString = ribozenklaiIrPosukiaiApskr[sk].Y.AsString(2);
+                                            acTable.Cells[eilNr, colNr].TextString = ribozenklaiIrPosukiaiApskr[sk].nr.ToString();
+                                            acTable.Cells[eilNr, colNr + 1].TextString = ribozenklaiIrPosukiaiApskr[sk].kodas;
+                                            acTable.Cells[eilNr, colNr + 2].TextString = ribozenklaiIrPosukiaiApskr[sk].X.AsString(2);
+                                            acTable.Cells[eilNr, colNr + 3].TextString = ribozenklaiIrPosukiaiApskr[sk].Y.AsString(2);
                                             if ((sk < linijuSkaic - 1) && (ribozenklaiIrPosukiaiApskr[sk].nr == ribozenklaiIrPosukiaiApskr[sk + 1].nr))
                                             {
                                                 if (netNr.Length == 0)

@@ -145,10 +145,10 @@ namespace ZKada
                     {
                         foreach (string unrStatinio in israsas.StatiniuDuomenys.StatiniuSarasas.Keys)
                         {
-                            List<NTRDBisrasas.Savininkas> savininkai = israsas.GetSavininkai(unrStatinio);
-                            if (savininkai.Count > 0)
+                            List<NTRDBisrasas.Savininkas> statinioSavininkai = israsas.GetSavininkai(unrStatinio);
+                            if (statinioSavininkai.Count > 0)
                             {
-                                foreach (NTRDBisrasas.Savininkas savininkas in savininkai)
+                                foreach (NTRDBisrasas.Savininkas savininkas in statinioSavininkai)
                                 {
                                     if (savininkas.YraJuridinisAsmuo)
                                     {
@@ -156,8 +156,7 @@ namespace ZKada
                                         {
                                             if (!YraStatiniuSarase(unrStatinio, ""))
                                             {
-                                                Statinys statinys = new Statinys(israsas.StatiniuDuomenys.StatiniuSarasas[unrStatinio]);
-                                                statiniai.Add(statinys);
+                                                statiniai.Add(new Statinys(israsas.StatiniuDuomenys.StatiniuSarasas[unrStatinio]));
                                             }
                                         }
                                         else
@@ -176,8 +175,7 @@ namespace ZKada
                                         {
                                             if (!YraStatiniuSarase(unrStatinio, ""))
                                             {
-                                                Statinys statinys = new Statinys(israsas.StatiniuDuomenys.StatiniuSarasas[unrStatinio]);
-                                                statiniai.Add(statinys);
+                                                statiniai.Add(new Statinys(israsas.StatiniuDuomenys.StatiniuSarasas[unrStatinio]));
                                             }
                                         }
                                         else
@@ -193,8 +191,7 @@ namespace ZKada
                                         {
                                             if (!YraStatiniuSarase(unrStatinio, ""))
                                             {
-                                                Statinys statinys = new Statinys(israsas.StatiniuDuomenys.StatiniuSarasas[unrStatinio]);
-                                                statiniai.Add(statinys);
+                                                statiniai.Add(new Statinys(israsas.StatiniuDuomenys.StatiniuSarasas[unrStatinio]));
                                             }
                                         }
                                         else
@@ -213,8 +210,7 @@ namespace ZKada
                                         {
                                             if (!YraStatiniuSarase(unrStatinio, ""))
                                             {
-                                                Statinys statinys = new Statinys(israsas.StatiniuDuomenys.StatiniuSarasas[unrStatinio]);
-                                                statiniai.Add(statinys);
+                                                statiniai.Add(new Statinys(israsas.StatiniuDuomenys.StatiniuSarasas[unrStatinio]));
                                             }
                                         }
                                         else
@@ -233,8 +229,7 @@ namespace ZKada
                             {
                                 if (!YraStatiniuSarase(unrStatinio, ""))
                                 {
-                                    Statinys statinys = new Statinys(israsas.StatiniuDuomenys.StatiniuSarasas[unrStatinio]);
-                                    statiniai.Add(statinys);
+                                    statiniai.Add(new Statinys(israsas.StatiniuDuomenys.StatiniuSarasas[unrStatinio]));
                                 }
                             }
                         }
@@ -251,8 +246,7 @@ namespace ZKada
                     {
                         if (!YraServitutuSarase(servitutas))
                         {
-                            Servitutas serv = new Servitutas(servitutas);
-                            servitutai.Add(serv);
+                            servitutai.Add(new Servitutas(servitutas));
                         }
                     }
                 }
@@ -302,8 +296,8 @@ namespace ZKada
                 PromptSelectionResult acSelResult2 = m_acDocEd.GetSelection(acSelOptions2, acSelFtype);
                 if (acSelResult2.Status == PromptStatus.OK)
                 {
-                    BlockReference belbl = (BlockReference)m_acTrans.GetObject(acSelResult2.Value[0].ObjectId, OpenMode.ForRead);
-                    Dictionary<string, string> dataDict = belbl.GetAllAttribRefValues(m_acTrans);
+                    BlockReference blkRef = (BlockReference)m_acTrans.GetObject(acSelResult2.Value[0].ObjectId, OpenMode.ForRead);
+                    Dictionary<string, string> dataDict = blkRef.GetAllAttribRefValues(m_acTrans);
                     if (dataDict.ContainsKey("IND"))
                     {
                         servitutas.PazymejimasPlane = dataDict["IND"];
@@ -348,8 +342,8 @@ namespace ZKada
 
                 if (acSelResult.Status == PromptStatus.OK)
                 {
-                    BlockReference belbl = (BlockReference)m_acTrans.GetObject(acSelResult.Value[0].ObjectId, OpenMode.ForRead);
-                    Dictionary<string, string> dataDict = belbl.GetAllAttribRefValues(m_acTrans);
+                    BlockReference blkRef = (BlockReference)m_acTrans.GetObject(acSelResult.Value[0].ObjectId, OpenMode.ForRead);
+                    Dictionary<string, string> dataDict = blkRef.GetAllAttribRefValues(m_acTrans);
 
 
                     if (dataDict.ContainsKey("NR") && dataDict.ContainsKey("KODAS"))
@@ -358,7 +352,7 @@ namespace ZKada
                         string kodas = dataDict["KODAS"];
                         if (nr.IsNumeric() && kodas == "R")
                         {
-                            DialogGretimybesDuomenys dialog = new DialogGretimybesDuomenys(belbl, m_acTrans, this);
+                            DialogGretimybesDuomenys dialog = new DialogGretimybesDuomenys(blkRef, m_acTrans, this);
                             dialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                             
                             Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowModalWindow(m_dialog, dialog, true);
@@ -394,8 +388,8 @@ namespace ZKada
         }
         public string GetSiuntuDuomenys()
         {
-            string pervadinimasSiunta = "Kvietimas dalyvauti nustatant žemės sklypo ribas vietovėje"; 
-            string pervadinimasSiuntaFragmentas = "Žemės sklypo plano fragmentas"; 
+            string siuntosPavadinimas = "Kvietimas dalyvauti nustatant žemės sklypo ribas vietovėje"; 
+            string siuntosPavadinimasFragmentui = "Žemės sklypo plano fragmentas"; 
             string sarasas = "Siuntos rūšis;Terminalo ID;Gavėjo pavadinimas;Gavėjo įmonės pavadinimas;Gavėjo gatvė;Gavėjo namas;Gavėjo butas;Gavėjo gyvenvietė;Gavėjo pašto kodas;Adreso eilutė 1;Adreso eilutė 2;Gavėjo šalies kodas;Gavėjo mob. tel. (370xxxxxxxx);Gavėjo el. paštas;Svoris (g);Dalių skaičius;Pirmenybinis siuntimas;Draudimas (Eur);COD (Eur);Gauti informaciją apie įteiktą siuntą (POD);Moka gavėjas;Komentaras;Siuntos turinio kategorija;HS kodas;Prekių kilmės šalis;Siuntos turinio aprašymas anglų kalba;Kiekis (vnt);Deklaruojamas siuntos svoris (g);Deklaruojama vertė (eur);Nepavykus pristatyti";
             foreach (Kvietimas kvietimas in kvietimai)
             {
@@ -406,14 +400,13 @@ namespace ZKada
                     string pavadinimas = "";
                     if (kvietimas.FragmentoData.Length > 0)
                     {
-                        pavadinimas = pervadinimasSiuntaFragmentas;
+                        pavadinimas = siuntosPavadinimasFragmentui;
                     }
                     else
                     {
-                        pavadinimas = pervadinimasSiunta;
+                        pavadinimas = siuntosPavadinimas;
                     }
-                    string eilute = adresas.GetSiuntosDuomenuEilute(kvietimas.KviestinisAsmuo, pavadinimas);
-                    sarasas += eilute;
+                    sarasas += adresas.GetSiuntosDuomenuEilute(kvietimas.KviestinisAsmuo, pavadinimas);
                 }
             }
             return sarasas;
@@ -427,8 +420,7 @@ namespace ZKada
                 {
                     sarasas += "\r\n";
                     AdresasSiuntai adresas = new AdresasSiuntai(kvietimas.KviestinioAdresas);
-                    string eilute = adresas.GetAdresuKnygosDuomenuEilute(kvietimas.KviestinisAsmuo);
-                    sarasas += eilute;
+                    sarasas += adresas.GetAdresuKnygosDuomenuEilute(kvietimas.KviestinisAsmuo);
                 }
             }
             return sarasas;
@@ -491,10 +483,10 @@ namespace ZKada
             foreach (Savininkas savininkas in savininkai)
             {
                 savininkas.FillSutuoktiniai();
-                List<AktoDalyvis> dalyvis = savininkas.GetSarasasAktui(sklypoKadProjNr);
+                List<AktoDalyvis> savininkoDalyviai = savininkas.GetSarasasAktui(sklypoKadProjNr);
                 
-                dalyviai.AddRange(dalyvis);
-                foreach (AktoDalyvis dal in dalyvis)
+                dalyviai.AddRange(savininkoDalyviai);
+                foreach (AktoDalyvis dal in savininkoDalyviai)
                 {
                     dalyviaiSavininkai.Add(new AktoDalyvisSavininkas { Pavadinimas = dal.Pavadinimas, AukstesneEilute = dal.AukstesneEilute });
                 }
