@@ -26,14 +26,14 @@ namespace ZKada
             {
                 for (int i = 7; i < pdftexts.Count; i++)
                 {
-                    string task = pdftexts[i];
+                    string eilute = pdftexts[i];
 
                     if (i == 7)
                     {
-                        this.Data = task;//Pirma eilute yra data
+                        this.Data = eilute;//Pirma eilute yra data
                     }
 
-                    if(MyConstants.yraGretimybesEilesNr.IsMatch(task))
+                    if(MyConstants.yraGretimybesEilesNr.IsMatch(eilute))
                     {
                         Gretimybe gretimybe = new Gretimybe(pdftexts, ref i);
                         if (Gretimybes.ContainsKey(gretimybe.UnikalusNumeris))

@@ -12,12 +12,7 @@ using ArcShapeFile;
 using JalveBex;
 using System.IO;
 using System.IO.Compression;
-using Autodesk.AutoCAD.Colors;
-using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices.Filters;
-using Autodesk.AutoCAD.Runtime;
-using Autodesk.AutoCAD.ApplicationServices;
-using System.Windows.Forms;
 using PdfSharp.Pdf;
 using PdfSharp.Drawing;
 using System.Drawing;
@@ -27,7 +22,6 @@ using PdfSharp.Pdf.Advanced;
 using FileHelpers;
 using Autodesk.AutoCAD.Windows;
 using System.Windows;
-using System.IO.Compression;
 
 namespace ZKada
 {
@@ -43,8 +37,8 @@ namespace ZKada
             Document aDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = aDoc.Database;
             Editor editor = aDoc.Editor;
-            PromptEntityOptions ettt = new PromptEntityOptions("\nParink uždarąją laužtę: ");
-            PromptEntityResult prEntR = editor.GetEntity(ettt);
+            PromptEntityOptions peo = new PromptEntityOptions("\nParink uždarąją laužtę: ");
+            PromptEntityResult prEntR = editor.GetEntity(peo);
             if (prEntR.Status == PromptStatus.OK)
             {
                 ObjectId objId = prEntR.ObjectId;
@@ -52,58 +46,58 @@ namespace ZKada
                 {
                     using (var tr = db.TransactionManager.StartTransaction())
                     {
-                        Polyline polPing = (Polyline)tr.GetObject(objId, OpenMode.ForRead);
-                        if (polPing.Closed == true)
+                        Polyline pline = (Polyline)tr.GetObject(objId, OpenMode.ForRead);
+                        if (pline.Closed == true)
                         {
-                            polPing.UpgradeOpen();
+                            pline.UpgradeOpen();
                             Point2d ptt, ptt1;
                             double xCoord = 0, yCoord = 0;
-                            for (int i = 0; i <= polPing.NumberOfVertices - 1; i++)
+                            for (int i = 0; i <= pline.NumberOfVertices - 1; i++)
                             {
-                                ptt = polPing.GetPoint2dAt(i);
+                                ptt = pline.GetPoint2dAt(i);
                                 xCoord = Math.Round(ptt.X, 2);
                                 yCoord = Math.Round(ptt.Y, 2);
-                                polPing.SetPointAt(i, new Point2d(xCoord, yCoord));
+                                pline.SetPointAt(i, new Point2d(xCoord, yCoord));
                                 if (i > 0)
                                 {
-                                    ptt = polPing.GetPoint2dAt(i);
-                                    ptt1 = polPing.GetPoint2dAt(i - 1);
+                                    ptt = pline.GetPoint2dAt(i);
+                                    ptt1 = pline.GetPoint2dAt(i - 1);
                                     if (ptt.X == ptt1.X & ptt.Y == ptt1.Y)
                                     {
-                                        polPing.RemoveVertexAt(i);
+                                        pline.RemoveVertexAt(i);
                                         i--;
                                     }
-                                    if (i == polPing.NumberOfVertices - 1)
+                                    if (i == pline.NumberOfVertices - 1)
                                     {
-                                        ptt1 = polPing.GetPoint2dAt(0);
+                                        ptt1 = pline.GetPoint2dAt(0);
                                         if (ptt.X == ptt1.X & ptt.Y == ptt1.Y)
                                         {
-                                            polPing.RemoveVertexAt(i);
+                                            pline.RemoveVertexAt(i);
                                             i--;
                                         }
                                     }
                                 }
                             }
-                            if (polPing.Orientation())
+                            if (pline.Orientation())
                             {
-                                polPing.ReverseCurve();
+                                pline.ReverseCurve();
                             }
-                            PromptPointOptions pptCoordsEi = new PromptPointOptions("\nRodyk, kur bus pirmoji viršūnė: ");
-                            pptCoordsEi.AllowNone = true;
-                            PromptPointResult pprPirmCoordsEi = editor.GetPoint(pptCoordsEi);
-                            if (pprPirmCoordsEi.Status == PromptStatus.OK)
+                            PromptPointOptions ppoPirma = new PromptPointOptions("\nRodyk, kur bus pirmoji viršūnė: ");
+                            ppoPirma.AllowNone = true;
+                            PromptPointResult pprPirma = editor.GetPoint(ppoPirma);
+                            if (pprPirma.Status == PromptStatus.OK)
                             {
                                 int i;
-                                int polVerSk = polPing.NumberOfVertices - 1;
+                                int polVerSk = pline.NumberOfVertices - 1;
                                 double[,] cordsPolV = new double[polVerSk + 1, 3];
                                 int pirm = -1;
                                 for (i = 0; i <= polVerSk; i++)
                                 {
-                                    ptt = polPing.GetPoint2dAt(i);
+                                    ptt = pline.GetPoint2dAt(i);
                                     cordsPolV[i, 0] = ptt.X;
                                     cordsPolV[i, 1] = ptt.Y;
-                                    cordsPolV[i, 2] = polPing.GetBulgeAt(i);
-                                    if (pprPirmCoordsEi.Value.X == ptt.X & pprPirmCoordsEi.Value.Y == ptt.Y)
+                                    cordsPolV[i, 2] = pline.GetBulgeAt(i);
+                                    if (pprPirma.Value.X == ptt.X & pprPirma.Value.Y == ptt.Y)
                                     {
                                         pirm = i;
                                     }
@@ -114,13 +108,13 @@ namespace ZKada
                                     {
                                         if (pirm + i <= polVerSk)
                                         {
-                                            polPing.SetPointAt(i, new Point2d(cordsPolV[pirm + i, 0], cordsPolV[pirm + i, 1]));
-                                            polPing.SetBulgeAt(i, cordsPolV[pirm + i, 2]);
+                                            pline.SetPointAt(i, new Point2d(cordsPolV[pirm + i, 0], cordsPolV[pirm + i, 1]));
+                                            pline.SetBulgeAt(i, cordsPolV[pirm + i, 2]);
                                         }
                                         else
                                         {
-                                            polPing.SetPointAt(i, new Point2d(cordsPolV[pirm + i - polVerSk - 1, 0], cordsPolV[pirm + i - polVerSk - 1, 1]));
-                                            polPing.SetBulgeAt(i, cordsPolV[pirm + i - polVerSk - 1, 2]);
+                                            pline.SetPointAt(i, new Point2d(cordsPolV[pirm + i - polVerSk - 1, 0], cordsPolV[pirm + i - polVerSk - 1, 1]));
+                                            pline.SetBulgeAt(i, cordsPolV[pirm + i - polVerSk - 1, 2]);
                                         }
                                     }
                                 }
@@ -306,7 +300,7 @@ namespace ZKada
                                     {
                                         pm.SetLimit(sf.RecordCount);
                                         pm.Start("Importuojama iš " + Path.GetFileName(fl) + ":");
-                                        acCurDb.SetLayer(tr, shp_n, 7, "continuous", -3, "", true, true, false);
+                                        acCurDb.SetLayer(tr, shp_n, 7, "continuous", LineWeight.ByLineWeightDefault, "", true, true, false);
                                         acCurDb.Cecolor = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByAci, 256);
                                         acCurDb.SetLinetype(tr, "ByLayer", true);
                                         acCurDb.Celtscale = 1.0;
@@ -322,12 +316,11 @@ namespace ZKada
                                             Dictionary<string, string> fvs = new Dictionary<string, string>();
                                             for (int j = 0; j < sf.Fields.Count; j++)
                                             {
-                                                object gg = sf.Fields[j].Value;
-                                                if (gg != null)
+                                                object fieldObject = sf.Fields[j].Value;
+                                                if (fieldObject != null)
                                                 {
                                                     string fieldName = sf.Fields[j].Name;
-                                                    string fieldValue = "";
-                                                    fieldValue = gg.ToString();
+                                                    string fieldValue = fieldObject.ToString();
                                                     fvs.Add(fieldName, fieldValue);
                                                 }
                                             }
@@ -390,46 +383,46 @@ namespace ZKada
                                                     if (ForDirVert && fvs.ContainsKey("BALAS"))
                                                     {
                                                         bool parsed1;
-                                                        double dc1;
-                                                        dc1 = fvs["BALAS"].ToMyDouble(out parsed1);
+                                                        double balas;
+                                                        balas = fvs["BALAS"].ToMyDouble(out parsed1);
                                                         if (parsed1)
                                                         {
-                                                            switch (dc1)
+                                                            switch (balas)
                                                             {
                                                                 case -1:
                                                                     hatch.ColorIndex = 120;
                                                                     break;
-                                                                case var _ when 0.01 <= dc1 & dc1 <= 22:
+                                                                case var _ when 0.01 <= balas & balas <= 22:
                                                                     hatch.ColorIndex = 51;
                                                                     break;
-                                                                case var _ when 22.01 <= dc1 & dc1 <= 27:
+                                                                case var _ when 22.01 <= balas & balas <= 27:
                                                                     hatch.ColorIndex = 50;
                                                                     break;
-                                                                case var _ when 27.01 <= dc1 & dc1 <= 32:
+                                                                case var _ when 27.01 <= balas & balas <= 32:
                                                                     hatch.ColorIndex = 41;
                                                                     break;
-                                                                case var _ when 32.01 <= dc1 & dc1 <= 37:
+                                                                case var _ when 32.01 <= balas & balas <= 37:
                                                                     hatch.ColorIndex = 40;
                                                                     break;
-                                                                case var _ when 37.01 <= dc1 & dc1 <= 42:
+                                                                case var _ when 37.01 <= balas & balas <= 42:
                                                                     hatch.ColorIndex = 21;
                                                                     break;
-                                                                case var _ when 42.01 <= dc1 & dc1 <= 47:
+                                                                case var _ when 42.01 <= balas & balas <= 47:
                                                                     hatch.ColorIndex = 11;
                                                                     break;
-                                                                case var _ when 47.01 <= dc1 & dc1 <= 52:
+                                                                case var _ when 47.01 <= balas & balas <= 52:
                                                                     hatch.ColorIndex = 20;
                                                                     break;
-                                                                case var _ when 52.01 <= dc1 & dc1 <= 57:
+                                                                case var _ when 52.01 <= balas & balas <= 57:
                                                                     hatch.ColorIndex = 231;
                                                                     break;
-                                                                case var _ when 57.01 <= dc1 & dc1 <= 62:
+                                                                case var _ when 57.01 <= balas & balas <= 62:
                                                                     hatch.ColorIndex = 220;
                                                                     break;
-                                                                case var _ when 62.01 <= dc1 & dc1 <= 67:
+                                                                case var _ when 62.01 <= balas & balas <= 67:
                                                                     hatch.ColorIndex = 191;
                                                                     break;
-                                                                case var _ when 67.01 <= dc1 & dc1 <= 100:
+                                                                case var _ when 67.01 <= balas & balas <= 100:
                                                                     hatch.ColorIndex = 6;
                                                                     break;
                                                             }

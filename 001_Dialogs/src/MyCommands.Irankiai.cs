@@ -86,7 +86,7 @@ namespace ZKada
                         if (rb != null)
                         {
                             List<string> atributai = new List<string>();
-                            string xDataMText = "";
+                            string regAppName = "";
                             // Step over the Resultbuffer and return the contents of the XData
                             ResultBufferEnumerator rbe = rb.GetEnumerator();
                             while (rbe.MoveNext())
@@ -95,10 +95,10 @@ namespace ZKada
                                 switch (value.TypeCode)
                                 {
                                     case (int)DxfCode.ExtendedDataAsciiString:
-                                        atributai.Add(xDataMText + "=" + value.Value.ToString());
+                                        atributai.Add(regAppName + "=" + value.Value.ToString());
                                         break;
                                     case (int)DxfCode.ExtendedDataRegAppName:
-                                        xDataMText = value.Value.ToString();                                        
+                                        regAppName = value.Value.ToString();                                        
                                         break;
                                     default:
                                         break;
@@ -152,8 +152,8 @@ namespace ZKada
                                             pl = (Polyline)ent;
                                         }
 
-                                        double side = pl.Length / 2.0;
-                                        midPt = pl.GetPointAtDist(side);
+                                        double halfLength = pl.Length / 2.0;
+                                        midPt = pl.GetPointAtDist(halfLength);
                                         mText.Location = midPt;
                                         pl.Dispose();
                                         break;
@@ -308,9 +308,9 @@ namespace ZKada
 
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                DialogPlotoPaklaida T = new DialogPlotoPaklaida(tr);
-                T.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
-                AcApp.ShowModalWindow(AcApp.MainWindow.Handle, T, true);
+                DialogPlotoPaklaida dlg = new DialogPlotoPaklaida(tr);
+                dlg.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
+                AcApp.ShowModalWindow(AcApp.MainWindow.Handle, dlg, true);
                 tr.Commit();
             }
         }
@@ -368,11 +368,11 @@ namespace ZKada
             Editor ed = doc.Editor;
             Database db = doc.Database;
 
-            ObjectIdCollection ribaLauztys = new ObjectIdCollection();
+            ObjectIdCollection projektinesLauztes = new ObjectIdCollection();
             ObjectIdCollection sklypai = new ObjectIdCollection();
 
             string ribaLinija = DataSet.EnvironmentSettings.EnvironmentSettings_Rows[ZKadaDataSet.EnvironmentName.Ribos_linija].Layer;
-            string ribaPlotas = DataSet.EnvironmentSettings.EnvironmentSettings_Rows[ZKadaDataSet.EnvironmentName.Projektine_riba].Layer;
+            string projektineRiba = DataSet.EnvironmentSettings.EnvironmentSettings_Rows[ZKadaDataSet.EnvironmentName.Projektine_riba].Layer;
 
             TypedValue[] acTypValAr = new TypedValue[9];
             acTypValAr.SetValue(new TypedValue((int)DxfCode.Operator, "<AND"), 0);
@@ -397,7 +397,7 @@ namespace ZKada
 
             TypedValue[] acTypValAr2 = new TypedValue[9];
             acTypValAr2.SetValue(new TypedValue((int)DxfCode.Operator, "<AND"), 0);
-            acTypValAr2.SetValue(new TypedValue((int)DxfCode.LayerName, ribaPlotas), 1);
+            acTypValAr2.SetValue(new TypedValue((int)DxfCode.LayerName, projektineRiba), 1);
             acTypValAr2.SetValue(new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), 2);
             acTypValAr2.SetValue(new TypedValue((int)DxfCode.ViewportVisibility, 0), 3);
             acTypValAr2.SetValue(new TypedValue((int)DxfCode.Operator, "<OR"), 4);
@@ -412,18 +412,18 @@ namespace ZKada
             {
                 foreach (SelectedObject so in psrMatchingLayers2.Value)
                 {
-                    ribaLauztys.Add(so.ObjectId);
+                    projektinesLauztes.Add(so.ObjectId);
                 }
             }
 
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                List<PolylinesPolygon> Sklypuribos = Extensions.GetPolylinesPolygon(ribaLauztys, tr);
-                List<PolylinesPolygon> Projauribos = Extensions.GetPolylinesPolygon(sklypai, tr);
+                List<PolylinesPolygon> projektinesRibos = Extensions.GetPolylinesPolygon(projektinesLauztes, tr);
+                List<PolylinesPolygon> sklypuRibos = Extensions.GetPolylinesPolygon(sklypai, tr);
 
-                if (Sklypuribos.Count > 0 && Projauribos.Count > 0)
+                if (projektinesRibos.Count > 0 && sklypuRibos.Count > 0)
                 {
-                    ShowSklypaiIsvadai(db, tr, Sklypuribos, Projauribos);
+                    ShowSklypaiIsvadai(db, tr, projektinesRibos, sklypuRibos);
                     tr.Commit();
                 }
                 else
@@ -435,11 +435,11 @@ namespace ZKada
         }
 
         // WPF langas atskirame metode: komanda veikia ir ten, kur WPF nėra (klaidos pranešimas)
-        private void ShowSklypaiIsvadai(Database db, Transaction tr, List<PolylinesPolygon> Sklypuribos, List<PolylinesPolygon> Projauribos)
+        private void ShowSklypaiIsvadai(Database db, Transaction tr, List<PolylinesPolygon> projektinesRibos, List<PolylinesPolygon> sklypuRibos)
         {
-            DialogSklypaiIsvadai T = new DialogSklypaiIsvadai(db, tr, Sklypuribos, Projauribos);
-            T.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
-            AcApp.ShowModalWindow(AcApp.MainWindow.Handle, T, true);
+            DialogSklypaiIsvadai dlg = new DialogSklypaiIsvadai(db, tr, projektinesRibos, sklypuRibos);
+            dlg.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
+            AcApp.ShowModalWindow(AcApp.MainWindow.Handle, dlg, true);
         }
         #endregion
     }

@@ -61,9 +61,9 @@ namespace ZKada
         // WPF langas atskirame metode, kaip ShowSklypaiIsvadai
         private void ShowKadastroDuomenys(PolylinesPolygon riba, Transaction tr, Database db)
         {
-            DialogKadastroDuomenys T = new DialogKadastroDuomenys(riba, tr, db);
-            T.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
-            AcApp.ShowModalWindow(AcApp.MainWindow.Handle, T, true);
+            DialogKadastroDuomenys dlg = new DialogKadastroDuomenys(riba, tr, db);
+            dlg.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
+            AcApp.ShowModalWindow(AcApp.MainWindow.Handle, dlg, true);
         }
     }
 }

@@ -61,8 +61,8 @@ namespace ZKada
                             string str = ar.TextString;
                             if (str.IsNumeric())
                             {
-                                bool is_alpha;
-                                rp.nr = str.ToMyInteger(out is_alpha);
+                                bool succeeded;
+                                rp.nr = str.ToMyInteger(out succeeded);
                             }
                         }
 
@@ -81,32 +81,32 @@ namespace ZKada
                         if (pp_res.Status == PromptStatus.OK)
                         {
                             BlockTableRecord currSpace = db.GetCurrentSpace(tr, OpenMode.ForWrite);
-                            Table dr = new Table { Position = pp_res.Value };
+                            Table lentele = new Table { Position = pp_res.Value };
 
-                            dr.SetDatabaseDefaults();
+                            lentele.SetDatabaseDefaults();
 
-                            dr.Columns[0].Width = 7;
-                            dr.InsertColumns(1, 24, 2);
-                            dr.InsertRows(1, 1, lent_tasku.Count + 1);
+                            lentele.Columns[0].Width = 7;
+                            lentele.InsertColumns(1, 24, 2);
+                            lentele.InsertRows(1, 1, lent_tasku.Count + 1);
                             
-                            CellRange range = CellRange.Create(dr, 0, 0, 0, 2);
-                            dr.MergeCells(range);
-                            dr.Cells[0, 0].TextString = "LKS 94 koordinačių žiniaraštis";
-                            dr.Cells[1, 0].TextString = "Nr.";
-                            dr.Cells[1, 1].TextString = "X";
-                            dr.Cells[1, 2].TextString = "Y";
+                            CellRange range = CellRange.Create(lentele, 0, 0, 0, 2);
+                            lentele.MergeCells(range);
+                            lentele.Cells[0, 0].TextString = "LKS 94 koordinačių žiniaraštis";
+                            lentele.Cells[1, 0].TextString = "Nr.";
+                            lentele.Cells[1, 1].TextString = "X";
+                            lentele.Cells[1, 2].TextString = "Y";
 
                             int ieil = 1;
                             foreach (RibozenklisPosukis rp in lent_tasku)
                             {
                                 ieil++;
-                                dr.Cells[ieil, 0].TextString = rp.nr.ToString();
-                                dr.Cells[ieil, 1].TextString = rp.X.AsString(2);
-                                dr.Cells[ieil, 2].TextString = rp.Y.AsString(2);
+                                lentele.Cells[ieil, 0].TextString = rp.nr.ToString();
+                                lentele.Cells[ieil, 1].TextString = rp.X.AsString(2);
+                                lentele.Cells[ieil, 2].TextString = rp.Y.AsString(2);
                             }
 
-                            currSpace.AppendEntity(dr);
-                            tr.AddNewlyCreatedDBObject(dr, true);
+                            currSpace.AppendEntity(lentele);
+                            tr.AddNewlyCreatedDBObject(lentele, true);
                         }
                     }
                     

@@ -35,12 +35,12 @@ namespace ZKada
             using (var tr = db.TransactionManager.StartTransaction())
             {
                 Extensions.ZKada_CreateBlockDefs(db, tr);
-                Extensions.SetEnvironment(db, tr, DataSet.EnvironmentSettings.EnvironmentSettings_Rows[(short)ZKadaDataSet.EnvironmentName.Ribozenkliai_posukiai]);
+                Extensions.SetEnvironment(db, tr, DataSet.EnvironmentSettings.EnvironmentSettings_Rows[ZKadaDataSet.EnvironmentName.Ribozenkliai_posukiai]);
                 tr.Commit();
             }
 
             string defaultzenklis = RIBOZENKLIS;
-            string lwpolyline_layer = DataSet.EnvironmentSettings.EnvironmentSettings_Rows[(short)ZKadaDataSet.EnvironmentName.Ribos_linija].Layer;
+            string lwpolyline_layer = DataSet.EnvironmentSettings.EnvironmentSettings_Rows[ZKadaDataSet.EnvironmentName.Ribos_linija].Layer;
             TypedValue[] filterList = new TypedValue[8];
             filterList[0] = new TypedValue((int)DxfCode.Operator, "<AND");
             filterList[1] = new TypedValue((int)DxfCode.LayerName, lwpolyline_layer);
@@ -165,7 +165,7 @@ namespace ZKada
 
                                     ribozenklis.TransformBy(Matrix3d.Scaling(ltscale * mscale, ribozenklis.Position));
 
-                                    ribozenklis.Layer = DataSet.EnvironmentSettings.EnvironmentSettings_Rows[(short)ZKadaDataSet.EnvironmentName.Ribozenkliai_posukiai].Layer;
+                                    ribozenklis.Layer = DataSet.EnvironmentSettings.EnvironmentSettings_Rows[ZKadaDataSet.EnvironmentName.Ribozenkliai_posukiai].Layer;
                                     ribozenklis.Position = new Point3d(Math.Round(ribozenklis.Position.X, 2), Math.Round(ribozenklis.Position.Y, 2), 0);
 
                                     RibozenklisPosukis ribozenkliaiRow = new RibozenklisPosukis();

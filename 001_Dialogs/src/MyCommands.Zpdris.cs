@@ -9,7 +9,7 @@ namespace ZKada
 			Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
 			Autodesk.AutoCAD.EditorInput.Editor ed = doc.Editor;
 			Autodesk.AutoCAD.DatabaseServices.Database db = doc.Database;
-			using (Autodesk.AutoCAD.DatabaseServices.Transaction tr = db.TransactionManager.StartTransaction() as Autodesk.AutoCAD.DatabaseServices.Transaction)
+			using (Autodesk.AutoCAD.DatabaseServices.Transaction tr = db.TransactionManager.StartTransaction())
 			{
 				int Ztipas = db.GetZpdrisProjektoTipas(tr);
 				if (Ztipas > 0)
@@ -111,7 +111,7 @@ namespace ZKada
 			Autodesk.AutoCAD.DatabaseServices.Database db = doc.Database;
 			//Patikrina ar tipas nustatytas
 			int Ztipas = 0;
-			using (Autodesk.AutoCAD.DatabaseServices.Transaction tr = db.TransactionManager.StartTransaction() as Autodesk.AutoCAD.DatabaseServices.Transaction)
+			using (Autodesk.AutoCAD.DatabaseServices.Transaction tr = db.TransactionManager.StartTransaction())
 			{
 				Ztipas = db.GetZpdrisProjektoTipas(tr);
 				if (Ztipas > 0)
@@ -141,12 +141,12 @@ namespace ZKada
 						new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "AND>"),
 						new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Operator, "OR>")
 					};
-					Autodesk.AutoCAD.EditorInput.SelectionFilter dxf = new Autodesk.AutoCAD.EditorInput.SelectionFilter(tvs);
+					Autodesk.AutoCAD.EditorInput.SelectionFilter filter = new Autodesk.AutoCAD.EditorInput.SelectionFilter(tvs);
 					// Parenkamas objektas
 					Autodesk.AutoCAD.EditorInput.PromptSelectionOptions pso = new Autodesk.AutoCAD.EditorInput.PromptSelectionOptions();
 					pso.MessageForAdding = "\nParink " + projTipas + " projekto erdvinį objektą: ";
 					pso.SingleOnly = true;
-					Autodesk.AutoCAD.EditorInput.PromptSelectionResult psr = ed.GetSelection(pso, dxf);
+					Autodesk.AutoCAD.EditorInput.PromptSelectionResult psr = ed.GetSelection(pso, filter);
 					// Jei objektas tinkamas, tai parodom dialogą
 					if (psr.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
 					{
@@ -286,7 +286,7 @@ namespace ZKada
 			int Ztipas = 0;
 			// Progress "bar"
 			Autodesk.AutoCAD.Runtime.ProgressMeter ProgBar = new Autodesk.AutoCAD.Runtime.ProgressMeter();
-			using (Autodesk.AutoCAD.DatabaseServices.Transaction tr = db.TransactionManager.StartTransaction() as Autodesk.AutoCAD.DatabaseServices.Transaction)
+			using (Autodesk.AutoCAD.DatabaseServices.Transaction tr = db.TransactionManager.StartTransaction())
 			{
 				Ztipas = db.GetZpdrisProjektoTipas(tr);
 				if (Ztipas > 0)
@@ -393,12 +393,11 @@ namespace ZKada
 													if (o != null)
 													{
 														string sFieldName = EO.Fields[j].Name;
-														string sFieldValue = "";
-														sFieldValue = o.ToString();
+														string sFieldValue = o.ToString();
 														SFS.Add(sFieldName, sFieldValue);
 													}
 												}
-												System.Collections.Generic.List<Autodesk.AutoCAD.DatabaseServices.Entity> hats = new System.Collections.Generic.List<Autodesk.AutoCAD.DatabaseServices.Entity>(); // visos EO dalys (polilinija gali turėti kelias)
+												System.Collections.Generic.List<Autodesk.AutoCAD.DatabaseServices.Entity> eoDalys = new System.Collections.Generic.List<Autodesk.AutoCAD.DatabaseServices.Entity>(); // visos EO dalys (polilinija gali turėti kelias)
 												switch (EO.ShapeType)
 												{
 													case ArcShapeFile.eShapeType.PolyGon:
@@ -430,7 +429,7 @@ namespace ZKada
 															acHatch.AppendLoop(newLoop);
 														}
 														db.WriteZpdrisEntityData(acHatch, tr, ed, SFS, SluoksAtrLaukai, FcAnotacijos);
-														hats.Add(acHatch);
+														eoDalys.Add(acHatch);
 														break;
 													case ArcShapeFile.eShapeType.Point:
 													case ArcShapeFile.eShapeType.PointZ:
@@ -440,7 +439,7 @@ namespace ZKada
 														BlkTabRec.AppendEntity(acPoi);
 														tr.AddNewlyCreatedDBObject(acPoi, true);
 														db.WriteZpdrisEntityData(acPoi, tr, ed, SFS, SluoksAtrLaukai, FcAnotacijos);
-														hats.Add(acPoi);
+														eoDalys.Add(acPoi);
 														break;
 													case ArcShapeFile.eShapeType.PolyLine:
 													case ArcShapeFile.eShapeType.PolyLineZ:
@@ -449,35 +448,35 @@ namespace ZKada
 														{
 															Autodesk.AutoCAD.DatabaseServices.Polyline acPoly = new Autodesk.AutoCAD.DatabaseServices.Polyline();
 															acPoly.SetDatabaseDefaults();
-															Autodesk.AutoCAD.Geometry.Point2d vertico;
+															Autodesk.AutoCAD.Geometry.Point2d vertex;
 															int index = -1;
 															for (int j = EOpart.Begins; j <= EOpart.Ends; j++)
 															{
-																vertico = new Autodesk.AutoCAD.Geometry.Point2d(EO.Vertices[j].X_Cord, EO.Vertices[j].Y_Cord);
+																vertex = new Autodesk.AutoCAD.Geometry.Point2d(EO.Vertices[j].X_Cord, EO.Vertices[j].Y_Cord);
 																index++;
-																acPoly.AddVertexAt(index, vertico, 0, 0, 0);
+																acPoly.AddVertexAt(index, vertex, 0, 0, 0);
 															}
 															BlkTabRec.AppendEntity(acPoly);
 															tr.AddNewlyCreatedDBObject(acPoly, true);
 															db.WriteZpdrisEntityData(acPoly, tr, ed, SFS, SluoksAtrLaukai, FcAnotacijos);
-															hats.Add(acPoly);
+															eoDalys.Add(acPoly);
 														}
 														break;
 												}
 												// Gauname sąsajų duomenis iš dataseto
 												ZKadaDataSet.ZpdrisEOsavybes_Row savyb = DataSet.ZPDRIS_Struktura.GetEOsavybesRow(SluoksId, SFS);
-												foreach (Autodesk.AutoCAD.DatabaseServices.Entity hat in hats)
+												foreach (Autodesk.AutoCAD.DatabaseServices.Entity ent in eoDalys)
 												{
 													if (savyb != null)
 													{
-														hat.ColorIndex = savyb.Spalva;
+														ent.ColorIndex = savyb.Spalva;
 														db.SetLinetype(tr, savyb.Linijos_tipas, false);
-														hat.Linetype = savyb.Linijos_tipas;
-														hat.LineWeight = (Autodesk.AutoCAD.DatabaseServices.LineWeight)savyb.Storis;
-														hat.Transparency = new Autodesk.AutoCAD.Colors.Transparency(System.Convert.ToByte(255 * (100 - savyb.Permatomumas) / 100d));
+														ent.Linetype = savyb.Linijos_tipas;
+														ent.LineWeight = (Autodesk.AutoCAD.DatabaseServices.LineWeight)savyb.Storis;
+														ent.Transparency = new Autodesk.AutoCAD.Colors.Transparency(System.Convert.ToByte(255 * (100 - savyb.Permatomumas) / 100d));
 														if (EO.ShapeType == ArcShapeFile.eShapeType.PolyGon || EO.ShapeType == ArcShapeFile.eShapeType.PolyGonZ)
 														{
-															Autodesk.AutoCAD.DatabaseServices.Hatch acHatch = (Autodesk.AutoCAD.DatabaseServices.Hatch)hat; // Kadangi ShapeType yra Hatch, tai žemiau esančios funkcijos gali naudoti būtent šią klasę
+															Autodesk.AutoCAD.DatabaseServices.Hatch acHatch = (Autodesk.AutoCAD.DatabaseServices.Hatch)ent; // Kadangi ShapeType yra Hatch, tai žemiau esančios funkcijos gali naudoti būtent šią klasę
 															if (savyb.Strichas.Length > 0)
 															{
 																if (savyb.Strichas != "SOLID")

@@ -179,8 +179,7 @@ namespace ZKada
                                 trans.AddNewlyCreatedDBObject(blockRef, true);
                                 foreach (Autodesk.AutoCAD.DatabaseServices.ObjectId attDefId in btr)
                                 {
-                                    var dbObj = trans.GetObject(attDefId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead, false);
-                                    var ent = (Autodesk.AutoCAD.DatabaseServices.Entity)dbObj;
+                                    var ent = (Autodesk.AutoCAD.DatabaseServices.Entity)trans.GetObject(attDefId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead, false);
                                     if (ent is Autodesk.AutoCAD.DatabaseServices.AttributeDefinition)
                                     {
                                         var attDef = (Autodesk.AutoCAD.DatabaseServices.AttributeDefinition)ent;

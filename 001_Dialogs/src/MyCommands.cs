@@ -62,7 +62,7 @@ namespace ZKada
         private void InsertMyBlocksJig(string BlockName, string message)
         {
             Database database = Application.DocumentManager.MdiActiveDocument.Database;
-            bool loop = false;
+            bool baigti = false;
             do
             {
                 using (Transaction trans = database.TransactionManager.StartTransaction())
@@ -76,9 +76,9 @@ namespace ZKada
                         blockRef.ScaleFactors = new Scale3d(database.Ltscale * gsLTS);
                         blockRef.SetDatabaseDefaults();
 
-                        bool flag = BlockMovingJig.Jig(blockRef, message);
+                        bool padetas = BlockMovingJig.Jig(blockRef, message);
 
-                        if (flag)
+                        if (padetas)
                         {
                             BlockTableRecord btr = Extensions.GetCurrentSpace(database, trans, OpenMode.ForWrite);
                             btr.AppendEntity(blockRef);
@@ -92,16 +92,16 @@ namespace ZKada
                         else
                         {
                             blockRef.Dispose();
-                            loop = true;
+                            baigti = true;
                             trans.Abort();
                         }
                     }
                     else
                     {
-                        loop = true;
+                        baigti = true;
                     }
                 }
-            } while (loop == false);
+            } while (baigti == false);
         }
         #endregion MyCommands
 

@@ -44,12 +44,11 @@ namespace ZKada
             PastoKodas = adresasGretimybiuPazymoje.Substring(pastoKodoIndex + 3, 5);
             if (Extensions.IsNumeric(adresasGretimybiuPazymoje.Substring(0, 1))) //Tai reiskia, kad yra butas esantis miestelyje arba kaime, pvz. 6-2 Gegužiu raj.,Rodūnios k.,LT-17400,Lietuva; arba 2 Gegužiu raj.,Rodūnios k.,LT-17400,Lietuva
             {
-                int firstCommaIndex = adresasGretimybiuPazymoje.IndexOf(Convert.ToChar(" "));
-                Extensions.GetNamasButas(adresasGretimybiuPazymoje.Substring(0, firstCommaIndex), out string namas, out string butas);
+                int firstSpaceIndex = adresasGretimybiuPazymoje.IndexOf(' ');
+                Extensions.GetNamasButas(adresasGretimybiuPazymoje.Substring(0, firstSpaceIndex), out string namas, out string butas);
                 Namas = namas;
                 Butas = butas;
-                string miestas = adresasGretimybiuPazymoje.Substring(firstCommaIndex+1, pastoKodoIndex - firstCommaIndex- 2);
-                Gyvenviete = miestas;
+                Gyvenviete = adresasGretimybiuPazymoje.Substring(firstSpaceIndex+1, pastoKodoIndex - firstSpaceIndex- 2);
             }
             else //Jeigu tai vien tik namas ir aplink jis esanti gatve
             {

@@ -88,16 +88,13 @@ internal static partial class PdfManager
                 }
             }
         }
-        for (int i = 0; i <= FontResourceDictionary.Elements.Count - 1; i++)
-        {
-        }
         return PDFPageFontsDifferenceCMap;
     }
     private static CMapDifferences GetDifferencesCMap(PdfSharp.Pdf.PdfArray DifferencesArray)
     {
         // A trick to get around CMapDifferences Is Nothing error. Assign variable to struct and it will hold null values.
-        CMapDifferences CMapDifferences = new CMapDifferences();
-        CMapDifferences.CMapChars = new List<CMapChar>();
+        CMapDifferences differencesCMap = new CMapDifferences();
+        differencesCMap.CMapChars = new List<CMapChar>();
         int i = 0;
         CMapChar tmpCMapChar = new CMapChar();
         int starting_value = 0;
@@ -116,17 +113,17 @@ internal static partial class PdfManager
                 if (i == 0)
                 {
                     tmpCMapChar.UnicodeCharacter = getUnicodeChar(o.ToString());
-                    CMapDifferences.CMapChars.Add(tmpCMapChar);
+                    differencesCMap.CMapChars.Add(tmpCMapChar);
                 }
                 else if (i >= 1)
                 {
                     tmpCMapChar.Character = Convert.ToChar(starting_value + i);
                     tmpCMapChar.UnicodeCharacter = getUnicodeChar(o.ToString());
-                    CMapDifferences.CMapChars.Add(tmpCMapChar);
+                    differencesCMap.CMapChars.Add(tmpCMapChar);
                 }
             }
         }
-        return CMapDifferences;
+        return differencesCMap;
     }
     private struct CMapGlyph
     {
@@ -284,8 +281,8 @@ internal static partial class PdfManager
         {
             returnText = TextType == "hex" ? new String(HexEncodedStringToCharArray(PDFText, 2)) : PDFText;
         }
-        returnText = returnText.Replace(((char)10).ToString(), "");
-        if ((returnText == (char)32 + ""))
+        returnText = returnText.Replace("\n", "");
+        if (returnText == " ")
         {
             returnText = "";
         }
@@ -295,13 +292,13 @@ internal static partial class PdfManager
     #region [ HEX to char Conversion ]
     private static char[] HexEncodedStringToCharArray(string s, int KodoIlgis)
     {
-        s = s.Replace(((char)32).ToString(), "").Replace("\n", "").Replace("\r", "");
+        s = s.Replace(" ", "").Replace("\n", "").Replace("\r", "");
         if ((s.Length & 1) == 1)
         {
             throw new FormatException("Odd string length when even string length is required.");
         }
         int n = s.Length / KodoIlgis;
-        char[] chars = new char[(n - 1) + 1];
+        char[] chars = new char[n];
         for (int i = 0; i <= (n - 1); i++)
         {
             chars[i] = s.Substring(i * KodoIlgis, KodoIlgis).ToCharFromHEX();

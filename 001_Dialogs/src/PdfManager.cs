@@ -36,19 +36,19 @@ internal static partial class PdfManager
     private static List<FontTextObject> GetFontTextObjects(string PDFTextObject)
     {
         List<FontTextObject> allFontObject = new List<FontTextObject>();
-        string TextLine;
+        string tfOperator;
         int FontTextObjectStartIndex;
         if (PDFTextObject.Contains("Tf\r\n"))
         {
-            TextLine = "Tf\r\n";
+            tfOperator = "Tf\r\n";
         }
         else
         {
-            TextLine = "Tf\n";
+            tfOperator = "Tf\n";
         }
 
         // Start from Last Font Text Object
-        while ((FontTextObjectStartIndex = PDFTextObject.LastIndexOf(TextLine)) >= 0)
+        while ((FontTextObjectStartIndex = PDFTextObject.LastIndexOf(tfOperator)) >= 0)
         {
             bool fontKeyFound = false;
             // Find the index of Font Referece Key by searching backword from Text Start Index
@@ -61,7 +61,7 @@ internal static partial class PdfManager
                     // Find the  Font Reference Key
                     string fontkey = PDFTextObject.Substring(lastIndex, PDFTextObject.IndexOf(" ", lastIndex) - lastIndex);
                     // Get the Font Text
-                    string strTextObject = PDFTextObject.Substring((FontTextObjectStartIndex + TextLine.Length - 1), PDFTextObject.Length - (FontTextObjectStartIndex + TextLine.Length - 1));
+                    string strTextObject = PDFTextObject.Substring((FontTextObjectStartIndex + tfOperator.Length - 1), PDFTextObject.Length - (FontTextObjectStartIndex + tfOperator.Length - 1));
                     // No Need to find for Any More
                     FontTextObject fobj = default(FontTextObject);
                     fobj.FontKey = fontkey;

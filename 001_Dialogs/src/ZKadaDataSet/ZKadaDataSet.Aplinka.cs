@@ -67,15 +67,9 @@ namespace ZKada
             }
         }
 
-        /// <summary>Eilutės pagal EnvironmentName; kviečiama ir su short.</summary>
-        public class EnvironmentSettingsRows : Dictionary<EnvironmentName, EnvironmentSettings_Row>
-        {
-            public EnvironmentSettings_Row this[short key] { get { return this[(EnvironmentName)key]; } }
-        }
-
         public partial class EnvironmentSettingsTable
         {
-            public EnvironmentSettingsRows EnvironmentSettings_Rows = new EnvironmentSettingsRows();
+            public Dictionary<EnvironmentName, EnvironmentSettings_Row> EnvironmentSettings_Rows = new Dictionary<EnvironmentName, EnvironmentSettings_Row>();
 
             public EnvironmentSettingsTable(IEnumerable<EnvironmentSettings_Row> eilutes)
             {
