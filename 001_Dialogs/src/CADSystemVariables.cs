@@ -144,13 +144,13 @@ namespace ZKada
             {
                 if (AttribRefParams.ContainsKey(Tag))
                 {
-                    var attribRef = AttribRefParams[Tag];
+                    var attRefParams = AttribRefParams[Tag];
                     foreach (ObjectId id in atributes[Tag])
                     {
                         AttributeReference newAttRef = (AttributeReference)acTrans.GetObject(id, OpenMode.ForWrite);
-                        newAttRef.TextString = attribRef.TextString;
-                        newAttRef.Height = attribRef.Height;
-                        newAttRef.Invisible = attribRef.Invisible;
+                        newAttRef.TextString = attRefParams.TextString;
+                        newAttRef.Height = attRefParams.Height;
+                        newAttRef.Invisible = attRefParams.Invisible;
                     }
                 }
             }

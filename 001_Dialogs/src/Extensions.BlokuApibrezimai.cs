@@ -11,15 +11,15 @@ namespace ZKada
         public static void ZKada_CreateBlockDefs(this AcDb.Database db, AcDb.Transaction acTrans)
         {
             AcDb.ObjectId textStyleId_TimesNewRoman = CreateTextStyle_TimesNewRoman(db, acTrans);
-            const string blockName_RibowZenklis = "ZK3_Ribozenklis";
+            const string blockName_Ribozenklis = "ZK3_Ribozenklis";
             const string blockName_Posukis = "ZK3_Posukis";
             const string blockName_Id = "ZK3_Identifikatorius";
-            const string blockName_Dumos = "ZK3_SklypoDuomenys";
+            const string blockName_SklypoDuomenys = "ZK3_SklypoDuomenys";
             AcDb.BlockTable acBlkTbl = acTrans.GetObject(db.BlockTableId, AcDb.OpenMode.ForRead) as AcDb.BlockTable;
-            if (!acBlkTbl.Has(blockName_RibowZenklis))
+            if (!acBlkTbl.Has(blockName_Ribozenklis))
             {
                 AcDb.BlockTableRecord acBlkTblRec = new AcDb.BlockTableRecord();
-                acBlkTblRec.Name = blockName_RibowZenklis;
+                acBlkTblRec.Name = blockName_Ribozenklis;
                 acBlkTbl.UpgradeOpen();
                 acBlkTbl.Add(acBlkTblRec);
                 acTrans.AddNewlyCreatedDBObject(acBlkTblRec, true);
@@ -88,7 +88,7 @@ namespace ZKada
                 acAttDef_KODAS.Verifiable = false;
                 acAttDef_KODAS.LockPositionInBlock = false;
                 // Add block objects
-                acTrans.AddNewlyCreatedDBObject(acEnt as AcDb.Circle, true);
+                acTrans.AddNewlyCreatedDBObject(acEnt, true);
                 acTrans.AddNewlyCreatedDBObject(pl, true);
                 acTrans.AddNewlyCreatedDBObject(acAttDef_NR, true);
                 acTrans.AddNewlyCreatedDBObject(acAttDef_KODAS, true);
@@ -152,7 +152,7 @@ namespace ZKada
                 acAttDef_KODAS.Verifiable = false;
                 acAttDef_KODAS.LockPositionInBlock = false;
                 // Add block objects
-                acTrans.AddNewlyCreatedDBObject(acEnt as AcDb.Circle, true);
+                acTrans.AddNewlyCreatedDBObject(acEnt, true);
                 acTrans.AddNewlyCreatedDBObject(acAttDef_NR, true);
                 acTrans.AddNewlyCreatedDBObject(acAttDef_KODAS, true);
             }
@@ -196,13 +196,13 @@ namespace ZKada
                 acAttDef.Verifiable = false;
                 acAttDef.LockPositionInBlock = false;
                 // Add block objects
-                acTrans.AddNewlyCreatedDBObject(acEnt as AcDb.Circle, true);
+                acTrans.AddNewlyCreatedDBObject(acEnt, true);
                 acTrans.AddNewlyCreatedDBObject(acAttDef, true);
             }
-            if (!acBlkTbl.Has(blockName_Dumos))
+            if (!acBlkTbl.Has(blockName_SklypoDuomenys))
             {
                 AcDb.BlockTableRecord acBlkTblRec = new AcDb.BlockTableRecord();
-                acBlkTblRec.Name = blockName_Dumos;
+                acBlkTblRec.Name = blockName_SklypoDuomenys;
                 acBlkTbl.UpgradeOpen();
                 acBlkTbl.Add(acBlkTblRec);
                 acTrans.AddNewlyCreatedDBObject(acBlkTblRec, true);
@@ -264,7 +264,7 @@ namespace ZKada
                 acBlkTblRec.AppendEntity(acAttDef_RKOR_DATA);
                 SetProperties_SklypDuomTask(acAttDef_RKOR_DATA, true, 0.3);
                 // Add block objects
-                acTrans.AddNewlyCreatedDBObject(acEnt as AcDb.Circle, true);
+                acTrans.AddNewlyCreatedDBObject(acEnt, true);
                 acTrans.AddNewlyCreatedDBObject(acAttDef_KADASTRO_NR, true);
                 acTrans.AddNewlyCreatedDBObject(acAttDef_UNIKALUS_NR, true);
                 acTrans.AddNewlyCreatedDBObject(acAttDef_ADRESAS, true);

@@ -212,7 +212,7 @@ namespace ZKada
 
                 acBlkTblRec.AppendEntity(brObj);
 
-                acTrans.AddNewlyCreatedDBObject(brObj as DBObject, true);
+                acTrans.AddNewlyCreatedDBObject(brObj, true);
 
                 // look into the BlockDef and get the attribute definitions 
                 brObj.NewBlockRefAppendAttribFromBlockDef(acTrans, acBlkBlockDef);

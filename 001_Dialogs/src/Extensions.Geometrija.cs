@@ -153,10 +153,10 @@ namespace ZKada
 
         public static bool IsExternal(this HatchLoop hloop)
         {                      
-                int lwd = (int)hloop.LoopType;
-                int r = lwd % 2;
+                int loopType = (int)hloop.LoopType;
+                int r = loopType % 2;
                 if (r != 0 || 
-                    ((lwd & 16) == 0 && r == 0)                  
+                    ((loopType & (int)HatchLoopTypes.Outermost) == 0 && r == 0)                  
                     )
                 {
                     return true;
@@ -432,8 +432,7 @@ namespace ZKada
             List<IntPoint> ipList = new List<IntPoint>();
             for (int i = 0; i <= pline.NumberOfVertices - 1; i++)
             {
-                IntPoint iP = ToIntPoint(pline.GetPoint2dAt(i), DoubleToLongMultiplier);
-                ipList.Add(iP);
+                ipList.Add(ToIntPoint(pline.GetPoint2dAt(i), DoubleToLongMultiplier));
             }
             if (pline.Closed && ipList[0] != ipList[ipList.Count - 1])
             {
@@ -467,16 +466,16 @@ namespace ZKada
                 {
                     HatchLoop hl = H.GetLoopAt(i);
                     List<IntPoint> cPath = hl.ToClippPath(DoubleToLongMultiplier);
-                    bool isClosedPath = Clipper.Orientation(cPath);
+                    bool isPositiveOrientation = Clipper.Orientation(cPath);
                     bool f = hl.LoopType.HasFlag(HatchLoopTypes.External);
                     bool inn = hl.LoopType.HasFlag(HatchLoopTypes.Outermost);
-                    bool bu = hl.LoopType.HasFlag(HatchLoopTypes.NotClosed);
+                    bool notClosed = hl.LoopType.HasFlag(HatchLoopTypes.NotClosed);
 
                     if (f)
                     {
                         if (Outter1)
                         {
-                            if (!isClosedPath) cPath.Reverse();
+                            if (!isPositiveOrientation) cPath.Reverse();
                             cPathOutterMost = cPath;
                             Outter1 = false;
                         }
@@ -484,11 +483,11 @@ namespace ZKada
                         {
                             if (IsInClipperPolygon(cPath, cPathOutterMost))
                             {
-                                if (isClosedPath) cPath.Reverse();
+                                if (isPositiveOrientation) cPath.Reverse();
                             }
                             else
                             {
-                                if (!isClosedPath) cPath.Reverse();
+                                if (!isPositiveOrientation) cPath.Reverse();
                                 cPathOutterMost = cPath;
                             }
                         }
@@ -498,25 +497,25 @@ namespace ZKada
                         if (inn)
                         {
                             Outter1 = true;
-                            if (bu)
+                            if (notClosed)
                             {
-                                if (!isClosedPath) cPath.Reverse();
+                                if (!isPositiveOrientation) cPath.Reverse();
                             }
                             else
                             {
-                                if (isClosedPath) cPath.Reverse();
+                                if (isPositiveOrientation) cPath.Reverse();
                             }
                         }
                         else
                         {
                             if (Inner1)
                             {
-                                if (!isClosedPath) cPath.Reverse();
+                                if (!isPositiveOrientation) cPath.Reverse();
                                 Inner1 = false;
                             }
                             else
                             {
-                                if (isClosedPath) cPath.Reverse();
+                                if (isPositiveOrientation) cPath.Reverse();
                                 Inner1 = true;
                             }
                         }
@@ -559,7 +558,7 @@ namespace ZKada
             List<List<IntPoint>> pth2;
             foreach (ObjectId hId in HatchIdColl)
             {
-                pth2 = ((Hatch)acTrans.GetObject(hId, OpenMode.ForRead)).ToClippPaths(DoubleToLongMultiplier); ;
+                pth2 = ((Hatch)acTrans.GetObject(hId, OpenMode.ForRead)).ToClippPaths(DoubleToLongMultiplier);
 
                 coff_Background.Clear();
                 coff_Background.AddPaths(pth2, JoinType.jtMiter, EndType.etClosedPolygon);

@@ -332,8 +332,7 @@ namespace ZKada
           {
               //KADASTRO NR  TIPAS-> SAVIVALDYBES KODAS-> EILES NUMERIS->SKLYPO NUMERIS
 
-              string KadastroNr = null;
-              KadastroNr = n;
+              string KadastroNr = n;
               int IndexRait = n.IndexOf("/");
               int IndexDvitaskis = n.IndexOf(":");
               if (IndexRait > 0 && IndexDvitaskis > 0)
@@ -441,18 +440,16 @@ namespace ZKada
         }
         public static double ConvertDegreesToRadians(this double degrees)
         {
-            double radians = (Math.PI / 180) * degrees;
-            return radians;
+            return (Math.PI / 180) * degrees;
         }
         public static double ConvertRadiansToDegrees(this double radians)
         {
-            double degrees = (180 / Math.PI) * radians;
-            return degrees;
+            return (180 / Math.PI) * radians;
         }
         public static double[] ConvertLKS94ToWGS84(this double[] xy)
         {
             double[] lativ = new double[2];
-            double PI = 3.141592653589793;
+            double PI = Math.PI;
             double X = xy[0]; double Y = xy[1];
             int Hemisp = 1;//1 N, -1 S          
             double m0 = 0.9998;
@@ -689,8 +686,7 @@ namespace ZKada
             ClippPaths.Add(polyNode.Contour);
             foreach (PolyNode child in polyNode.Childs)
             {
-                List<List<IntPoint>> childClippPaths = child.ToClippPaths();
-                ClippPaths.AddRange(childClippPaths);
+                ClippPaths.AddRange(child.ToClippPaths());
             }
             return ClippPaths;
         }

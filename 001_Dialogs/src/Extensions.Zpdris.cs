@@ -132,14 +132,14 @@ namespace ZKada
 
         public static int GetZpdrisProjektoTipas(this Database db, Transaction t)
         {
-            int vrtyb = 0;
+            int projektoTipas = 0;
             List<string> tipas = ReadDataFromNOD(db, t, "dravirio_zpdrisprojtipas");
             if (tipas.Count > 0 && IsNumeric(tipas[0]))
             {
                 bool arOk;
-                vrtyb = ToMyInteger(tipas[0], out arOk);
+                projektoTipas = ToMyInteger(tipas[0], out arOk);
             }
-            return vrtyb;
+            return projektoTipas;
         }
 
         public static string Read_ZANR_UID(this Entity ent, Transaction acTrans)
@@ -164,7 +164,7 @@ namespace ZKada
         {
             if(UID.Length > 0)
             {
-                bool arLocked = ent.IsWriteEnabled;
+                bool wasWriteEnabled = ent.IsWriteEnabled;
 
                 if (ent.ExtensionDictionary.IsNull)
                 {
@@ -172,7 +172,7 @@ namespace ZKada
                     ent.CreateExtensionDictionary();
                 }
 
-                if (arLocked)
+                if (wasWriteEnabled)
                 {
                     ent.DowngradeOpen();
                 }
@@ -191,7 +191,7 @@ namespace ZKada
                     acTrans.AddNewlyCreatedDBObject(uidRec, true);
                 }
 
-                if (arLocked)
+                if (wasWriteEnabled)
                 {
                     ent.UpgradeOpen();
                 }
@@ -490,8 +490,7 @@ namespace ZKada
                 ind = ToMyInteger(txt.Substring(len - n), out arOk);
                 n++;
             }
-            KeyValuePair<int, string> kvp = new KeyValuePair<int, string>(ind, txt.Substring(0, len - n + 1));
-            return kvp;
+            return new KeyValuePair<int, string>(ind, txt.Substring(0, len - n + 1));
         }
 
         public static List<string> ReadXrecordDataValues(this Xrecord Xrec)
@@ -535,8 +534,7 @@ namespace ZKada
                         foreach (int i in indexes)
                         {
                             Xrecord Xrec = (Xrecord)acTrans.GetObject(extDic.GetAt(DataName + i.ToString()), OpenMode.ForRead);
-                            List<string> values = Xrec.ReadXrecordDataValues();
-                            list.Add(i, values);
+                            list.Add(i, Xrec.ReadXrecordDataValues());
                         }
                     }
                 }

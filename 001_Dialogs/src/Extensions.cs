@@ -279,10 +279,10 @@ namespace ZKada
             PasteEntity.LineWeight = CopyEntity.LineWeight;
             PasteEntity.Transparency = CopyEntity.Transparency;
 
-            string ECno = CopyEntity.ObjectId.ObjectClass.DxfName;
-            string APno = PasteEntity.ObjectId.ObjectClass.DxfName;
+            string copyDxfName = CopyEntity.ObjectId.ObjectClass.DxfName;
+            string pasteDxfName = PasteEntity.ObjectId.ObjectClass.DxfName;
 
-            if ((ECno == "INSERT") && (APno == "INSERT"))
+            if ((copyDxfName == "INSERT") && (pasteDxfName == "INSERT"))
             {
 
                 BlockReference BlRef = (BlockReference)CopyEntity;
@@ -290,7 +290,7 @@ namespace ZKada
 
 
             }
-            else if ((ECno == "LWPOLYLINE") && (APno == "LWPOLYLINE"))
+            else if ((copyDxfName == "LWPOLYLINE") && (pasteDxfName == "LWPOLYLINE"))
             {
 
                 Polyline OLPl = (Polyline)CopyEntity;
@@ -303,7 +303,7 @@ namespace ZKada
 
 
             }
-            else if ((ECno == "HATCH") && (APno == "HATCH"))
+            else if ((copyDxfName == "HATCH") && (pasteDxfName == "HATCH"))
             {
 
                 Hatch OHt = (Hatch)CopyEntity;
@@ -376,7 +376,7 @@ namespace ZKada
 
                 foreach (TypedValue val1 in XDta)
                 {
-                    if (val1.TypeCode == 1000)
+                    if (val1.TypeCode == (int)DxfCode.ExtendedDataAsciiString)
                     {
                         ret = (string)val1.Value;
                         break;
@@ -416,10 +416,9 @@ namespace ZKada
 
                     foreach (TypedValue val1 in XDta)
                     {
-                        if (val1.TypeCode == 1000)
+                        if (val1.TypeCode == (int)DxfCode.ExtendedDataAsciiString)
                         {
-                            string val = (string)val1.Value;
-                            ret.Add(item1, val);
+                            ret.Add(item1, (string)val1.Value);
                             break;
                         };
                     };
@@ -450,7 +449,7 @@ namespace ZKada
 
                 foreach (TypedValue tv in ent.XData)
                 {
-                    if (tv.TypeCode == 1001)
+                    if (tv.TypeCode == (int)DxfCode.ExtendedDataRegAppName)
                     {
                         ent.XData = new ResultBuffer(tv);
                     };
@@ -461,11 +460,9 @@ namespace ZKada
             // Gibt es für die zukünftige Regapp bereits einen Eintrag?
             RegAppTable rat = (RegAppTable)acTrans.GetObject(ent.Database.RegAppTableId, OpenMode.ForRead);
 
-            foreach (string keyDictEntry in data.Keys)
+            foreach (string FieldName in data.Keys)
             {
-                string FieldData = data[keyDictEntry];
-
-                string FieldName = keyDictEntry;
+                string FieldData = data[FieldName];
 
                 if (rat.Has(FieldName) is false)
                 {
@@ -633,9 +630,9 @@ namespace ZKada
             if (ClosedPolylines.Count > 0)
             {
                 /// Kennung, ob die Polyline in einer anderen geschlossenen Polyline liegt
-                bool[] IsOuterPolyline = new bool[ClosedPolylines.Count];
+                bool[] IsInnerPolyline = new bool[ClosedPolylines.Count];
 
-                ObjectId[] IsIn = new ObjectId[ClosedPolylines.Count];
+                ObjectId[] ContainingPolyline = new ObjectId[ClosedPolylines.Count];
 
                 /// Feststellung, ob die Geschlossene Polyline in einer anderen liegt.
                 /// Wenn nicht, ist sie eine Außenkontur.
@@ -652,11 +649,11 @@ namespace ZKada
 
                             IsInSomeClosePolyline = IsInClosedPolyline(pl1, pl2, 0d);
 
-                            IsOuterPolyline[i] = IsInSomeClosePolyline;
-                            IsIn[i] = default;
+                            IsInnerPolyline[i] = IsInSomeClosePolyline;
+                            ContainingPolyline[i] = default;
                             if (IsInSomeClosePolyline is true)
                             {
-                                IsIn[i] = ClosedPolylines[j];
+                                ContainingPolyline[i] = ClosedPolylines[j];
                                 break;
                             };
 
@@ -668,12 +665,12 @@ namespace ZKada
 
 
                 /// Je Außenkontur werden alle Innenkonturen zusammengesucht; diese haben die Kennung true,
-                /// zeigen auf die betroffene Außenkontur mit IsIn.
+                /// zeigen auf die betroffene Außenkontur mit ContainingPolyline.
                 for (int i = 0; i <= ClosedPolylines.Count - 1; i++)
                 {
                     Polyline pl1 = (Polyline)acTrans.GetObject(ClosedPolylines[i], OpenMode.ForRead);
 
-                    if (IsOuterPolyline[i] is false) /// Nur Außenkonturen berücksichtigen
+                    if (IsInnerPolyline[i] is false) /// Nur Außenkonturen berücksichtigen
                     {
 
                         PolylinesPolygon Ply = new PolylinesPolygon();
@@ -684,7 +681,7 @@ namespace ZKada
                         {
                             if (i != j)
                             {
-                                if ((IsOuterPolyline[j] is true) && (IsIn[j] == ClosedPolylines[i]))
+                                if ((IsInnerPolyline[j] is true) && (ContainingPolyline[j] == ClosedPolylines[i]))
                                 {
                                     Ply.InnerPolylines.Add(ClosedPolylines[j]);
                                 };
@@ -776,7 +773,6 @@ namespace ZKada
         public static AttributeReference GetAttributeReference(this BlockReference BlockRef, Transaction acTrans, string Tag, OpenMode mode)
         {
 
-            AttributeReference attrRef = null;
             foreach (ObjectId objId in BlockRef.AttributeCollection)
             {
 
@@ -789,7 +785,7 @@ namespace ZKada
                 };
             };
 
-            return attrRef;
+            return null;
 
         }
 

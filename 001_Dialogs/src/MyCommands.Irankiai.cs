@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Colors;
-using Autodesk.AutoCAD.EditorInput;
 // Alias to avoid naming conflicts
 using AcApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using System;
